@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// No members, so it does nothing yet.
+/// </summary>
+public class ChangeScene
+{
+	
+}

@@ -1,0 +1,10 @@
+namespace Games.HoneycombHex
+{
+	/// <summary>
+	/// Something that reacts to a click in HoneycombHex.
+	/// </summary>
+	public interface IClickable
+	{
+		void ClickAction();
+	}
+}
