@@ -1,0 +1,43 @@
+// The tests' base: a fresh engine and data folder per test, the app's scenes registered as the player does.
+using System;
+using System.IO;
+using Player;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly Driver D = new Driver();
+        protected readonly string DataDir;
+
+        protected GameTest()
+        {
+            DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataDir);
+            Driver.Boot(DataDir);
+        }
+
+        /// <summary>Loads a scene the way the player starts on it, and lets it settle.</summary>
+        protected void Load(string scene, int frames = 2)
+        {
+            Engine.LoadNow(scene);
+            D.Frames(frames);
+        }
+
+        /// <summary>Fails on any exception game code threw during the frames so far.</summary>
+        protected static void NoErrors()
+        {
+            if (Engine.Errors.Count > 0) throw new Exception("game code threw: " + Engine.Errors[0]);
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}
