@@ -95,7 +95,7 @@ namespace UnityEngine
         [NonSerialized] readonly HashSet<string> keywords = new HashSet<string>();
         internal Material() { m_shader = Shader.Find("Standard"); }
         public Material(Shader shader) { m_shader = shader; }
-        public Material(Material source) { m_shader = source.m_shader; props = new Dictionary<string, object>(source.props); name = source.name; }
+        public Material(Material source) { m_shader = source.m_shader; props = new Dictionary<string, object>(source.props); name = source.name; renderQueue = source.renderQueue; keywords.UnionWith(source.keywords); }
         public Shader shader { get => m_shader; set => m_shader = value; }
         public int renderQueue { get; set; } = 2000;
         T Get<T>(string n, T def) => props.TryGetValue(n, out var v) && v is T t ? t : def;
