@@ -68,7 +68,9 @@ namespace UnityEngine
         public float progress => m_done ? 1f : m_progress;
         public int priority { get; set; }
         public bool allowSceneActivation { get => m_allow; set => m_allow = value; }
-        public event Action<AsyncOperation> completed;
-        internal void Finish() { m_done = true; m_progress = 1f; completed?.Invoke(this); }
+        Action<AsyncOperation> m_completed;
+        /// <summary>As in Unity, a handler added after the operation is done is called at once.</summary>
+        public event Action<AsyncOperation> completed { add { if (m_done) value(this); else m_completed += value; } remove { m_completed -= value; } }
+        internal void Finish() { m_done = true; m_progress = 1f; m_completed?.Invoke(this); }
     }
 }
