@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Zing.PublisherSDK;
-using static MagmaCubeRunGame;
 
 public class DesertGameStageSystem : MonoBehaviour
 {

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 
 using TMPro;
 
-using ModestTree.Signals;
-using ModestTree.Zenject;
 
 /// <summary>
 /// The contract GameBase uses to run any mini-game: setting levels and difficulty, moving between

@@ -1,5 +1,4 @@
 using System;
-using Solnonor;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Solnonor;
 using System.Collections.Generic;
 
 /// <summary>

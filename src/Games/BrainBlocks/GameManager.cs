@@ -1,4 +1,3 @@
-using ModestTree.Zenject;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
