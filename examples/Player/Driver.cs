@@ -37,7 +37,8 @@ namespace Player
         public void Start(string scene)
         {
             Boot();
-            Engine.LoadNow(scene);
+            if (Engine.HasScene(scene)) Engine.LoadNow(scene);
+            else Console.WriteLine("no scene named " + scene + "; scenes: " + string.Join(", ", Engine.SceneNames));
             Frames(2);
         }
 
@@ -152,7 +153,7 @@ namespace Player
 
         public static string CurrentScore()
         {
-            foreach (var mb in Object.FindObjectsOfType<MonoBehaviour>())
+            foreach (var mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             {
                 var igame = mb.GetType().GetInterface("IGame");
                 if (igame == null || !mb.isActiveAndEnabled) continue;
@@ -167,7 +168,7 @@ namespace Player
             var names = new List<string>();
             for (int i = 0; i < SceneManager.sceneCount; i++) names.Add(SceneManager.GetSceneAt(i).name);
             s.Scenes = string.Join(", ", names);
-            foreach (var c in Object.FindObjectsOfType<Canvas>()) if (c.enabled && c.isRootCanvas) s.Canvases.Add(PathOf(c.gameObject));
+            foreach (var c in UnityEngine.Object.FindObjectsOfType<Canvas>()) if (c.enabled && c.isRootCanvas) s.Canvases.Add(PathOf(c.gameObject));
             foreach (var kv in VisibleTexts()) s.Texts[kv.Key] = kv.Value;
             s.Score = CurrentScore();
             s.Urls = Application.OpenedUrls.Count;
