@@ -489,12 +489,10 @@ public class ProcessHex : MonoBehaviour {
                 outputEdge[i] -= 6;
             }
         }
-        // Only the neighbours on the new output edges are refreshed. A neighbour this hex has just
-        // turned away from keeps its old allConnected value.
         UpdateAllConnected();
-        // update neighbors too
-        for (int i = 0; i < outputEdge.Count; i++) {
-            GameObject neighbor = ConnectedNeighbor(outputEdge[i]);
+        // update neighbors too, on every side, so one this hex has just turned away from is refreshed
+        for (int i = 0; i < 6; i++) {
+            GameObject neighbor = ConnectedNeighbor(i);
             if (neighbor != null && neighbor.GetComponent<ProcessHex>() != null) {
                 neighbor.GetComponent<ProcessHex>().UpdateAllConnected();
             }
