@@ -197,7 +197,7 @@ namespace Player
         {
             var go = Get(path);
             var sb = new StringBuilder();
-            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
+            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" rot ").Append(go.transform.localEulerAngles.z).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
             foreach (var c in go.GetComponents<Component>())
             {
                 sb.Append("  ").Append(c.GetType().Name);
@@ -208,6 +208,7 @@ namespace Player
                 if (c is TMP_Text tt) sb.Append(" \"").Append(tt.text).Append('"');
                 if (c is Text ut) sb.Append(" \"").Append(ut.text).Append('"');
                 if (c is TMP_InputField inf) sb.Append(" \"").Append(inf.text).Append('"');
+                if (c is Image img) sb.Append(" sprite=").Append(img.sprite != null ? img.sprite.name : "none").Append(" color=").Append(img.color);
                 sb.Append('\n');
             }
             return sb.ToString();
