@@ -9,18 +9,18 @@ public class BuildID
     /// </summary>
     public static EBuildID Get()
     {
-    switch (ZingUpUtility.GetAppType(MCP.appTypeVanity))
+    switch (SolriVioUtility.GetAppType(MCP.appTypeVanity))
     {
-        case ZingUpUtility.AppType.ZING_WOMEN:
+        case SolriVioUtility.AppType.ZING_WOMEN:
             return EBuildID.ZP3050W;
-        case ZingUpUtility.AppType.ZING_MEN:
-        case ZingUpUtility.AppType.ZING_ADULT:
+        case SolriVioUtility.AppType.ZING_MEN:
+        case SolriVioUtility.AppType.ZING_ADULT:
             return EBuildID.BUSINESS;
-        case ZingUpUtility.AppType.ZING_SPORT:
+        case SolriVioUtility.AppType.ZING_SPORT:
             return EBuildID.SPORT;
-        case ZingUpUtility.AppType.ZING_YOUTH:
+        case SolriVioUtility.AppType.ZING_YOUTH:
             return EBuildID.ZP30Y;
-        case ZingUpUtility.AppType.ZING_JUNIOR:
+        case SolriVioUtility.AppType.ZING_JUNIOR:
             return EBuildID.ZP30J;
         default:
             return EBuildID.ERROR_NOT_SET;

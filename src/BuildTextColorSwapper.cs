@@ -32,11 +32,11 @@ public class BuildTextColorSwapper : MonoBehaviour
             {
                 // Swap set color on Text
                 if( m_TextToSwap != null )
-                    m_TextToSwap.color = ZingUpUtility.SetColorFromColorType( m_asMapper[ i ]._ColorType );
+                    m_TextToSwap.color = SolriVioUtility.SetColorFromColorType( m_asMapper[ i ]._ColorType );
 
                 // Swap set color on TextMP
                 if( m_TextMPToSwap != null )
-                    m_TextMPToSwap.color = ZingUpUtility.SetColorFromColorType( m_asMapper[ i ]._ColorType );
+                    m_TextMPToSwap.color = SolriVioUtility.SetColorFromColorType( m_asMapper[ i ]._ColorType );
                 // Only the first matching mapper entry sets the colour; later entries for the same
                 // build are ignored.
                 break;

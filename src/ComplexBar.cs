@@ -12,13 +12,13 @@ using TMPro;
 
 public class ComplexBar : MonoBehaviour {
 
-    public ZingUpUtility.ColorType[] lowFrontColorType;
-    public ZingUpUtility.ColorType[] highFrontColorType;
-    public ZingUpUtility.ColorType[] lowMiddleColorType;
-    public ZingUpUtility.ColorType[] highMiddleColorType;
-    public ZingUpUtility.ColorType[] lowBackColorType;
-    public ZingUpUtility.ColorType[] highBackColorType;
-    public ZingUpUtility.ColorType[] bgColorType;
+    public SolriVioUtility.ColorType[] lowFrontColorType;
+    public SolriVioUtility.ColorType[] highFrontColorType;
+    public SolriVioUtility.ColorType[] lowMiddleColorType;
+    public SolriVioUtility.ColorType[] highMiddleColorType;
+    public SolriVioUtility.ColorType[] lowBackColorType;
+    public SolriVioUtility.ColorType[] highBackColorType;
+    public SolriVioUtility.ColorType[] bgColorType;
 
     public string symbol;
 
@@ -49,7 +49,7 @@ public class ComplexBar : MonoBehaviour {
     /// Used to index every colour type array below, so each array needs an entry for every build
     /// index.
     /// </summary>
-    private int currentBuildIndex = ZingUpUtility.GetBuildIndex();
+    private int currentBuildIndex = SolriVioUtility.GetBuildIndex();
 
     private bool noInformation;
 
@@ -198,16 +198,16 @@ public class ComplexBar : MonoBehaviour {
         backText.text = "0";
 
         // Colours are taken per build from the inspector arrays; a short array throws here.
-        lowFrontColor = ZingUpUtility.SetColorFromColorType(lowFrontColorType[currentBuildIndex]);
-        highFrontColor = ZingUpUtility.SetColorFromColorType(highFrontColorType[currentBuildIndex]);
+        lowFrontColor = SolriVioUtility.SetColorFromColorType(lowFrontColorType[currentBuildIndex]);
+        highFrontColor = SolriVioUtility.SetColorFromColorType(highFrontColorType[currentBuildIndex]);
 
-        lowMiddleColor = ZingUpUtility.SetColorFromColorType(lowMiddleColorType[currentBuildIndex]);
-        highMiddleColor = ZingUpUtility.SetColorFromColorType(highMiddleColorType[currentBuildIndex]);
+        lowMiddleColor = SolriVioUtility.SetColorFromColorType(lowMiddleColorType[currentBuildIndex]);
+        highMiddleColor = SolriVioUtility.SetColorFromColorType(highMiddleColorType[currentBuildIndex]);
 
-        lowBackColor = ZingUpUtility.SetColorFromColorType(lowBackColorType[currentBuildIndex]);
-        highBackColor = ZingUpUtility.SetColorFromColorType(highBackColorType[currentBuildIndex]);
+        lowBackColor = SolriVioUtility.SetColorFromColorType(lowBackColorType[currentBuildIndex]);
+        highBackColor = SolriVioUtility.SetColorFromColorType(highBackColorType[currentBuildIndex]);
 
-        bgColor = ZingUpUtility.SetColorFromColorType(bgColorType[currentBuildIndex]);
+        bgColor = SolriVioUtility.SetColorFromColorType(bgColorType[currentBuildIndex]);
 
         // The background keeps its build colour at half alpha.
         background.color = new Color(bgColor.r, bgColor.g, bgColor.b, 0.5f);

@@ -9,8 +9,7 @@ using UnityEngine;
 public class CoroutineManager
 {
     /// <summary>
-    /// Created lazily on the first run, so the Declare methods throw if called before any coroutine
-    /// was started.
+    /// Created lazily on the first run.
     /// </summary>
     private List<CoroutineMetaData> allActiveCoroutines;
     private static CoroutineManager instance;
@@ -129,6 +128,12 @@ public class CoroutineManager
     //Removes the coroutines with the given ID from the active list
     public void DeclareGlobalCoroutineFinished(string _id)
     {
+        // Nothing to remove before the first global coroutine made the list.
+        if (allActiveCoroutines == null)
+        {
+            return;
+        }
+
         // Iterates backwards so removing items does not skip entries; every entry with a matching
         // ID is removed.
         for(int i = allActiveCoroutines.Count-1 ; i >= 0; i--)

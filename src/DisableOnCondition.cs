@@ -84,7 +84,7 @@ public class DisableOnCondition : MonoBehaviour
 				}
 				case Condition.Junior:
 				{
-					if(ZingUpUtility.GetAppType(MCP.appType) == ZingUpUtility.AppType.ZING_JUNIOR)
+					if(SolriVioUtility.GetAppType(MCP.appType) == SolriVioUtility.AppType.ZING_JUNIOR)
 					{
 						canBeActive = false;
 					}
@@ -92,7 +92,7 @@ public class DisableOnCondition : MonoBehaviour
 				}
 				case Condition.Youth:
 				{
-					if (ZingUpUtility.GetAppType(MCP.appType) == ZingUpUtility.AppType.ZING_YOUTH)
+					if (SolriVioUtility.GetAppType(MCP.appType) == SolriVioUtility.AppType.ZING_YOUTH)
 					{
 						canBeActive = false;
 					}

@@ -48,9 +48,9 @@ public class EULA_Screen : MonoBehaviour
         return new GUIStyle()
         {
             alignment = TextAnchor.UpperLeft,
-            font = ZingUpUtility.defaultFont,
+            font = SolriVioUtility.defaultFont,
             fontSize = 16,
-            normal = { textColor = ZingUpUtility.color_greyDark }
+            normal = { textColor = SolriVioUtility.color_greyDark }
         };
     }
 
@@ -59,7 +59,7 @@ public class EULA_Screen : MonoBehaviour
         disclaimerPath = "Text/Disclaimer_v1.2";
         eulaPath = "Text/EULA_v1.2";
 
-        StartCoroutine(ZingUpUtility.Init());
+        StartCoroutine(SolriVioUtility.Init());
 
         // Layout is worked out against a fixed 1024x576 reference size, so bottomMargin is 576 *
         // 0.08 = 46.08.
@@ -112,7 +112,7 @@ public class EULA_Screen : MonoBehaviour
             TextMeshProUGUI particularText = eulaScrollContent.transform.Find("Text").GetComponent<TextMeshProUGUI>();
 
             particularText.text = eulaText.text;
-            particularText.font = ZingUpUtility.defaultFontTMP;
+            particularText.font = SolriVioUtility.defaultFontTMP;
             particularText.fontSize = textStyle.fontSize;
             particularText.color = textStyle.normal.textColor;
 
@@ -141,7 +141,7 @@ public class EULA_Screen : MonoBehaviour
             TextMeshProUGUI particularText = disclaimerScrollContent.transform.Find("Text").GetComponent<TextMeshProUGUI>();
 
             particularText.text = disclaimerText.text;
-            particularText.font = ZingUpUtility.defaultFontTMP;
+            particularText.font = SolriVioUtility.defaultFontTMP;
             particularText.fontSize = textStyle.fontSize;
             particularText.color = textStyle.normal.textColor;
 
@@ -292,7 +292,7 @@ public class EULA_Screen : MonoBehaviour
         SoundManager.Instance.PlaySFX(SoundManager.buttonClick);
  
         // Opens the games menu once the disclaimer is accepted or there is no user.
-        StartCoroutine(ZingUpUtility.LoadMenu("Games_Screen",false,false,false,true, ""));
+        StartCoroutine(SolriVioUtility.LoadMenu("Games_Screen",false,false,false,true, ""));
     }
 
     public void DisclaimerPostFailed(int _retryNumber, System.Action success)

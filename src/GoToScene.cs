@@ -10,7 +10,7 @@ public class GoToScene : MonoBehaviour
 
         // The scene load runs on this object's coroutine, so it stops if this object is destroyed
         // or disabled first.
-        StartCoroutine(ZingUpUtility.LoadMenu(_sceneName));
+        StartCoroutine(SolriVioUtility.LoadMenu(_sceneName));
     }
 
 	public void DisableThisObject()

@@ -126,13 +126,13 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
         // Common start code.
 
         // Initialize ZingUp.
-        if (!ZingUpUtility.isInit)
+        if (!SolriVioUtility.isInit)
         {
-            StartCoroutine(ZingUpUtility.Init());
+            StartCoroutine(SolriVioUtility.Init());
         }
 
         // Load scene transition manager overlay.
-        StartCoroutine(ZingUpUtility.LoadSceneTransitionManager());
+        StartCoroutine(SolriVioUtility.LoadSceneTransitionManager());
 
 		SetupDebugButtons();
 
@@ -562,7 +562,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 
 	public void GoToDownloadsPage()
 	{
-		Application.OpenURL(MCP.GetAppLinkByID("updateAppURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+		Application.OpenURL(MCP.GetAppLinkByID("updateAppURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		Application.Quit();
 	}
 
@@ -614,7 +614,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		loggingInPopupObj.SetActive(false);
 
 		// Load the zing definitions now that we know than we have a successful login.
-		StartCoroutine(ZingUpUtility.Init());
+		StartCoroutine(SolriVioUtility.Init());
 
 		loggingInPopupObj.SetActive(true);
 		StartCoroutine(MCP.GetMemberProfile(GetMemberProfileSuccess, GetMemberProfileFailed, 0));
@@ -658,7 +658,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		if(!outOfDate && MCP.cortexVersion != null)
 		{
 			SoundManager.Instance.PlaySFX(SoundManager.buttonClick, 1f, 1f, 0f, false, false);
-			Application.OpenURL(MCP.GetAppLinkByID("resetPasswordURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+			Application.OpenURL(MCP.GetAppLinkByID("resetPasswordURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 	}
 
@@ -682,24 +682,24 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		if(BuildID.IsAndroidBuild() && BuildID.IsUnityEditor())
 		{
 			if(BuildID.IsAmazonBuild())
-				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 			else
-				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 		else if(BuildID.IsIOSBuild() && BuildID.IsUnityEditor())
 		{
-			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletIOSURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletIOSURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 		else if(BuildID.IsAndroidBuild() && !BuildID.IsUnityEditor())
 		{
 			if(BuildID.IsAmazonBuild())
-				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 			else
-				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+				Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 		else if(BuildID.IsIOSBuild() && !BuildID.IsUnityEditor())
 		{
-			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletIOSURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletIOSURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 
 		// Desktop
@@ -950,7 +950,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		if(hasFinishedAllCoroutines && MCP.loginSuccess && loginClicked && !isLoggingIn && !loginProblem && !levelLoading)
 		{
 			levelLoading = true;
-			ZingUpUtility.isInit = false;
+			SolriVioUtility.isInit = false;
 			loggingInPopupObj.SetActive(true);
 			StartCoroutine(BuildSpecific_LoadNextScene());
 		}
@@ -1189,7 +1189,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 
 	public void OpenPortalForPaymentAndReset()
 	{
-		Application.OpenURL(MCP.GetAppLinkByID("paymentGatewayMainURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+		Application.OpenURL(MCP.GetAppLinkByID("paymentGatewayMainURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		ResetLoginProblem();
 	}
 
@@ -1323,7 +1323,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 
 	private IEnumerator BuildSpecific_LoadNextScene()
 	{
-		yield return StartCoroutine(ZingUpUtility.RejigForSKU());
+		yield return StartCoroutine(SolriVioUtility.RejigForSKU());
 
 		if(MCP.userInfo != null)
 		{
@@ -1393,11 +1393,11 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 			else if(!MCP.userInfo.eulaAgreedGame || !MCP.userInfo.disclaimerAgreedGame)
 			{
 				MCP.Log("################# LOADING SCENE:  EULA_Screen #################", 1);
-				StartCoroutine(ZingUpUtility.LoadMenu("EULA_Screen"));
+				StartCoroutine(SolriVioUtility.LoadMenu("EULA_Screen"));
 			}
 			else
 			{
-				StartCoroutine(ZingUpUtility.LoadMenu("Games_Screen"));
+				StartCoroutine(SolriVioUtility.LoadMenu("Games_Screen"));
 			}
 		}
 		else

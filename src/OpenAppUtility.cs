@@ -11,7 +11,7 @@ public class OpenAppUtility : MonoBehaviour
 		if(BuildID.IsDesktopBuild())
 		{
 			//Double check for updates
-			Application.OpenURL(MCP.GetAppLinkByID("updateAppURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+			Application.OpenURL(MCP.GetAppLinkByID("updateAppURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 		else if(!BuildID.IsIOSBuild() && BuildID.IsAndroidBuild())
 		{
@@ -22,11 +22,11 @@ public class OpenAppUtility : MonoBehaviour
 				// is opened.
 				if (!BuildID.IsAmazonBuild())
 				{
-					Application.OpenURL(MCP.GetAppLinkByID("updateAppFromEditorTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+					Application.OpenURL(MCP.GetAppLinkByID("updateAppFromEditorTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 				}
 				else
 				{
-					Application.OpenURL(MCP.GetAppLinkByID("updateAppFromEditorTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+					Application.OpenURL(MCP.GetAppLinkByID("updateAppFromEditorTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 				}
 			}
 			else
@@ -43,7 +43,7 @@ public class OpenAppUtility : MonoBehaviour
 		if (BuildID.IsDesktopBuild())
 		{
 			//Double check for updates
-			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+			Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 		}
 		else if (!BuildID.IsIOSBuild() && BuildID.IsAndroidBuild())
 		{
@@ -52,11 +52,11 @@ public class OpenAppUtility : MonoBehaviour
 			{
 				if (!BuildID.IsAmazonBuild())
 				{
-					Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+					Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 				}
 				else
 				{
-					Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+					Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppFromEditorTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 				}
 			}
 			else
@@ -98,11 +98,11 @@ public class OpenAppUtility : MonoBehaviour
 				{
 					if (BuildID.IsAmazonBuild())
 					{
-						Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+						Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 					}
 					else
 					{
-						Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+						Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 					}
 					break;
 				}
@@ -110,11 +110,11 @@ public class OpenAppUtility : MonoBehaviour
 				{
 					if (BuildID.IsAmazonBuild())
 					{
-						Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+						Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 					}
 					else
 					{
-						Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+						Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 					}
 					break;
 				}
@@ -135,11 +135,11 @@ public class OpenAppUtility : MonoBehaviour
 					{
 						if (BuildID.IsAmazonBuild())
 						{
-							Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+							Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 						}
 						else
 						{
-							Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+							Application.OpenURL(MCP.GetAppLinkByID("updateAppStoreTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 						}
 						break;
 					}
@@ -147,11 +147,11 @@ public class OpenAppUtility : MonoBehaviour
 					{
 						if (BuildID.IsAmazonBuild())
 						{
-							Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+							Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAmazonURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 						}
 						else
 						{
-							Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + ZingUpUtility.GetAppTypeLinkPostfix()));
+							Application.OpenURL(MCP.GetAppLinkByID("updateGamesAppStoreTabletAndroidURL" + SolriVioUtility.GetAppTypeLinkPostfix()));
 						}
 						break;
 					}

@@ -19,7 +19,7 @@ public class RotateSpinner : MonoBehaviour
         {
             if (SceneManager.GetSceneAt(i).name == "Login_Screen")
             {
-                GetComponent<Image>().color = ZingUpUtility.SetColorFromColorType(ZingUpUtility.ColorType.GreyDark, 1f);
+                GetComponent<Image>().color = SolriVioUtility.SetColorFromColorType(SolriVioUtility.ColorType.GreyDark, 1f);
             }
         }
     }

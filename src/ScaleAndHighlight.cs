@@ -22,7 +22,7 @@ public class ScaleAndHighlight : MonoBehaviour
     {
         // The build index picks the colour from highlightColours, so that array needs an entry for
         // every build index.
-        currentBuildIndex = ZingUpUtility.GetCurrentBuildIndex();
+        currentBuildIndex = SolriVioUtility.GetBuildIndex();
         lerpTime = 0f;
         timeFlag = false;
         if (iconToScaleAndHighlight != null)

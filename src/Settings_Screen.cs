@@ -49,9 +49,9 @@ public class Settings_Screen : MonoBehaviour
         }
 		
 		Debug.Log ("Settings screen start");
-		if (!ZingUpUtility.isInit)
+		if (!SolriVioUtility.isInit)
 		{
-	       StartCoroutine ( ZingUpUtility.Init());
+	       StartCoroutine ( SolriVioUtility.Init());
 		}
 
 		// Writing slider values and switches below fires their change events. Handlers check this

@@ -4,7 +4,7 @@ public class ShareCommitment : MonoBehaviour
 {   
     public void ShareWeeklyCommitment()
     {
-        string url = MCP.GetAppLinkByID("facebookShareCommitmentURL" + ZingUpUtility.GetAppTypeLinkPostfix());
+        string url = MCP.GetAppLinkByID("facebookShareCommitmentURL" + SolriVioUtility.GetAppTypeLinkPostfix());
 
         // The placeholder value marks a link that has not been configured; nothing is opened in
         // that case.

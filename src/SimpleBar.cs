@@ -10,15 +10,15 @@ using UnityEngine.UI;
 /// </summary>
 public class SimpleBar : MonoBehaviour
 {
-    public ZingUpUtility.ColorType[] lowColorType;
-    public ZingUpUtility.ColorType[] highColorType;
-    public ZingUpUtility.ColorType[] bgColorType;
+    public SolriVioUtility.ColorType[] lowColorType;
+    public SolriVioUtility.ColorType[] highColorType;
+    public SolriVioUtility.ColorType[] bgColorType;
 
     /// <summary>
     /// Each color array is indexed by this build index, so each array needs an entry for every
     /// build index.
     /// </summary>
-    int currentBuildIndex = ZingUpUtility.GetBuildIndex();
+    int currentBuildIndex = SolriVioUtility.GetBuildIndex();
     public string symbol;
     float startTime;
     public float duration = 1;
@@ -67,9 +67,9 @@ public class SimpleBar : MonoBehaviour
         text = textObj.GetComponent<TextMeshProUGUI>();
 
         // Set up the initial bar colors
-        lowColor = ZingUpUtility.SetColorFromColorType(lowColorType[currentBuildIndex], 1);
-        highColor = ZingUpUtility.SetColorFromColorType(highColorType[currentBuildIndex], 1);
-        bgColor = ZingUpUtility.SetColorFromColorType(bgColorType[currentBuildIndex], 1);
+        lowColor = SolriVioUtility.SetColorFromColorType(lowColorType[currentBuildIndex], 1);
+        highColor = SolriVioUtility.SetColorFromColorType(highColorType[currentBuildIndex], 1);
+        bgColor = SolriVioUtility.SetColorFromColorType(bgColorType[currentBuildIndex], 1);
 
         // Only show the background if it'll have a point.
         if (value > 0)

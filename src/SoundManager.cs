@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using System.Collections;
 
-using MCP;
+using static MCP;
 
 public class SoundManager : MonoBehaviour
 {

@@ -130,7 +130,7 @@ public class ToastMessage : MonoBehaviour
         tmpText.ForceMeshUpdate();
 
         // Signals the waiting caller through uniID once sizing is done.
-        ZingUpUtility.DeclareGlobalCoroutineFinished(uniID);
+        SolriVioUtility.DeclareGlobalCoroutineFinished(uniID);
     }
 
     public void SetTimings(float hold, float fadeout)
