@@ -5,6 +5,19 @@ using UnityEngine.UI;
 
 using TMPro;
 
+/// <summary>
+/// The shell that hosts one mini-game. Its scene, states and menus come with the shell's own work;
+/// until a shell runs, Instance is null.
+/// </summary>
+public class GameBase : MonoBehaviour
+{
+	public static GameBase Instance { get; private set; }
+
+	public bool IsPaused()
+	{
+		return false;
+	}
+}
 
 /// <summary>
 /// The contract GameBase uses to run any mini-game: setting levels and difficulty, moving between

@@ -13,7 +13,7 @@ public class SceneTransitionManager : MonoBehaviour
     private static SceneTransitionManager instance;
 
     private string currentSceneText = string.Empty;
-    private float currentLoadingProgress;
+    private AsyncOperation currentLoad;
 
     /// <summary>
     /// Created on first use and kept across scene loads.
@@ -38,28 +38,25 @@ public class SceneTransitionManager : MonoBehaviour
 
     public string GetCurrentLoadingPercentage()
     {
-        return Mathf.RoundToInt(currentLoadingProgress * 100f) + "%";
+        return Mathf.RoundToInt((currentLoad != null ? currentLoad.progress : 0f) * 100f) + "%";
     }
 
     public IEnumerator TransitionToScene(string _sceneName)
     {
         currentSceneText = _sceneName;
-        currentLoadingProgress = 0f;
 
         foreach (ISceneTransitionTrigger trigger in FindTriggers())
         {
             trigger.DoBeforeEnterSceneTransition();
         }
 
-        AsyncOperation load = SceneManager.LoadSceneAsync(_sceneName);
-        while (load != null && !load.isDone)
+        currentLoad = SceneManager.LoadSceneAsync(_sceneName);
+        while (currentLoad != null && !currentLoad.isDone)
         {
-            currentLoadingProgress = load.progress;
             yield return null;
         }
-        currentLoadingProgress = 1f;
 
-        if (load != null)
+        if (currentLoad != null)
         {
             foreach (ISceneTransitionTrigger trigger in FindTriggers())
             {
@@ -68,6 +65,7 @@ public class SceneTransitionManager : MonoBehaviour
         }
 
         currentSceneText = string.Empty;
+        currentLoad = null;
     }
 
     private static List<ISceneTransitionTrigger> FindTriggers()

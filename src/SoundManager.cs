@@ -949,8 +949,8 @@ public class SoundManager : MonoBehaviour
 
             playingMusicSource.pitch = pitch;
 
-            // The source that was current is paused before the flip, so the outgoing track stops
-            // at once. Only the new source runs while the cross-fade changes its volume.
+            // After the flip this pauses the incoming source, which is played again below while
+            // music is enabled. The outgoing track plays on until its fade-out ends.
             PauseMusic(true);
 
             if (!playingMusicSource.isPlaying)
@@ -1073,9 +1073,9 @@ public class SoundManager : MonoBehaviour
         playingMusicSource.volume = playingMusicFadeTarget;
         fadeOutMusicSource.volume = musicFadeTarget;
 
-        if (musicSource[currentMusicIndex].volume == 0.0f)
+        if (fadeOutMusicSource.volume == 0.0f)
         {
-            PauseMusic(true);
+            fadeOutMusicSource.Pause();
         }
     }
 

@@ -30,7 +30,7 @@ Commands on standard input, one a line:
   show PATH           an object and its components
   tree                the hierarchy
   texts               every text on screen
-  state               the scene, canvases, score and addresses asked for
+  state               the scene, canvases, score, sounds playing and addresses asked for
   quit";
 
         readonly Driver d;
@@ -91,6 +91,8 @@ Commands on standard input, one a line:
             o.WriteLine("scene: " + s.Scenes);
             o.WriteLine("canvases: " + string.Join(", ", s.Canvases));
             if (s.Score != null) o.WriteLine("score: " + s.Score);
+            o.WriteLine("sounds: " + string.Join(", ", AudioState.PlayingSources().Where(a => a.clip != null)
+                .Select(a => a.clip.name + " (volume " + a.volume.ToString("F2", CultureInfo.InvariantCulture) + ")")));
             o.WriteLine("urls: " + string.Join(" ", Application.OpenedUrls));
             o.WriteLine("frame: " + Time.frameCount + " time: " + Time.time.ToString("F2", CultureInfo.InvariantCulture));
         }
@@ -105,6 +107,8 @@ Commands on standard input, one a line:
             foreach (var kv in s.Texts)
                 if (!last.Texts.TryGetValue(kv.Key, out var old) || old != kv.Value) o.WriteLine("text " + kv.Key + ": " + Quote(kv.Value));
             foreach (var k in last.Texts.Keys.Except(s.Texts.Keys)) o.WriteLine("text gone: " + k);
+            foreach (var c in s.Sounds.Except(last.Sounds)) o.WriteLine("sound on: " + c);
+            foreach (var c in last.Sounds.Except(s.Sounds)) o.WriteLine("sound off: " + c);
             if (s.Score != last.Score && s.Score != null) o.WriteLine("score: " + s.Score);
             for (int i = last.Urls; i < s.Urls; i++) o.WriteLine("url: " + Application.OpenedUrls[i]);
             for (int i = last.Errors; i < s.Errors && i < Engine.Errors.Count; i++) o.WriteLine("error in game code: " + Engine.Errors[i].GetType().Name + ": " + Engine.Errors[i].Message);

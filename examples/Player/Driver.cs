@@ -18,6 +18,8 @@ namespace Player
         public readonly SortedSet<string> Canvases = new SortedSet<string>();
         public readonly SortedDictionary<string, string> Texts = new SortedDictionary<string, string>();
         public string Score;
+        /// <summary>The clips playing now (what a player hears).</summary>
+        public readonly SortedSet<string> Sounds = new SortedSet<string>();
         public int Urls, Errors;
     }
 
@@ -171,6 +173,7 @@ namespace Player
             foreach (var c in UnityEngine.Object.FindObjectsOfType<Canvas>()) if (c.enabled && c.isRootCanvas) s.Canvases.Add(PathOf(c.gameObject));
             foreach (var kv in VisibleTexts()) s.Texts[kv.Key] = kv.Value;
             s.Score = CurrentScore();
+            foreach (var a in AudioState.PlayingSources()) if (a.clip != null) s.Sounds.Add(a.clip.name);
             s.Urls = Application.OpenedUrls.Count;
             s.Errors = Engine.Errors.Count;
             return s;
