@@ -49,7 +49,7 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        internal static void ResetState() { OpenedUrls.Clear(); QuitRequested = false; quitting = null; logMessageReceived = null; }
+        internal static void ResetState() { OpenedUrls.Clear(); QuitRequested = false; quitting = null; logMessageReceived = null; Screen.ResetState(); QualitySettings.SetQualityLevel(2); }
     }
 
     public struct Resolution { public int width, height, refreshRate; public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz"; }
@@ -69,6 +69,7 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
         public static void SetResolution(int w, int h, bool full, int rate) => SetResolution(w, h, full);
+        internal static void ResetState() { width = 1920; height = 1080; fullScreen = false; fullScreenMode = FullScreenMode.Windowed; }
     }
 
     public static class PlayerPrefs
