@@ -38,6 +38,7 @@ namespace Game.Tests
             D.Press("GameMusicButton");
             D.Frames(70);
             Assert.Equal(new[] { "TrancerLoop" }, Playing());
+            Assert.Equal("music", AudioState.PlayingSources()[0].outputAudioMixerGroup.name);
             D.Press("ClickButton");
             Assert.Contains("ButtonClick", Playing());
             D.Toggle("MusicToggle", false);
