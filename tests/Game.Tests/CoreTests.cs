@@ -16,17 +16,6 @@ namespace Game.Tests
 {
     public class CoreTests : GameTest
     {
-        public CoreTests()
-        {
-            ResetStatics();
-            MCP.isDebug = false;
-            MCP.userInfo = null;
-            SolriVioUtility.lastMenuScreen.Clear();
-        }
-
-        /// <summary>SoundManager stays "quitting" once an instance is destroyed, as each engine reset does.</summary>
-        static void ResetStatics() => typeof(SoundManager).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-
         static List<string> Playing() => AudioState.PlayingSources().Where(s => s.clip != null).Select(s => s.clip.name).ToList();
 
         [Fact]
@@ -45,7 +34,7 @@ namespace Game.Tests
             Assert.DoesNotContain("TrancerLoop", Playing());
 
             Driver.Boot(DataDir);
-            ResetStatics();
+            ResetAppStatics();
             Load("SoundTest");
             Assert.False(D.Get("MusicToggle").GetComponent<Toggle>().isOn);
             D.Press("MenuMusicButton");

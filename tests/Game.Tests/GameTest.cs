@@ -1,6 +1,7 @@
 // The tests' base: a fresh engine and data folder per test, the app's scenes registered as the player does.
 using System;
 using System.IO;
+using System.Reflection;
 using Player;
 using UnityEngine.StandIn;
 using Xunit;
@@ -19,6 +20,17 @@ namespace Game.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Driver.Boot(DataDir);
+            ResetAppStatics();
+        }
+
+        /// <summary>The app's statics outlive an engine reset: put back what a fresh start has.</summary>
+        protected static void ResetAppStatics()
+        {
+            // SoundManager stays "quitting" once an instance is destroyed, as each engine reset does.
+            typeof(SoundManager).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            MCP.isDebug = false;
+            MCP.userInfo = null;
+            SolriVioUtility.lastMenuScreen.Clear();
         }
 
         /// <summary>Loads a scene the way the player starts on it, and lets it settle.</summary>
