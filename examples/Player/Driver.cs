@@ -200,7 +200,7 @@ namespace Player
         {
             var go = Get(path);
             var sb = new StringBuilder();
-            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" rot ").Append(go.transform.localEulerAngles.z).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
+            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
             foreach (var c in go.GetComponents<Component>())
             {
                 sb.Append("  ").Append(c.GetType().Name);
