@@ -1,4 +1,3 @@
-using ModestTree.Zenject;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -860,7 +859,7 @@ namespace Games.BrainBlocks
 			}
 
 			//Pause sounds
-			SoundManager.Instance.PauseSound(blastOff);
+			SoundManager.Instance.PauseSound(blastOff, true);
 			StopRotateBoardSound();
 		}
 
