@@ -162,6 +162,8 @@ public class GameBase : MonoBehaviour
 
 	public void GoToLevelSelect()
 	{
+		ChangeState(InternalState.LevelSelect);
+
 		List<string> labels = game.GetDifficultyLabels();
 		foreach (Transform child in difficultyButtonsParent)
 		{
@@ -177,7 +179,6 @@ public class GameBase : MonoBehaviour
 		}
 
 		ShowLevelButtons(Mathf.Max(0, game.GetDifficulty()));
-		ChangeState(InternalState.LevelSelect);
 	}
 
 	/// <summary>

@@ -56,10 +56,18 @@ namespace Player
         }
 
         /// <summary>An object by its path from a root ("Canvas/Panel/Button") or, failing that, by the end of
-        /// its path anywhere ("Panel/Button", "Button"); active objects first.</summary>
+        /// its path anywhere ("Panel/Button", "Button"); active objects first. "PATH#N" is the Nth active object
+        /// there (from 1), for objects that share a name.</summary>
         public GameObject Find(string path)
         {
             var all = Engine.HierarchyOrder(true);
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int nth))
+            {
+                string p = path.Substring(0, hash);
+                var same = all.Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith("/" + p)).ToList();
+                return nth >= 1 && nth <= same.Count ? same[nth - 1] : null;
+            }
             foreach (bool active in new[] { true, false })
             {
                 foreach (var g in all) if ((!active || g.activeInHierarchy) && PathOf(g) == path) return g;
@@ -200,7 +208,7 @@ namespace Player
         {
             var go = Get(path);
             var sb = new StringBuilder();
-            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
+            sb.Append(PathOf(go)).Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" pos ").Append(go.transform.position).Append(" rot ").Append(go.transform.eulerAngles).Append(" screen ").Append(ScreenPoint(go)).Append('\n');
             foreach (var c in go.GetComponents<Component>())
             {
                 sb.Append("  ").Append(c.GetType().Name);

@@ -79,7 +79,7 @@ namespace UnityEngine
     /// <summary>Taken as the box of its mesh's bounds (a unit box without a mesh).</summary>
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
+        public Mesh sharedMesh { get; set; }
         public bool convex;
         internal override Bounds LocalBox => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
     }

@@ -30,6 +30,10 @@ namespace UnityEngine.StandIn
             };
             pe.pressPosition = pe.position;
             pe.pointerCurrentRaycast = pe.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = pe.position };
+            // Whether the press lands is judged before the click, which may hide the button.
+            var target = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) ?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
+            var targetSel = target != null ? target.GetComponent<Selectable>() : null;
+            bool lands = target != null && (targetSel == null || (targetSel.IsActive() && targetSel.IsInteractable()));
             UIInput.DeselectIfSelectionChanged(go, pe, es);
             var pressed = ExecuteEvents.ExecuteHierarchy(go, pe, ExecuteEvents.pointerDownHandler);
             if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
@@ -38,10 +42,7 @@ namespace UnityEngine.StandIn
             var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             if (pressed != null && pressed == clickTarget) ExecuteEvents.Execute(pressed, pe, ExecuteEvents.pointerClickHandler);
             pe.pointerPress = null;
-            var handler = clickTarget != null ? clickTarget : pressed;
-            if (handler == null) return false;
-            var sel = handler.GetComponent<Selectable>();
-            return sel == null || (sel.IsActive() && sel.IsInteractable());
+            return lands;
         }
 
         static T Find<T>(GameObject go) where T : Component
