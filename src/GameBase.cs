@@ -10,7 +10,7 @@ using TMPro;
 /// <summary>
 /// The shell of the "GameBase" scene that hosts one IGame: it loads GameBase.sceneToLoad beside
 /// itself, and owns the instruction, level select, gameplay, game over and highscore canvases, the
-/// pause menu and the level timer. It lives until the hub destroys it with DestroyGameBase.
+/// pause menu and the level timer.
 /// </summary>
 public class GameBase : MonoBehaviour
 {
@@ -77,8 +77,6 @@ public class GameBase : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
-		// The shell outlives the game scenes; the hub destroys it when it starts again.
-		DontDestroyOnLoad(gameObject);
 	}
 
 	IEnumerator Start()
