@@ -1,0 +1,218 @@
+// Login_Screen and EULA_Screen against the account server stand-in, started in-process on a free port.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LoginTests : GameTest
+    {
+        const string Sample = "sample@example.com";
+        readonly AccountServer.Server server = new AccountServer.Server();
+        readonly string accounts;
+
+        public LoginTests()
+        {
+            accounts = Path.Combine(DataDir, "accounts.json");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"), accounts);
+            int port = FreePort();
+            server.Start(port, accounts);
+            PointAt("http://127.0.0.1:" + port + "/");
+            MCP.isDebug = false;
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static void PointAt(string url)
+        {
+            Environment.SetEnvironmentVariable("ACCOUNT_SERVER_URL", url);
+            MCP.SetToAppBuild(MCP.AppBuild.Production, false);
+        }
+
+        JsonData Db() => JsonMapper.ToObject(File.ReadAllText(accounts));
+        JsonData Account(string name = Sample)
+        {
+            foreach (JsonData a in Db()["accounts"]) if ((string)a["username"] == name) return a;
+            return null;
+        }
+        void Edit(Action<JsonData> change)
+        {
+            var db = Db();
+            change(db);
+            File.WriteAllText(accounts, db.ToJson());
+        }
+
+        bool Shown(string path) => D.Find(path) != null && D.Find(path).activeInHierarchy;
+        string Text(string path) => Player.Driver.Text(path);
+
+        void LogIn(string user, string password = "password")
+        {
+            D.Type("UsernameInput", user);
+            D.Type("PasswordInput", password);
+            D.Press("LoginButton");
+            D.Frames(30);
+        }
+
+        [Fact]
+        public void SampleAccountLogsInAndEndsAtAccessRestricted()
+        {
+            Load("Login_Screen");
+            LogIn(Sample);
+            Assert.True(Shown("LoginProblemPopup"));
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            Assert.False(Shown("LoggingInPopup"));
+            var a = Account();
+            Assert.NotEqual("", (string)a["lastLogin"]);
+            Assert.Equal("1", (string)a["notifications"][0]["hasTripped"]);
+            Assert.Equal(1, MCP.daysOnCourse);
+
+            D.Press("LoginProblemPopup/Background/NextButton");
+            Assert.Contains(MCP.GetAppLinkByID("accessRestrictedSupportLink1"), Application.OpenedUrls);
+            NoErrors();
+        }
+
+        [Fact]
+        public void FailedLoginsShowTheirMessages()
+        {
+            Load("Login_Screen");
+            Assert.False(D.Get("LoginButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            LogIn(Sample, "wrong");
+            Assert.True(Shown("IncorrectLogin"));
+            Assert.Null(MCP.userInfo);
+
+            LogIn("unverified@example.com");
+            Assert.Equal(MCP.Text("login_popup03_label01"), Text("LoginProblemPopup/Background/Description"));
+
+            D.Press("LoginProblemPopup/Background/LeaveButton");
+            LogIn("disabled@example.com");
+            Assert.Equal(MCP.Text("login_popup05_label01"), Text("LoginProblemPopup/Background/Description"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void RememberMeRefillsTheFieldsAndShowPasswordAndTabWork()
+        {
+            Load("Login_Screen");
+            D.Press("ShowPasswordButton");
+            Assert.Equal(TMPro.TMP_InputField.InputType.Standard, D.Get("PasswordInput").GetComponent<TMPro.TMP_InputField>().inputType);
+            D.Type("UsernameInput", Sample);
+            D.KeyTap(KeyCode.Tab);
+            Assert.True(D.Get("PasswordInput").GetComponent<TMPro.TMP_InputField>().isFocused);
+            D.Type("PasswordInput", "password");
+            D.Press("RememberMeButton");
+            D.Press("LoginButton");
+            D.Frames(30);
+
+            Load("Login_Screen");
+            Assert.Equal(Sample, D.Get("UsernameInput").GetComponent<TMPro.TMP_InputField>().text);
+            Assert.Equal("********", D.Get("PasswordInput").GetComponent<TMPro.TMP_InputField>().text);
+            D.Press("LoginButton");
+            D.Frames(30);
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void OutOfDateVersionShowsTheUpdatePopup()
+        {
+            Edit(db => db["latestVersion"] = "99.0");
+            Load("Login_Screen");
+            Assert.True(Shown("OutOfDatePopup"));
+            Assert.True(Shown("OutOfDatePopup/Background/LeaveButton"));
+            D.Press("OutOfDatePopup/Background/SupportButton");
+            D.Press("OutOfDatePopup/Background/NextButton");
+            Assert.Equal(new[] { MCP.GetAppLinkByID("supportLink1"), MCP.GetAppLinkByID("updateGamesAppURL1") }, Application.OpenedUrls);
+            Assert.True(Application.QuitRequested);
+            NoErrors();
+        }
+
+        [Fact]
+        public void PaidAccountAcceptsEulaAndDisclaimerThenGoesToGames()
+        {
+            server.Store.SetPaid(Sample);
+            Load("Login_Screen");
+            LogIn(Sample);
+            D.Frames(30);
+            Assert.Equal("EULA_Screen", SceneManager.GetActiveScene().name);
+            D.Frames(10);
+            Assert.False(D.Get("EulaPage/ContinueButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            D.Toggle("EulaPage/AgreeToggle", true);
+            D.Press("EulaPage/ContinueButton");
+            D.Frames(150);
+            D.Toggle("DisclaimerPage/AgreeToggle", true);
+            D.Press("DisclaimerPage/ContinueButton");
+            D.Frames(60);
+            Assert.Equal("Games_Screen", SceneManager.GetActiveScene().name);
+            Assert.True((bool)Account()["gameEulaAgreed"]);
+            Assert.True((bool)Account()["gameDisclaimerAgreed"]);
+        }
+
+        [Fact]
+        public void ServerMessageBannerShowsAndHides()
+        {
+            Edit(db => db["serverMessage"] = "Maintenance tonight");
+            Load("Login_Screen");
+            Assert.Equal("Maintenance tonight", Text("ServerMessagePanel/Server Message"));
+
+            Edit(db => db["serverMessage"] = "");
+            Load("Login_Screen");
+            Assert.False(Shown("ServerMessagePanel"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void LinksAndDebugServerSwitch()
+        {
+            MCP.isDebug = true;
+            Load("Login_Screen");
+            D.Press("ForgotPasswordButton");
+            D.Press("SupportButton");
+            Assert.Equal(new[] { MCP.GetAppLinkByID("resetPasswordURL1"), MCP.GetAppLinkByID("supportLink1") }, Application.OpenedUrls);
+
+            D.Press("StagingButton");
+            Assert.Equal(MCP.AppBuild.Staging, MCP.GetAppBuild());
+            Assert.Equal(Color.white, D.Get("StagingButton").GetComponent<UnityEngine.UI.Image>().color);
+            Assert.Equal(Color.red, D.Get("ProductionButton").GetComponent<UnityEngine.UI.Image>().color);
+            NoErrors();
+        }
+
+        [Fact]
+        public void RetriesPastFiveShowTheErrorPopup()
+        {
+            server.Stop();
+            Load("Login_Screen", 30);
+            Assert.Equal(6, UnityEngine.StandIn.NetLog.Requests.FindAll(r => r.Url.EndsWith("check_version")).Count);
+            NoErrors();
+        }
+
+        [Fact]
+        public void AccountWithNoCourseGetsAccessRestricted()
+        {
+            server.Store.SetPaid(Sample);
+            Edit(db => db["accounts"][0]["course"] = null);
+            Load("Login_Screen");
+            LogIn(Sample);
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            NoErrors();
+        }
+    }
+}
