@@ -477,16 +477,16 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 	{
 		loggingInPopupObj.SetActive(false);
 
-		int _courseDuration = int.Parse(MCP.userInfo.currentCourseInfo.duration);
+		int _courseDuration = int.Parse(MCP.userInfo.currentCourseInfo?.duration ?? "0");
 
-		bool _onNormalCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.NORMAL) && (MCP.daysOnCourse > _courseDuration)); 
-		bool _onThirtyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.THIRTY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration)); 
-		bool _ondNinetyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.NINETY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration));
+		bool _onNormalCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.NORMAL) && (MCP.daysOnCourse > _courseDuration)); 
+		bool _onThirtyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.THIRTY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration)); 
+		bool _ondNinetyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.NINETY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration));
 
-		bool _onFreeInsightCourseEnded = (MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.FREE_INSIGHT) && (MCP.userInfo.memberProfile.currentInsightNumberVanity >= 0); 
+		bool _onFreeInsightCourseEnded = (MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.FREE_INSIGHT) && (MCP.userInfo.memberProfile.currentInsightNumberVanity >= 0); 
 		bool _hasCourseEnded = (_onNormalCourseEnded || _onThirtyDayExtensionCourseEnded || _ondNinetyDayExtensionCourseEnded || _onFreeInsightCourseEnded);
 
-		if ((HasFinishedOnboarding()) && (!MCP.userInfo.currentCourseInfo.maintenance && !_hasCourseEnded) && MCP.userInfo.hasPaid == "1")
+		if ((HasFinishedOnboarding()) && (MCP.userInfo.currentCourseInfo?.maintenance == false && !_hasCourseEnded) && MCP.userInfo.hasPaid == "1")
 		{
 			CheckIfSessionComplete();
 		}
@@ -1329,12 +1329,12 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		{
 			Transform _bg = loginProblemPopupObj.transform.Find("Background");
 
-			int _courseDuration = int.Parse(MCP.userInfo.currentCourseInfo.duration);
+			int _courseDuration = int.Parse(MCP.userInfo.currentCourseInfo?.duration ?? "0");
 
-			bool  _onNormalCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.NORMAL) && (MCP.daysOnCourse > _courseDuration)); 
-			bool _onThirtyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.THIRTY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration)); 
-			bool _ondNinetyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.NINETY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration));
-			bool _ondMaintenanceCourseEnded = ((MCP.userInfo.currentCourseInfo.GetProductType() == MCP.ProductType.MAINTENANCE_FIXED) && (MCP.daysOnCourse > _courseDuration));
+			bool  _onNormalCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.NORMAL) && (MCP.daysOnCourse > _courseDuration)); 
+			bool _onThirtyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.THIRTY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration)); 
+			bool _ondNinetyDayExtensionCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.NINETY_DAY_EXTENSION) && (MCP.daysOnCourse > _courseDuration));
+			bool _ondMaintenanceCourseEnded = ((MCP.userInfo.currentCourseInfo?.GetProductType() == MCP.ProductType.MAINTENANCE_FIXED) && (MCP.daysOnCourse > _courseDuration));
 			bool _hasCourseEnded = (_onNormalCourseEnded || _onThirtyDayExtensionCourseEnded || _ondNinetyDayExtensionCourseEnded || _ondMaintenanceCourseEnded);
 			if(MCP.userInfo.nextCourseInfo != null && MCP.userInfo.nextCourseInfo.onHold && _hasCourseEnded)
 			{

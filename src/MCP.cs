@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using LitJson;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
@@ -301,5 +304,219 @@ public static class MCP
             url = "http://127.0.0.1:8085/";
         }
         return url.EndsWith("/") ? url : url + "/";
+    }
+
+    // The network calls. Each is a coroutine that posts a form to its own path under siteURL (the
+    // account server; the signed-in user's guid goes with every call) and fills MCP's fields from
+    // the JSON answer. On a network failure each calls failed(retry + 1, success): the callers count
+    // the retries and show the error popup past their limit.
+
+    public static IEnumerator CheckVersion(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("check_version", data =>
+        {
+            cortexVersion = (string)data["cortexVersion"];
+            success();
+        }, () => failed(retry + 1, success), "version", debugCortexVersion);
+    }
+
+    /// <summary>
+    /// Bad credentials leave userInfo null; an unverified or disabled account gets a userInfo whose
+    /// loginSuccess says so. Either way failed() is called.
+    /// </summary>
+    public static IEnumerator CheckLogin(Action success, Action failed, Action<int, Action> networkError, string user, string pwHash, int retry)
+    {
+        return Post("login", data =>
+        {
+            loginCompleted = true;
+            string state = (string)data["loginSuccess"];
+            if (state == "false")
+            {
+                userInfo = null;
+                failed();
+                return;
+            }
+            userInfo = new UserInfo
+            {
+                loginSuccess = state,
+                guid = (string)data["guid"],
+                firstName = (string)data["firstName"],
+                hasPaid = (string)data["hasPaid"],
+                isMentor = (bool)data["isMentor"],
+                eulaAgreed = (bool)data["eulaAgreed"],
+                disclaimerAgreed = (bool)data["disclaimerAgreed"],
+                next_product_guid = (string)data["next_product_guid"],
+            };
+            loginSuccess = state == "true";
+            if (loginSuccess)
+            {
+                success();
+            }
+            else
+            {
+                failed();
+            }
+        }, () => networkError(retry + 1, success), "username", user, "password", pwHash);
+    }
+
+    public static IEnumerator GetMemberProfile(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("member_profile", data =>
+        {
+            userInfo.memberProfile = new MemberProfile
+            {
+                tutorialStep = (string)data["tutorialStep"],
+                todaysExerciseCount = (int)data["todaysExerciseCount"],
+                currentInsightNumberVanity = (int)data["currentInsightNumberVanity"],
+            };
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    /// <summary>
+    /// Answers "eula,disclaimer", each "1" when the games' agreement was accepted, else "0".
+    /// </summary>
+    public static IEnumerator GetGameEULAState(Action<string> success, Action<int, Action<string>> failed, int retry)
+    {
+        return Post("game_eula_state", data => success((string)data["state"]), () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator GetCourseInfo(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("course_info", data =>
+        {
+            userInfo.currentCourseInfo = ToCourseInfo(data["currentCourse"]);
+            userInfo.nextCourseInfo = ToCourseInfo(data["nextCourse"]);
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator GetDaysOnCourse(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("days_on_course", data =>
+        {
+            daysOnCourse = (int)data["daysOnCourse"];
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator GetNotifications(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("notifications", data =>
+        {
+            zingNotifications = new List<ZingMessage>();
+            foreach (JsonData message in data["notifications"])
+            {
+                zingNotifications.Add(new ZingMessage { id = (string)message["id"], type = (string)message["type"], hasTripped = (string)message["hasTripped"] });
+            }
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator MarkNotificationAsTripped(string _id)
+    {
+        return Post("mark_notification", null, null, "id", _id);
+    }
+
+    /// <summary>
+    /// Sends the app's log file to the account server.
+    /// </summary>
+    public static IEnumerator EmailLogFile()
+    {
+        string log = File.Exists(LogFilePath) ? File.ReadAllText(LogFilePath) : "";
+        return Post("email_log", null, null, "log", log);
+    }
+
+    public static IEnumerator UpdateLastLogin(Action success, Action<int, Action> failed, int retry)
+    {
+        return Post("update_last_login", data => success(), () => failed(retry + 1, success));
+    }
+
+    /// <summary>
+    /// Answers the server's message to all users; "" when there is none.
+    /// </summary>
+    public static IEnumerator GetServerMessage(Action<string> success, Action<int, Action<string>> failed, int retry)
+    {
+        return Post("server_message", data => success((string)data["message"]), () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator EULAagreed(Action success, Action<int, Action> failed, int retry = 0)
+    {
+        return Post("eula_agreed", data =>
+        {
+            userInfo.eulaAgreedGame = true;
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    public static IEnumerator DisclaimerAgreed(Action success, Action<int, Action> failed, int retry = 0)
+    {
+        return Post("disclaimer_agreed", data =>
+        {
+            userInfo.disclaimerAgreedGame = true;
+            success();
+        }, () => failed(retry + 1, success));
+    }
+
+    /// <summary>
+    /// Fetches the user's badge collection; success may be null.
+    /// </summary>
+    public static IEnumerator UpdateBadgeCollection(Action success, Action<int, Action> failed, int retry = 0)
+    {
+        return Post("badges", data =>
+        {
+            if (success != null)
+            {
+                success();
+            }
+        }, () => failed(retry + 1, success));
+    }
+
+    private static CourseInfo ToCourseInfo(JsonData _course)
+    {
+        if (_course == null)
+        {
+            return null;
+        }
+        return new CourseInfo
+        {
+            product_guid = (string)_course["product_guid"],
+            duration = (string)_course["duration"],
+            maintenance = (bool)_course["maintenance"],
+            onHold = (bool)_course["onHold"],
+        };
+    }
+
+    private static IEnumerator Post(string _call, Action<JsonData> _answered, Action _failed, params string[] _fields)
+    {
+        WWWForm form = new WWWForm();
+        if (userInfo != null && userInfo.guid != null)
+        {
+            form.AddField("guid", userInfo.guid);
+        }
+        for (int i = 0; i + 1 < _fields.Length; i += 2)
+        {
+            form.AddField(_fields[i], _fields[i + 1] ?? "");
+        }
+
+        string answer;
+        using (UnityWebRequest www = UnityWebRequest.Post(siteURL + _call, form))
+        {
+            yield return www.SendWebRequest();
+            if (www.result != UnityWebRequest.Result.Success)
+            {
+                Log(_call + " failed: " + www.error, 1);
+                if (_failed != null)
+                {
+                    _failed();
+                }
+                yield break;
+            }
+            answer = www.downloadHandler.text;
+        }
+        if (_answered != null)
+        {
+            _answered(JsonMapper.ToObject(answer));
+        }
     }
 }
