@@ -23,12 +23,12 @@ namespace Game.Tests
             int port = FreePort();
             server.Start(port, accounts);
             PointAt("http://127.0.0.1:" + port + "/");
-            MCP.isDebug = false;
         }
 
         public override void Dispose()
         {
             server.Stop();
+            PointAt(null);
             base.Dispose();
         }
 
@@ -199,7 +199,9 @@ namespace Game.Tests
         public void RetriesPastFiveShowTheErrorPopup()
         {
             server.Stop();
+            UnityEngine.StandIn.NetLog.Clear();
             Load("Login_Screen", 30);
+            Assert.True(Shown("Canvas/ErrorPopup"));
             Assert.Equal(6, UnityEngine.StandIn.NetLog.Requests.FindAll(r => r.Url.EndsWith("check_version")).Count);
             NoErrors();
         }
