@@ -48,11 +48,7 @@ namespace Game.Tests
         }
 
         JsonData Db() => JsonMapper.ToObject(File.ReadAllText(accounts));
-        JsonData Account(string name = Sample)
-        {
-            foreach (JsonData a in Db()["accounts"]) if ((string)a["username"] == name) return a;
-            return null;
-        }
+        JsonData Account() => Db()["accounts"][0];
         void Edit(Action<JsonData> change)
         {
             var db = Db();
