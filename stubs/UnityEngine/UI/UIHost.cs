@@ -31,18 +31,17 @@ namespace UnityEngine.StandIn
             pe.pressPosition = pe.position;
             pe.pointerCurrentRaycast = pe.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = pe.position };
             UIInput.DeselectIfSelectionChanged(go, pe, es);
-            // Judged before the click, which may hide or disable the control.
-            var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            var target = clickTarget != null ? clickTarget : ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
-            var sel = target != null ? target.GetComponent<Selectable>() : null;
-            bool usable = target != null && (sel == null || (sel.IsActive() && sel.IsInteractable()));
             var pressed = ExecuteEvents.ExecuteHierarchy(go, pe, ExecuteEvents.pointerDownHandler);
             if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             pe.pointerPress = pressed; pe.rawPointerPress = go;
             ExecuteEvents.Execute(pressed, pe, ExecuteEvents.pointerUpHandler);
+            var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             if (pressed != null && pressed == clickTarget) ExecuteEvents.Execute(pressed, pe, ExecuteEvents.pointerClickHandler);
             pe.pointerPress = null;
-            return usable;
+            var handler = clickTarget != null ? clickTarget : pressed;
+            if (handler == null) return false;
+            var sel = handler.GetComponent<Selectable>();
+            return sel == null || (sel.IsActive() && sel.IsInteractable());
         }
 
         static T Find<T>(GameObject go) where T : Component
