@@ -308,23 +308,23 @@ public static class MCP
 
     // The network calls. Each is a coroutine that posts a form to its own path under siteURL (the
     // account server; the signed-in user's guid goes with every call) and fills MCP's fields from
-    // the JSON answer. On a network failure each calls failed(retry + 1, success): the callers count
+    // the JSON answer. On a network failure each calls _failed(_retry + 1, _success): the callers count
     // the retries and show the error popup past their limit.
 
-    public static IEnumerator CheckVersion(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator CheckVersion(Action _success, Action<int, Action> _failed, int _retry)
     {
         return Post("check_version", data =>
         {
             cortexVersion = (string)data["cortexVersion"];
-            success();
-        }, () => failed(retry + 1, success), "version", debugCortexVersion);
+            _success();
+        }, () => _failed(_retry + 1, _success), "version", debugCortexVersion);
     }
 
     /// <summary>
     /// Bad credentials leave userInfo null; an unverified or disabled account gets a userInfo whose
-    /// loginSuccess says so. Either way failed() is called.
+    /// loginSuccess says so. Either way _failed() is called.
     /// </summary>
-    public static IEnumerator CheckLogin(Action success, Action failed, Action<int, Action> networkError, string user, string pwHash, int retry)
+    public static IEnumerator CheckLogin(Action _success, Action _failed, Action<int, Action> _networkError, string _user, string _pwHash, int _retry)
     {
         return Post("login", data =>
         {
@@ -333,7 +333,7 @@ public static class MCP
             if (state == "false")
             {
                 userInfo = null;
-                failed();
+                _failed();
                 return;
             }
             userInfo = new UserInfo
@@ -350,16 +350,16 @@ public static class MCP
             loginSuccess = state == "true";
             if (loginSuccess)
             {
-                success();
+                _success();
             }
             else
             {
-                failed();
+                _failed();
             }
-        }, () => networkError(retry + 1, success), "username", user, "password", pwHash);
+        }, () => _networkError(_retry + 1, _success), "username", _user, "password", _pwHash);
     }
 
-    public static IEnumerator GetMemberProfile(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator GetMemberProfile(Action _success, Action<int, Action> _failed, int _retry)
     {
         return Post("member_profile", data =>
         {
@@ -369,38 +369,38 @@ public static class MCP
                 todaysExerciseCount = (int)data["todaysExerciseCount"],
                 currentInsightNumberVanity = (int)data["currentInsightNumberVanity"],
             };
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
     /// <summary>
     /// Answers "eula,disclaimer", each "1" when the games' agreement was accepted, else "0".
     /// </summary>
-    public static IEnumerator GetGameEULAState(Action<string> success, Action<int, Action<string>> failed, int retry)
+    public static IEnumerator GetGameEULAState(Action<string> _success, Action<int, Action<string>> _failed, int _retry)
     {
-        return Post("game_eula_state", data => success((string)data["state"]), () => failed(retry + 1, success));
+        return Post("game_eula_state", data => _success((string)data["state"]), () => _failed(_retry + 1, _success));
     }
 
-    public static IEnumerator GetCourseInfo(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator GetCourseInfo(Action _success, Action<int, Action> _failed, int _retry)
     {
         return Post("course_info", data =>
         {
             userInfo.currentCourseInfo = ToCourseInfo(data["currentCourse"]);
             userInfo.nextCourseInfo = ToCourseInfo(data["nextCourse"]);
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
-    public static IEnumerator GetDaysOnCourse(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator GetDaysOnCourse(Action _success, Action<int, Action> _failed, int _retry)
     {
         return Post("days_on_course", data =>
         {
             daysOnCourse = (int)data["daysOnCourse"];
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
-    public static IEnumerator GetNotifications(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator GetNotifications(Action _success, Action<int, Action> _failed, int _retry)
     {
         return Post("notifications", data =>
         {
@@ -409,8 +409,8 @@ public static class MCP
             {
                 zingNotifications.Add(new ZingMessage { id = (string)message["id"], type = (string)message["type"], hasTripped = (string)message["hasTripped"] });
             }
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
     public static IEnumerator MarkNotificationAsTripped(string _id)
@@ -427,49 +427,49 @@ public static class MCP
         return Post("email_log", null, null, "log", log);
     }
 
-    public static IEnumerator UpdateLastLogin(Action success, Action<int, Action> failed, int retry)
+    public static IEnumerator UpdateLastLogin(Action _success, Action<int, Action> _failed, int _retry)
     {
-        return Post("update_last_login", data => success(), () => failed(retry + 1, success));
+        return Post("update_last_login", data => _success(), () => _failed(_retry + 1, _success));
     }
 
     /// <summary>
     /// Answers the server's message to all users; "" when there is none.
     /// </summary>
-    public static IEnumerator GetServerMessage(Action<string> success, Action<int, Action<string>> failed, int retry)
+    public static IEnumerator GetServerMessage(Action<string> _success, Action<int, Action<string>> _failed, int _retry)
     {
-        return Post("server_message", data => success((string)data["message"]), () => failed(retry + 1, success));
+        return Post("server_message", data => _success((string)data["message"]), () => _failed(_retry + 1, _success));
     }
 
-    public static IEnumerator EULAagreed(Action success, Action<int, Action> failed, int retry = 0)
+    public static IEnumerator EULAagreed(Action _success, Action<int, Action> _failed, int _retry = 0)
     {
         return Post("eula_agreed", data =>
         {
             userInfo.eulaAgreedGame = true;
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
-    public static IEnumerator DisclaimerAgreed(Action success, Action<int, Action> failed, int retry = 0)
+    public static IEnumerator DisclaimerAgreed(Action _success, Action<int, Action> _failed, int _retry = 0)
     {
         return Post("disclaimer_agreed", data =>
         {
             userInfo.disclaimerAgreedGame = true;
-            success();
-        }, () => failed(retry + 1, success));
+            _success();
+        }, () => _failed(_retry + 1, _success));
     }
 
     /// <summary>
-    /// Fetches the user's badge collection; success may be null.
+    /// Fetches the user's badge collection; _success may be null.
     /// </summary>
-    public static IEnumerator UpdateBadgeCollection(Action success, Action<int, Action> failed, int retry = 0)
+    public static IEnumerator UpdateBadgeCollection(Action _success, Action<int, Action> _failed, int _retry = 0)
     {
         return Post("badges", data =>
         {
-            if (success != null)
+            if (_success != null)
             {
-                success();
+                _success();
             }
-        }, () => failed(retry + 1, success));
+        }, () => _failed(_retry + 1, _success));
     }
 
     private static CourseInfo ToCourseInfo(JsonData _course)
@@ -505,7 +505,7 @@ public static class MCP
             yield return www.SendWebRequest();
             if (www.result != UnityWebRequest.Result.Success)
             {
-                Log(_call + " failed: " + www.error, 1);
+                Log(_call + " _failed: " + www.error, 1);
                 if (_failed != null)
                 {
                     _failed();
