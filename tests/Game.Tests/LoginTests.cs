@@ -144,6 +144,8 @@ namespace Game.Tests
         [Fact]
         public void PaidAccountAcceptsEulaAndDisclaimerThenGoesToGames()
         {
+            // Until the hub's own scene is in the build, an empty one stands for it here.
+            if (!UnityEngine.StandIn.Engine.HasScene("Games_Screen")) UnityEngine.StandIn.Engine.RegisterScene("Games_Screen", () => { });
             server.Store.SetPaid(Sample);
             Load("Login_Screen");
             LogIn(Sample);
