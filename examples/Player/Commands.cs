@@ -31,7 +31,8 @@ Commands on standard input, one a line:
   tree                the hierarchy
   texts               every text on screen
   state               the scene, canvases, score, sounds playing and addresses asked for
-  quit";
+  quit
+PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is the Nth active one there.";
 
         readonly Driver d;
         readonly TextWriter o;

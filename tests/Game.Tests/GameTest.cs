@@ -31,6 +31,9 @@ namespace Game.Tests
             MCP.isDebug = false;
             MCP.userInfo = null;
             SolriVioUtility.lastMenuScreen.Clear();
+            GamesScreen.returnPageIndex = -1;
+            GameBase.sceneToLoad = null;
+            GameGizmoMenu.inGamePauseAction = null;
         }
 
         /// <summary>Loads a scene the way the player starts on it, and lets it settle.</summary>

@@ -32,7 +32,7 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -41,7 +41,7 @@ namespace Game.Tests
             return port;
         }
 
-        static void PointAt(string url)
+        internal static void PointAt(string url)
         {
             Environment.SetEnvironmentVariable("ACCOUNT_SERVER_URL", url);
             MCP.SetToAppBuild(MCP.AppBuild.Production, false);
@@ -144,8 +144,6 @@ namespace Game.Tests
         [Fact]
         public void PaidAccountAcceptsEulaAndDisclaimerThenGoesToGames()
         {
-            // Until the hub's own scene is in the build, an empty one stands for it here.
-            if (!UnityEngine.StandIn.Engine.HasScene("Games_Screen")) UnityEngine.StandIn.Engine.RegisterScene("Games_Screen", () => { });
             server.Store.SetPaid(Sample);
             Load("Login_Screen");
             LogIn(Sample);

@@ -15,8 +15,175 @@ namespace Game.Tests
 {
     public class ShellTests : GameTest
     {
+        readonly AccountServer.Server server = new AccountServer.Server();
+
+        /// <summary>The hub asks the account server for the user's badges: a server of its own, and the sample
+        /// user logged in as the login leaves it.</summary>
+        public ShellTests()
+        {
+            string accounts = System.IO.Path.Combine(DataDir, "accounts.json");
+            System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"), accounts);
+            int port = LoginTests.FreePort();
+            server.Start(port, accounts);
+            LoginTests.PointAt("http://127.0.0.1:" + port + "/");
+            MCP.userInfo = new MCP.UserInfo { guid = "1001", firstName = "Sam", memberProfile = new MCP.MemberProfile() };
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            LoginTests.PointAt(null);
+            base.Dispose();
+        }
+
         static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
         static bool Interactable(Driver d, string path) => d.Get(path).GetComponent<Button>().interactable;
+
+        /// <summary>The names on the game buttons shown, in order.</summary>
+        static string[] ShownGames(Driver d) => d.Get("GameButtons").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.Find("GameNameText").GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+
+        /// <summary>From the hub's second page, Space Blocks through its play button, up to its instructions.</summary>
+        void OpenSpaceBlocks()
+        {
+            D.Press("RightArrow");
+            D.Frames(60);
+            D.Press("GameButton~Space Blocks/PlayButton");
+            Assert.True(D.Until(() => Driver.Text("TitleText") == "Space Blocks"));
+            D.Frames(2);
+        }
+
+        /// <summary>Taps the tiles the board lights, and waits for game over.</summary>
+        void ClearBoard()
+        {
+            foreach (var tile in BrainBlocksTests.WatchLitTiles(D)) BrainBlocksTests.Tap(D, tile);
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver));
+        }
+
+        [Fact]
+        public void HubPagesElevenGamesFourAtATimeAndReopensThePageAfterAGame()
+        {
+            Load("Games_Screen");
+            D.Frames(30);
+            Assert.Equal(new[] { "Jungle Frenzy", "SpikeBall", "Desert Rush", "Tropical Crush" }, ShownGames(D));
+            Assert.Null(D.Find("ErrorPopup"));
+            Assert.Equal(3, D.Get("Pips").transform.childCount);
+            Assert.False(D.Get("LeftArrow").activeSelf);
+
+            D.Press("Pips/Pip(Clone)#3");
+            D.Frames(60);
+            Assert.Equal(new[] { "Ocean Recall", "Sheep Trail", "Temple of Gems" }, ShownGames(D));
+            Assert.False(D.Get("RightArrow").activeSelf);
+            D.Press("LeftArrow");
+            D.Frames(60);
+            Assert.Equal(new[] { "Robolink", "Mount Bounce", "Platform Planet", "Space Blocks" }, ShownGames(D));
+
+            D.Press("GameButton~Space Blocks/Icon");
+            Assert.True(D.Until(() => SceneManager.GetSceneByName("BrainBlocks").isLoaded));
+            Assert.Equal("Space Blocks", Driver.Text("TitleText"));
+            D.Press("InstructionCanvas/BackButton");
+            Assert.True(D.Until(() => SceneManager.GetActiveScene().name == "Games_Screen"));
+            D.Frames(2);
+            Assert.Equal(new[] { "Robolink", "Mount Bounce", "Platform Planet", "Space Blocks" }, ShownGames(D));
+            Assert.True(GameBase.Instance == null);
+            NoErrors();
+        }
+
+        [Fact]
+        public void SpaceBlocksRunsThroughEveryStateOfTheShell()
+        {
+            Load("Games_Screen");
+            OpenSpaceBlocks();
+            D.Press("LevelSelectButton");
+            Assert.True(Interactable(D, "Level1"));
+            Assert.False(Interactable(D, "Level2"));
+            D.Press("Level1");
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
+
+            D.Press("PauseButton");
+            Assert.True(D.Get("PauseElements").activeInHierarchy);
+            D.Press("ResumeButton");
+            Assert.False(GameBase.Instance.IsPaused());
+            ClearBoard();
+            Assert.Equal("Level complete", Driver.Text("ResultText"));
+            Assert.Equal("Level 1", Driver.Text("LevelText"));
+            Assert.Equal(1, PlayerPrefs.GetInt("brainblocks_levelsPassed0"));
+            D.Press("GameOverCanvas/HighscoresButton");
+            D.Frames(2);
+            Assert.Equal("Levels passed: 1", Driver.Text("LevelsPassedText"));
+            D.Press("HighscoreCanvas/CloseButton");
+
+            D.Press("NextButton");
+            ClearBoard();
+            Assert.Equal("Level 2", Driver.Text("LevelText"));
+            D.Press("RestartButton");
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
+            ClearBoard();
+            Assert.Equal("Level 2", Driver.Text("LevelText"));
+            Assert.Equal(2, PlayerPrefs.GetInt("brainblocks_levelsPassed0"));
+            D.Press("GameOverCanvas/MenuButton");
+            Assert.Equal(GameBase.InternalState.Instructions, State());
+
+            D.Press("PlayButton");
+            D.Press("PauseButton");
+            D.Press("PauseElements/QuitButton");
+            Assert.True(D.Until(() => SceneManager.GetActiveScene().name == "Games_Screen"));
+            D.Frames(2);
+            Assert.Contains("Space Blocks", ShownGames(D));
+            NoErrors();
+        }
+
+        [Fact]
+        public void BackAndSceneButtonsFollowTheScreenHistory()
+        {
+            Load("Games_Screen");
+            OpenSpaceBlocks();
+            Assert.Equal(new[] { "Games_Screen" }, SolriVioUtility.lastMenuScreen);
+            D.Press("InstructionCanvas/BackButton");
+            Assert.True(D.Until(() => SceneManager.GetActiveScene().name == "Games_Screen"));
+            Assert.DoesNotContain("Games_Screen", SolriVioUtility.lastMenuScreen);
+
+            D.Press("Canvas/MenuButton");
+            D.Press("SideGizmo/LogoutButton");
+            D.Press("LogoutPopup(Clone)/NoButton");
+            Assert.False(D.Get("LogoutPopup(Clone)").activeSelf);
+            D.Press("Canvas/MenuButton");
+            D.Press("SideGizmo/LogoutButton");
+            D.Press("LogoutPopup(Clone)/YesButton");
+            Assert.True(D.Until(() => SceneManager.GetActiveScene().name == "Login_Screen"));
+            Assert.Equal("Games_Screen", SolriVioUtility.lastMenuScreen.Last());
+        }
+
+        [Fact]
+        public void HubAndInGameMenusOpenSettingsSupportLogoutAndPauseThePlay()
+        {
+            Load("Games_Screen");
+            D.Press("Canvas/MenuButton");
+            Assert.True(D.Get("SideGizmo").GetComponent<SideGizmo>().GetGizmoState());
+            D.Press("SoundButton");
+            Assert.NotNull(D.Find("SettingsCanvas(Clone)"));
+            D.Press("Canvas/MenuButton");
+            D.Press("ContactButton");
+            D.Frames(2);
+            Assert.True(SceneManager.GetSceneByName(SupportPopup.supportPopupScene).isLoaded);
+            D.Press("SupportPopup/CloseButton");
+            D.Press("Canvas/MenuButton");
+            D.Press("SideGizmo/LogoutButton");
+            Assert.Equal("Are you sure you want to log out?", Driver.Text("LogoutPopup(Clone)/Text"));
+
+            OpenSpaceBlocks();
+            D.Press("PlayButton");
+            BrainBlocksTests.WatchLitTiles(D);
+            D.Press("MenuCanvas/MenuButton");
+            Assert.True(GameBase.Instance.IsPaused());
+            Assert.True(D.Get("PauseElements").activeInHierarchy);
+            D.Frames(60);
+            D.Press("SupportLinkButton");
+            Assert.Equal(MCP.GetAppLinkByID("supportLink" + SolriVioUtility.GetAppTypeLinkPostfix()), Application.OpenedUrls.Last());
+            D.Press("GameGizmoMenu/SettingsButton");
+            Assert.NotNull(D.Find("SettingsCanvas(Clone)"));
+            NoErrors();
+        }
 
         // ---- the rules the shell rests on, with a bare game -----------------------------------------------
 
