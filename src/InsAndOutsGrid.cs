@@ -748,7 +748,7 @@ public class InsAndOutsGrid : MonoBehaviour
 		{
 			if (MCP.isDebug)
 			{
-				manager.TriggerToast("Level: " + gridName);
+				manager.TriggerToast("Level: " + gridName, true);
 			}
 			manager.StartLevelTimer();
 			readyForInput = true;
