@@ -518,10 +518,9 @@ public class InsAndOutsGameManager : MonoBehaviour, IGame
         Debug.LogWarning("TC Next Level");
         started = false;
         currentLevel++;
-        // currentLevel starts at 0, so passing the count (not count - 1) is what returns to the
-        // menu; with 3 levels, level 3 is still loaded and LoadLevel(3) simply does nothing if the
-        // file manager returns null.
-        if (currentLevel > GetNumberOfLevels())
+        // currentLevel starts at 0, so reaching the count means the last level was played; with 3
+        // levels, the one after level index 2 returns to the menu.
+        if (currentLevel >= GetNumberOfLevels())
             GoToMenu();
         else
             StartGame();
