@@ -1038,7 +1038,7 @@ public class DoodleJumpGame : MonoBehaviour, IGame
         }
         // The collider is re-enabled, because Update may have left it off when the platform was
         // last seen.
-        platformToBeReset.GetComponentInChildren<BoxCollider2D>().enabled = true;
+        platformToBeReset.GetComponentInChildren<BoxCollider2D>(true).enabled = true;
 	}
 
     public void ResetBullet(Transform bulletToBeReset)

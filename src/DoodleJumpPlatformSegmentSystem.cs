@@ -798,7 +798,7 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
 
 			if(objectToTransformReferencePlatform != null)
 			{
-				TransformPlatform(objectToTransformReferencePlatform, PlatformType.NORMAL_WITH_STATIC_ENEMY);
+				TransformPlatform(objectToTransformReferencePlatform, PlatformType.NORMAL_WITH_STATIC_ENEMY, enemyType);
 			}
 		}
 		else
@@ -812,10 +812,10 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
 				switch (type)
 				{
 					case PlatformType.NORMAL:
-						TransformPlatform(objectToTransformReferencePlatform, PlatformType.NORMAL_WITH_MOVING_ENEMY);
+						TransformPlatform(objectToTransformReferencePlatform, PlatformType.NORMAL_WITH_MOVING_ENEMY, enemyType);
 						break;
 					case PlatformType.MOVING:
-						TransformPlatform(objectToTransformReferencePlatform, PlatformType.MOVING_WITH_MOVING_ENEMY);
+						TransformPlatform(objectToTransformReferencePlatform, PlatformType.MOVING_WITH_MOVING_ENEMY, enemyType);
 						break;
 				}
 			}
