@@ -1,0 +1,234 @@
+// Mount Bounce (the DoodleJump scripts): the jobs played from the keys, the mouse and the debug panel, then the
+// rules they rest on (platform and spring bounces, breaking platforms, stomp against side hit).
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Kind = DoodleJumpPlatformSegmentSystem.PlatformType;
+
+namespace Game.Tests
+{
+    public class MountBounceTests : GameTest
+    {
+        DoodleJumpGame Game => Camera.main.GetComponent<DoodleJumpGame>();
+        Transform Hero => Game.player.transform;
+        Rigidbody2D Body => Game.player.GetComponent<Rigidbody2D>();
+
+        void Play(bool debug = false)
+        {
+            MCP.isDebug = debug;
+            UnityEngine.Random.InitState(7);
+            Load("MountBounce");
+        }
+
+        public override void Dispose() { MCP.isDebug = false; base.Dispose(); }
+
+        /// <summary>Seconds until the player comes down to height y (NaN if its jump never gets there).</summary>
+        float Down(float y)
+        {
+            float g = 9.81f * Body.gravityScale, vy = Body.velocity.y;
+            return (vy + Mathf.Sqrt(vy * vy + 2 * g * (Hero.localPosition.y - y))) / g;
+        }
+
+        /// <summary>How far to go right to reach x, the short way round the wrapping edges.</summary>
+        float Dx(float x)
+        {
+            float dx = x - Hero.localPosition.x;
+            return Math.Abs(dx) > 645 ? -Math.Sign(dx) * (1290 - Math.Abs(dx)) : dx;
+        }
+
+        /// <summary>Whether the player, at full sideways speed, can still come down on the platform.</summary>
+        bool Reachable(Transform p) => p.gameObject.activeInHierarchy && Math.Abs(Dx(p.localPosition.x)) < 175 * Down(p.localPosition.y + 50) + 40;
+
+        /// <summary>Plays as a user would: holds A or D toward x (by default the highest whole platform it can
+        /// still land on), the other key to brake, until the condition holds.</summary>
+        bool Steer(Func<bool> done, int maxFrames, Func<float?> targetX = null)
+        {
+            for (int i = 0; i < maxFrames && !done() && !Game.GameDeathTriggered(); i++)
+            {
+                var best = Game.GetUsedPlatforms().Where(t => !t.name.Contains("Broken") && Reachable(t)).OrderByDescending(t => t.localPosition.y).FirstOrDefault();
+                float? x = targetX?.Invoke() ?? best?.localPosition.x;
+                float dx = x.HasValue ? Dx(x.Value) : 0, vx = Body.velocity.x;
+                Input.SimulateKey(KeyCode.D, Math.Abs(dx) > 15 ? dx > 0 : vx < -20);
+                Input.SimulateKey(KeyCode.A, Math.Abs(dx) > 15 ? dx < 0 : vx > 20);
+                D.Frames(1);
+            }
+            Input.SimulateKey(KeyCode.D, false);
+            Input.SimulateKey(KeyCode.A, false);
+            D.Frames(1);
+            return done();
+        }
+
+        /// <summary>An active object on the game canvas by its name, before any "~" or ":" suffix.</summary>
+        Transform Live(string name) => Game.gameCanvas.transform.Cast<Transform>().FirstOrDefault(t => t.name.Split('~', ':')[0] == name && t.gameObject.activeInHierarchy);
+
+        Transform Holding(string pickup) => Game.GetUsedPlatforms().FirstOrDefault(p => p.Find(pickup) != null);
+
+        // ---- jobs ----------------------------------------------------------------------------------
+
+        [Fact]
+        public void Play_MovesWrapsBouncesAndScoresWithHeight()
+        {
+            Play();
+            Assert.True(D.Until(() => Body.velocity.y > 100, 300), "the first landing bounces");
+            D.KeyDown(KeyCode.D);
+            Assert.True(D.Until(() => Hero.localPosition.x < -600, 600), "D moves right and wraps to the left edge");
+            D.KeyUp(KeyCode.D);
+            Assert.True(Steer(() => Game.GetPoints() > 150, 6000), "climbing raises the score");
+            Assert.Equal(Game.GetPoints().ToString(), Player.Driver.Text("ScoreArea/ScoreNumber"));
+            Assert.True(Game.GetPlatformMovingMultiplier() > DoodleJumpGame.STARTING_PLATFORM_MOVING_MULTIPLIER, "platforms speed up with the points");
+            Assert.Null(Player.Driver.Text("DebugButton/Text"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void Shoot_ClickAndSpaceFireAndABulletDropsTheEnemy()
+        {
+            Play(debug: true);
+            D.Click(new Vector2(960, 400));
+            Assert.NotNull(Live("Bullet"));
+            D.Press("DebugButton");
+            D.Select("EnemyDropdown", 0);
+            D.Press("AddEnemyButton");
+            D.Press("DebugPanel/CloseButton");
+            var enemy = Live("NormalEnemy").GetComponent<DoodleJumpEnemy>();
+            Assert.Equal(DoodleJumpEnemy.EnemyType.TROLL, enemy.enemyType);
+            Assert.True(Steer(() => { Input.SimulateKey(KeyCode.Space, Time.frameCount % 20 == 0); return enemy.GetHP() == 0; }, 6000, () => enemy.transform.localPosition.x), "a bullet hits it");
+            float y = enemy.transform.localPosition.y;
+            D.Frames(60);
+            Assert.True(enemy.transform.localPosition.y < y - 50, "the dead enemy falls");
+            NoErrors();
+        }
+
+        [Fact]
+        public void Pickups_RocketLiftsAndShieldGuards()
+        {
+            Play(debug: true);
+            var shield = Add("AddShieldButton", "Shield");
+            Assert.True(Steer(() => Game.player.IsShieldApplied(), 9000, () => Reachable(shield) ? shield.localPosition.x : (float?)null), "the shield is picked up");
+            Assert.Equal(new Vector3(2, 2, 1), Game.gameCanvas.transform.Find("Shield").localScale);
+            var rocket = Add("AddRocketButton", "Rocket");
+            Assert.True(Steer(() => Game.player.IsRocketApplied(), 9000, () => Reachable(rocket) ? rocket.localPosition.x : (float?)null), "the rocket is picked up");
+            Assert.True(D.Until(() => Body.velocity.y >= 424, 120), "it lifts at full speed");
+            Assert.True(Game.gameCanvas.transform.Find("Rocket/Flame").gameObject.activeSelf);
+            Assert.True(D.Until(() => !Game.player.IsRocketApplied(), 500), "the flight ends after 7 s");
+            Assert.True(Game.player.GetComponent<BoxCollider2D>().enabled);
+            NoErrors();
+        }
+
+        /// <summary>Presses a debug panel button and returns the platform that now holds the pickup.</summary>
+        Transform Add(string button, string pickup)
+        {
+            D.Press("DebugButton");
+            D.Press(button);
+            D.Press("DebugPanel/CloseButton");
+            return Holding(pickup);
+        }
+
+        [Fact]
+        public void Fall_BelowEveryPlatformShowsTheScore()
+        {
+            Play();
+            Steer(() => Game.GetPoints() > 40, 6000);
+            D.KeyDown(KeyCode.A);
+            Assert.True(D.Until(() => Game.gameOverPanel.gameObject.activeInHierarchy, 20000));
+            Assert.Equal("SCORE: " + Game.GetPoints(), Player.Driver.Text("GameOverPanel/Score"));
+            Assert.True(Game.GetPoints() > 40);
+            NoErrors();
+        }
+
+        [Fact]
+        public void Pause_FreezesResumesAndRestarts()
+        {
+            Play();
+            D.Frames(60);
+            D.KeyTap(KeyCode.P);
+            var at = Hero.localPosition;
+            D.Frames(30);
+            Assert.Equal(at, Hero.localPosition);
+            Assert.Equal("PAUSED", Player.Driver.Text("PausePanel/PausedText"));
+            D.Press("ResumeButton");
+            D.Frames(10);
+            Assert.NotEqual(at, Hero.localPosition);
+            Steer(() => Game.GetPoints() > 30, 6000);
+            D.Press("HUDCanvas/PauseButton");
+            D.Press("PausePanel/RestartButton");
+            Assert.False(Game.paused);
+            Assert.Null(Player.Driver.Text("PausePanel/PausedText"));
+            Assert.Equal("0", Player.Driver.Text("ScoreArea/ScoreNumber"));
+            Assert.True(Hero.localPosition.y < -100, "the player starts again at the bottom");
+            NoErrors();
+        }
+
+        [Fact]
+        public void Debug_PanelAddsTheChosenEnemyARocketAndAShield()
+        {
+            Play(debug: true);
+            D.Press("DebugButton");
+            Assert.True(Game.paused);
+            D.Select("EnemyDropdown", 5);
+            D.Press("AddEnemyButton");
+            D.Press("AddRocketButton");
+            D.Press("AddShieldButton");
+            D.Press("DebugPanel/CloseButton");
+            Assert.False(Game.paused);
+            Assert.Equal(DoodleJumpEnemy.EnemyType.BAT, Live("MovingEnemy").GetComponent<DoodleJumpEnemy>().enemyType);
+            Assert.NotNull(Holding("Rocket"));
+            Assert.NotNull(Holding("Shield"));
+            NoErrors();
+        }
+
+        // ---- rules ---------------------------------------------------------------------------------
+
+        /// <summary>A platform of the kind, laid by the segment system just under the falling player.</summary>
+        Transform Under(Kind kind, float x = 0, float below = 60, DoodleJumpEnemy.EnemyType enemy = DoodleJumpEnemy.EnemyType.NOTHING)
+        {
+            var p = Game.GetPlatformFromPool();
+            Game.platformSegmentSpawnSystem.SetUpPlatform(p, kind, new Vector3(x, Hero.localPosition.y - below, 0), 0, enemy);
+            return p;
+        }
+
+        [Theory]
+        [InlineData(Kind.NORMAL, 150, true)]
+        [InlineData(Kind.NORMAL_WITH_SPRING, 330, true)]
+        [InlineData(Kind.BROKEN, 0, false)]
+        [InlineData(Kind.DISAPPEAR, 150, false)]
+        public void Landing_BouncesBySpringBreaksOrDisappears(Kind kind, float bounce, bool stays)
+        {
+            Play();
+            var platform = Under(kind);
+            var spring = platform.Find("Spring");
+            if (spring != null) platform.localPosition -= new Vector3(spring.localPosition.x, 0, 0);
+            Assert.True(D.Until(() => !platform.gameObject.activeSelf || Body.velocity.y > 0, 120));
+            D.Frames(1);
+            Assert.InRange(Body.velocity.y, bounce - 10, bounce);
+            Assert.Equal(stays, platform.gameObject.activeSelf);
+            Assert.Equal(!stays, Live("BrokenParticles") != null);
+            NoErrors();
+        }
+
+        [Fact]
+        public void Enemy_StompedFromAboveDiesAndBounces()
+        {
+            Play();
+            var enemy = Under(Kind.NORMAL_WITH_STATIC_ENEMY, 0, 200, DoodleJumpEnemy.EnemyType.WOLF);
+            var wolf = Live("NormalEnemy").GetComponent<DoodleJumpEnemy>();
+            Assert.True(D.Until(() => wolf.GetHP() == 0, 120));
+            Assert.True(Body.velocity.y > 100);
+            Assert.False(Game.GameDeathTriggered());
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Enemy_TouchedFromTheSideKillsUnlessShielded(bool shielded)
+        {
+            Play();
+            Game.player.shieldApplied = shielded;
+            Under(Kind.NORMAL_WITH_STATIC_ENEMY, 120, 45, DoodleJumpEnemy.EnemyType.WOLF);
+            D.KeyDown(KeyCode.D);
+            Assert.Equal(!shielded, D.Until(Game.GameDeathTriggered, 120));
+            Assert.True(Live("NormalEnemy").GetComponent<DoodleJumpEnemy>().GetHP() > 0);
+        }
+    }
+}
