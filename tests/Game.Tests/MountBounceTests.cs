@@ -21,8 +21,6 @@ namespace Game.Tests
             Load("MountBounce");
         }
 
-        public override void Dispose() { MCP.isDebug = false; base.Dispose(); }
-
         /// <summary>Seconds until the player comes down to height y (NaN if its jump never gets there).</summary>
         float Down(float y)
         {

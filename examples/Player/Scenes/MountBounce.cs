@@ -1,9 +1,9 @@
-// The MountBounce scene (Mount Bounce): the main camera carrying DoodleJumpGame, the world-space game canvas
-// the platforms, enemies, bullets, pickups and the player live on, the HUD, pause, game-over and debug
-// canvases, the segment system's colour and enemy tables, and the prefabs the game clones.
-// Canvas units are the physics units (impulses of 150 and 330, speeds capped at 175 and 425), and gravity is
-// the project default (0, -9.81): the code scales it per body (a falling rocket 12.5, a dead enemy 25), and
-// the player's body here carries its own scale.
+// The MountBounce scene (Mount Bounce): the main camera carrying DoodleJumpGame and framing the play area, the
+// world-space game canvas the platforms, enemies, bullets, pickups and the player live on, the HUD, pause,
+// game-over and debug canvases, the segment system's colour and enemy tables, and the prefabs the game clones.
+// Canvas units are the physics units (impulses of 150 and 330, speeds capped at 175 and 425, a bullet range of
+// 1000), and gravity is the project default (0, -9.81): the code scales it per body (a falling rocket 12.5, a
+// dead enemy 25), and the player's body here carries a scale of 8, so that a jump clears a platform gap.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -26,7 +26,7 @@ namespace Player.Scenes
         [Scene("MountBounce")]
         public static void Build()
         {
-            var cam = MainCamera("Main Camera", false, 5, new Vector3(0, 0, -9.5f));
+            var cam = MainCamera("Main Camera", true, 360, new Vector3(0, 0, -9.5f));
             var game = cam.gameObject.Add<DoodleJumpGame>();
             game.gameCamera = cam;
             EventSystem().name = "GameEventSystem";
