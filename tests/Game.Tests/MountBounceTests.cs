@@ -176,6 +176,35 @@ namespace Game.Tests
             NoErrors();
         }
 
+        [Fact]
+        public void Hosted_PlaysPausesAndFallsToTheShellsGameOver()
+        {
+            UnityEngine.Random.InitState(7);
+            Load("Games_Screen");
+            D.Press("RightArrow");
+            D.Frames(60);
+            D.Press("GameButton~Mount Bounce/PlayButton");
+            Assert.True(D.Until(() => Player.Driver.Text("TitleText") == "Mount Bounce"));
+            Assert.False(D.Get("GameEventSystem").activeSelf);
+            D.Press("InstructionCanvas/PlayButton");
+            Assert.True(Steer(() => Game.GetPoints() > 40, 6000));
+            D.Press("GameplayCanvas/PauseButton");
+            var at = Hero.localPosition;
+            D.Frames(30);
+            Assert.Equal(at, Hero.localPosition);
+            D.Press("PauseElements/ResumeButton");
+            Assert.False(Game.paused);
+            D.KeyDown(KeyCode.A);
+            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver, 20000));
+            Assert.Equal("Score: " + Game.GetPoints(), Player.Driver.Text("GameOverCanvas/ScoreText"));
+            D.KeyUp(KeyCode.A);
+            D.Press("GameOverCanvas/RestartButton");
+            Assert.Equal(GameBase.InternalState.Gameplay, GameBase.Instance.GetCurrentState());
+            Assert.True(Game.started && !Game.player.dead);
+            Assert.Equal("0", Player.Driver.Text("ScoreArea/ScoreNumber"));
+            NoErrors();
+        }
+
         // ---- rules ---------------------------------------------------------------------------------
 
         /// <summary>A platform of the kind, laid by the segment system just under the falling player.</summary>
