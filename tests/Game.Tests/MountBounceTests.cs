@@ -10,7 +10,8 @@ namespace Game.Tests
 {
     public class MountBounceTests : GameTest
     {
-        DoodleJumpGame Game => Camera.main.GetComponent<DoodleJumpGame>();
+        DoodleJumpGame game;
+        DoodleJumpGame Game => game != null ? game : game = Camera.main?.GetComponent<DoodleJumpGame>();
         Transform Hero => Game.player.transform;
         Rigidbody2D Body => Game.player.GetComponent<Rigidbody2D>();
 
