@@ -859,7 +859,7 @@ namespace Games.BrainBlocks
 			}
 
 			//Pause sounds
-			SoundManager.Instance.PauseSound(blastOff);
+			SoundManager.Instance.PauseSound(blastOff, true);
 			StopRotateBoardSound();
 		}
 
