@@ -100,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Pickups_RocketLiftsAndShieldGuards()
+        public void Pickups_ShieldAndRocketAreTakenAndTheRocketFlies()
         {
             Play(debug: true);
             var shield = Add("AddShieldButton", "Shield");
@@ -150,7 +150,7 @@ namespace Game.Tests
             D.Frames(10);
             Assert.NotEqual(at, Hero.localPosition);
             Steer(() => Game.GetPoints() > 30, 6000);
-            D.Press("HUDCanvas/PauseButton");
+            D.KeyTap(KeyCode.Escape);
             D.Press("PausePanel/RestartButton");
             Assert.False(Game.paused);
             Assert.Null(Player.Driver.Text("PausePanel/PausedText"));
@@ -239,11 +239,12 @@ namespace Game.Tests
         public void Enemy_StompedFromAboveDiesAndBounces()
         {
             Play();
-            var enemy = Under(Kind.NORMAL_WITH_STATIC_ENEMY, 0, 200, DoodleJumpEnemy.EnemyType.WOLF);
+            Under(Kind.NORMAL_WITH_STATIC_ENEMY, 0, 200, DoodleJumpEnemy.EnemyType.WOLF);
             var wolf = Live("NormalEnemy").GetComponent<DoodleJumpEnemy>();
             Assert.True(D.Until(() => wolf.GetHP() == 0, 120));
             Assert.True(Body.velocity.y > 100);
             Assert.False(Game.GameDeathTriggered());
+            NoErrors();
         }
 
         [Theory]
@@ -257,6 +258,7 @@ namespace Game.Tests
             D.KeyDown(KeyCode.D);
             Assert.Equal(!shielded, D.Until(Game.GameDeathTriggered, 120));
             Assert.True(Live("NormalEnemy").GetComponent<DoodleJumpEnemy>().GetHP() > 0);
+            NoErrors();
         }
     }
 }

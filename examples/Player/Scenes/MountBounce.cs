@@ -100,13 +100,13 @@ namespace Player.Scenes
             warning.clip = Clip("Warning"); warning.loop = true; warning.volume = 0; warning.Play();
             game.warningSource = warning;
 
-            // HUD: the score, the pause button in the top left corner and the arrows over enemies above the view.
+            // HUD: the score and the arrows over enemies above the view (P or Escape pauses; hosted, the shell's
+            // menu and pause buttons take the top corners).
             var hud = Canvas("HUDCanvas");
             game.hudCanvas = hud.GetComponent<Canvas>();
             var score = Rect("ScoreArea", hud.transform, 0, 480, 400, 80);
             game.scoreArea = score;
             game.scoreNumber = Tmp("ScoreNumber", score, "0", 0, 0, 400, 80);
-            Button("PauseButton", hud.transform, "II", -928, 508, 64, 64, game, nameof(DoodleJumpGame.TogglePause));
             var arrows = Rect("MonsterArrows", hud.transform, 0, 440, 1280, 60);
             game.monsterArrows = new Transform[15];
             for (int i = 0; i < game.monsterArrows.Length; i++)
