@@ -29,25 +29,28 @@ namespace Game.Tests
             return (vy + Mathf.Sqrt(vy * vy + 2 * g * (Hero.localPosition.y - y))) / g;
         }
 
-        /// <summary>How far to go right to reach x, the short way round the wrapping edges.</summary>
-        float Dx(float x)
-        {
-            float dx = x - Hero.localPosition.x;
-            return Math.Abs(dx) > 645 ? -Math.Sign(dx) * (1290 - Math.Abs(dx)) : dx;
-        }
+        /// <summary>A move of dx to the right, made the short way round the wrapping edges.</summary>
+        static float Wrap(float dx) => Math.Abs(dx) > 645 ? -Math.Sign(dx) * (1290 - Math.Abs(dx)) : dx;
 
-        /// <summary>Whether the player, at full sideways speed, can still come down on the platform.</summary>
-        bool Reachable(Transform p) => p.gameObject.activeInHierarchy && Math.Abs(Dx(p.localPosition.x)) < 175 * Down(p.localPosition.y + 50) + 40;
+        float Dx(float x) => Wrap(x - Hero.localPosition.x);
 
-        /// <summary>Plays as a user would: holds A or D toward x (by default the highest whole platform it can
-        /// still land on), the other key to brake, until the condition holds.</summary>
-        bool Steer(Func<bool> done, int maxFrames, Func<float?> targetX = null)
+        /// <summary>Whether the player, at full sideways speed, can be over the platform while still 100 above it
+        /// (50 above the height it lands at, in time to take what stands on it).</summary>
+        bool Reachable(Transform p) => p.gameObject.activeInHierarchy && Math.Abs(Dx(p.localPosition.x)) < 175 * Down(p.localPosition.y + 100) + 40;
+
+        /// <summary>Plays as a user would: at each bounce picks, of the whole platforms it can still land on, the
+        /// highest (or the best by rank), holds A or D toward it and the other key to brake, until done.</summary>
+        bool Steer(Func<bool> done, int maxFrames, Func<Transform, float> rank = null)
         {
+            Transform target = null;
+            float lastVy = 0;
             for (int i = 0; i < maxFrames && !done() && !Game.GameDeathTriggered(); i++)
             {
-                var best = Game.GetUsedPlatforms().Where(t => !t.name.Contains("Broken") && Reachable(t)).OrderByDescending(t => t.localPosition.y).FirstOrDefault();
-                float? x = targetX?.Invoke() ?? best?.localPosition.x;
-                float dx = x.HasValue ? Dx(x.Value) : 0, vx = Body.velocity.x;
+                float vy = Body.velocity.y, vx = Body.velocity.x;
+                if (target == null || !target.gameObject.activeInHierarchy || float.IsNaN(Down(target.localPosition.y + 50)) || (vy > 100 && lastVy <= 0))
+                    target = Game.GetUsedPlatforms().Where(t => !t.name.Contains("Broken") && Reachable(t)).OrderByDescending(rank ?? (t => t.localPosition.y)).FirstOrDefault();
+                lastVy = vy;
+                float dx = target != null ? Dx(target.localPosition.x) : 0;
                 Input.SimulateKey(KeyCode.D, Math.Abs(dx) > 15 ? dx > 0 : vx < -20);
                 Input.SimulateKey(KeyCode.A, Math.Abs(dx) > 15 ? dx < 0 : vx > 20);
                 D.Frames(1);
@@ -70,12 +73,11 @@ namespace Game.Tests
         {
             Play();
             Assert.True(D.Until(() => Body.velocity.y > 100, 300), "the first landing bounces");
-            D.KeyDown(KeyCode.D);
-            Assert.True(D.Until(() => Hero.localPosition.x < -600, 600), "D moves right and wraps to the left edge");
-            D.KeyUp(KeyCode.D);
             Assert.True(Steer(() => Game.GetPoints() > 150, 6000), "climbing raises the score");
             Assert.Equal(Game.GetPoints().ToString(), Player.Driver.Text("ScoreArea/ScoreNumber"));
             Assert.True(Game.GetPlatformMovingMultiplier() > DoodleJumpGame.STARTING_PLATFORM_MOVING_MULTIPLIER, "platforms speed up with the points");
+            D.KeyDown(KeyCode.RightArrow);
+            Assert.True(D.Until(() => Hero.localPosition.x < -600, 600), "the right arrow moves right and wraps to the left edge");
             Assert.Null(Player.Driver.Text("DebugButton/Text"));
             NoErrors();
         }
@@ -92,10 +94,12 @@ namespace Game.Tests
             D.Press("DebugPanel/CloseButton");
             var enemy = Live("NormalEnemy").GetComponent<DoodleJumpEnemy>();
             Assert.Equal(DoodleJumpEnemy.EnemyType.TROLL, enemy.enemyType);
-            Assert.True(Steer(() => { Input.SimulateKey(KeyCode.Space, Time.frameCount % 20 == 0); return enemy.GetHP() == 0; }, 6000, () => enemy.transform.localPosition.x), "a bullet hits it");
-            float y = enemy.transform.localPosition.y;
+            var at = enemy.transform.localPosition;
+            Func<bool> hit = () => { Input.SimulateKey(KeyCode.Space, Math.Abs(Dx(at.x)) < 30 && Time.frameCount % 10 == 0); return enemy.GetHP() == 0; };
+            Func<Transform, float> under = t => at.y - Hero.localPosition.y > 500 ? t.localPosition.y : -Math.Abs(Wrap(t.localPosition.x - at.x));
+            Assert.True(Steer(hit, 9000, under), "climbing under it, a bullet hits it");
             D.Frames(60);
-            Assert.True(enemy.transform.localPosition.y < y - 50, "the dead enemy falls");
+            Assert.True(enemy.transform.localPosition.y < at.y - 50, "the dead enemy falls");
             NoErrors();
         }
 
@@ -104,10 +108,10 @@ namespace Game.Tests
         {
             Play(debug: true);
             var shield = Add("AddShieldButton", "Shield");
-            Assert.True(Steer(() => Game.player.IsShieldApplied(), 9000, () => Reachable(shield) ? shield.localPosition.x : (float?)null), "the shield is picked up");
+            Assert.True(Steer(() => Game.player.IsShieldApplied(), 9000, t => t == shield ? 1e6f : t.localPosition.y), "the shield is picked up");
             Assert.Equal(new Vector3(2, 2, 1), Game.gameCanvas.transform.Find("Shield").localScale);
             var rocket = Add("AddRocketButton", "Rocket");
-            Assert.True(Steer(() => Game.player.IsRocketApplied(), 9000, () => Reachable(rocket) ? rocket.localPosition.x : (float?)null), "the rocket is picked up");
+            Assert.True(Steer(() => Game.player.IsRocketApplied(), 9000, t => t == rocket ? 1e6f : t.localPosition.y), "the rocket is picked up");
             Assert.True(D.Until(() => Body.velocity.y >= 424, 120), "it lifts at full speed");
             Assert.True(Game.gameCanvas.transform.Find("Rocket/Flame").gameObject.activeSelf);
             Assert.True(D.Until(() => !Game.player.IsRocketApplied(), 500), "the flight ends after 7 s");
@@ -188,7 +192,7 @@ namespace Game.Tests
             Assert.True(D.Until(() => Player.Driver.Text("TitleText") == "Mount Bounce"));
             Assert.False(D.Get("GameEventSystem").activeSelf);
             D.Press("InstructionCanvas/PlayButton");
-            Assert.True(Steer(() => Game.GetPoints() > 40, 6000));
+            Assert.True(Steer(() => Game.GetPoints() > 40, 6000), "climbing scores");
             D.Press("GameplayCanvas/PauseButton");
             var at = Hero.localPosition;
             D.Frames(30);
@@ -239,7 +243,7 @@ namespace Game.Tests
         public void Enemy_StompedFromAboveDiesAndBounces()
         {
             Play();
-            Under(Kind.NORMAL_WITH_STATIC_ENEMY, 0, 200, DoodleJumpEnemy.EnemyType.WOLF);
+            Under(Kind.NORMAL_WITH_STATIC_ENEMY, 0, 150, DoodleJumpEnemy.EnemyType.WOLF);
             var wolf = Live("NormalEnemy").GetComponent<DoodleJumpEnemy>();
             Assert.True(D.Until(() => wolf.GetHP() == 0, 120));
             Assert.True(Body.velocity.y > 100);

@@ -3,7 +3,8 @@
 // game-over and debug canvases, the segment system's colour and enemy tables, and the prefabs the game clones.
 // Canvas units are the physics units (impulses of 150 and 330, speeds capped at 175 and 425, a bullet range of
 // 1000), and gravity is the project default (0, -9.81): the code scales it per body (a falling rocket 12.5, a
-// dead enemy 25), and the player's body here carries a scale of 8, so that a jump clears a platform gap.
+// dead enemy 25), and the player's body here carries a scale of 7: a jump clears two platform gaps and,
+// holding a key, crosses half the wrapping width.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -53,7 +54,7 @@ namespace Player.Scenes
 
             var player = Image("Player", w, 0, -180, 80, 80).gameObject;
             var body = player.Add<Rigidbody2D>();
-            body.gravityScale = 8;
+            body.gravityScale = 7;
             body.constraints = RigidbodyConstraints2D.FreezeRotation;
             player.Add<BoxCollider2D>().size = new Vector2(60, 80);
             game.player = player.Add<DoodleJumpPlayer>();
@@ -65,6 +66,7 @@ namespace Player.Scenes
 
             // Recycles what falls below the view: it trails the camera, its box reaching below the screen's edge.
             var destroyer = Go("PlatformDestroyer", w);
+            destroyer.transform.localPosition = new Vector3(0, -190, 0);
             destroyer.Add<Rigidbody2D>().isKinematic = true;
             var reach = destroyer.Add<BoxCollider2D>();
             reach.isTrigger = true; reach.size = new Vector2(4000, 200); reach.offset = new Vector2(0, -300);
