@@ -110,11 +110,18 @@ public class ComplexBar : MonoBehaviour {
         gomdManager = new GOMDManager();
 
         GameObject backgroundObject = transform.Find("Background").gameObject;
+        // The bars grow up to the background's height.
+        maxHeight = backgroundObject.GetComponent<RectTransform>().rect.height;
 
         // These three children must exist; Find returning null throws here.
         gomdManager.AddGameObject(transform.Find("FrontScoreBar").gameObject);
         gomdManager.AddGameObject(transform.Find("MiddleScoreBar").gameObject);
         gomdManager.AddGameObject(transform.Find("BackScoreBar").gameObject);
+
+        // The score texts start unused; the highest value's text is marked in use below.
+        gomdManager.AddGameObject(transform.Find("FrontScoreText").gameObject, false);
+        gomdManager.AddGameObject(transform.Find("MiddleScoreText").gameObject, false);
+        gomdManager.AddGameObject(transform.Find("BackScoreText").gameObject, false);
 
         if (transform.Find("CalcScoreBar") != null)
         {
@@ -160,8 +167,7 @@ public class ComplexBar : MonoBehaviour {
         }
         catch
         {
-            // Any failure here, including missing score text children, suppresses the animation in
-            // StartAnimation.
+            // Any failure here suppresses the animation in StartAnimation.
             Debug.LogError("Null values found");
             noInformation = true;
         }
@@ -217,9 +223,8 @@ public class ComplexBar : MonoBehaviour {
         if (gomdManager.GetGameObjectByName("TargetGraphic") != null)
         {
             // Height is maxHeight times the target fraction of frontMaxvalue, e.g. low 4 of max 10
-            // puts it at 0.4 of maxHeight. maxHeight is never assigned here, so it stays 0 unless
-            // set elsewhere in this class.
-            gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition = new Vector3(gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition.x, (maxHeight * (targetValueLow / frontMaxvalue)), gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition.x);
+            // puts it at 0.4 of maxHeight.
+            gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition = new Vector3(gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition.x, (maxHeight * (targetValueLow / frontMaxvalue)), gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().localPosition.z);
             // The graphic spans the target range, e.g. 4 to 7 of max 10 gives 0.3 of maxHeight.
             gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().sizeDelta = new Vector2(gomdManager.GetGameObjectByName("TargetGraphic").GetComponent<RectTransform>().sizeDelta.x, maxHeight * ((targetValueHigh - targetValueLow) / frontMaxvalue));
         }

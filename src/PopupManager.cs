@@ -118,10 +118,10 @@ public class PopupManager : MonoBehaviour
             }
             if (movingIndex >= 0 && movingIndex < popups.Count)
             {
-                // The offset is added before the y flip, so clickOffset.y, stored in GUI space, is
-                // applied with the opposite sign.
-                Vector2 mousePos = Input.mousePosition + (Vector3)clickOffset;
+                // clickOffset is in GUI space, so it is added after the y flip.
+                Vector2 mousePos = Input.mousePosition;
                 mousePos.y = Screen.height - mousePos.y;
+                mousePos += clickOffset;
                 popups[movingIndex].area.x = mousePos.x;
                 popups[movingIndex].area.y = mousePos.y;
                 popups[movingIndex].headerArea.x = mousePos.x;

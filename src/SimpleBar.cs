@@ -65,6 +65,8 @@ public class SimpleBar : MonoBehaviour
         background = backgroundObj.GetComponent<Image>();
         foreground = foregroundObj.GetComponent<Image>();
         text = textObj.GetComponent<TextMeshProUGUI>();
+        // The bar grows up to the background's height.
+        maxHeight = backgroundObj.GetComponent<RectTransform>().rect.height;
 
         // Set up the initial bar colors
         lowColor = SolriVioUtility.SetColorFromColorType(lowColorType[currentBuildIndex], 1);

@@ -112,10 +112,13 @@ Commands on standard input, one a line:
             if (s.Score != last.Score && s.Score != null) o.WriteLine("score: " + s.Score);
             for (int i = last.Urls; i < s.Urls; i++) o.WriteLine("url: " + Application.OpenedUrls[i]);
             for (int i = last.Errors; i < s.Errors && i < Engine.Errors.Count; i++) o.WriteLine("error in game code: " + Engine.Errors[i].GetType().Name + ": " + Engine.Errors[i].Message);
+            if (Cursor.CurrentTexture != lastCursor) o.WriteLine("cursor: " + (Cursor.CurrentTexture != null ? Cursor.CurrentTexture.name : "system"));
+            lastCursor = Cursor.CurrentTexture;
             if (Application.QuitRequested && !lastQuit) o.WriteLine("quit asked");
             lastQuit = Application.QuitRequested;
             last = s;
         }
         bool lastQuit;
+        Texture2D lastCursor;
     }
 }

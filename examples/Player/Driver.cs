@@ -145,6 +145,7 @@ namespace Player
                 if (tm != null) s = tm.text;
                 if (!string.IsNullOrEmpty(s)) yield return new KeyValuePair<string, string>(PathOf(g), s);
             }
+            foreach (var t in Engine.GUITexts) yield return new KeyValuePair<string, string>("GUI " + t.Key.x.ToString("F0") + "," + t.Key.y.ToString("F0"), t.Value);
         }
 
         public static string Text(string path)
@@ -212,6 +213,16 @@ namespace Player
                 if (c is TMP_Text tt) sb.Append(" \"").Append(tt.text).Append('"');
                 if (c is Text ut) sb.Append(" \"").Append(ut.text).Append('"');
                 if (c is TMP_InputField inf) sb.Append(" \"").Append(inf.text).Append('"');
+                if (c is RectTransform rt) sb.Append(" local=").Append(rt.localPosition).Append(" size=").Append(rt.rect.size).Append(" scale=").Append(rt.localScale);
+                if (c is Graphic gr && !(c is Image)) sb.Append(" color=").Append(gr.color);
+                if (c is TMP_Text tf) sb.Append(" fontSize=").Append(tf.fontSize).Append(" style=").Append(tf.fontStyle).Append(" font=").Append(tf.font != null ? tf.font.name : "none").Append(" outline=").Append(tf.outlineWidth).Append(' ').Append((Color)tf.outlineColor);
+                if (c is Text uf) sb.Append(" fontSize=").Append(uf.fontSize).Append(" style=").Append(uf.fontStyle).Append(" font=").Append(uf.font != null ? uf.font.name : "none");
+                if (c is Image ig) sb.Append(" sprite=").Append(ig.sprite != null ? ig.sprite.name : "none").Append(" fill=").Append(ig.fillAmount);
+                if (c is Selectable se && !(c is Button)) sb.Append(" normal=").Append(se.colors.normalColor).Append(" pressed=").Append(se.colors.pressedColor).Append(" highlightSprite=").Append(se.spriteState.highlightedSprite != null ? se.spriteState.highlightedSprite.name : "none");
+                if (c is Renderer rd && rd.sharedMaterial != null) sb.Append(" texture=").Append(rd.sharedMaterial.mainTexture != null ? rd.sharedMaterial.mainTexture.name : "none").Append(" offset=").Append(rd.sharedMaterial.mainTextureOffset);
+                if (c is Camera cm) sb.Append(" rect=").Append(cm.rect);
+                if (c is Canvas cv) sb.Append(" camera=").Append(cv.worldCamera != null ? cv.worldCamera.name : "none");
+                if (c is CanvasScaler sc) sb.Append(" match=").Append(sc.matchWidthOrHeight);
                 sb.Append('\n');
             }
             return sb.ToString();

@@ -159,15 +159,15 @@ namespace UnityEngine
         static Event E => Event.current ?? (Event.current = new Event { type = EventType.Layout });
         static bool MouseIn(Rect r) => r.Contains(E.mousePosition);
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Label(Rect position, string text) => GUIState.Shown(position, text);
+        public static void Label(Rect position, string text, GUIStyle style) => GUIState.Shown(position, text);
+        public static void Label(Rect position, GUIContent content) => GUIState.Shown(position, content?.text);
+        public static void Label(Rect position, GUIContent content, GUIStyle style) => GUIState.Shown(position, content?.text);
         public static void Label(Rect position, Texture image) { }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, GUIContent content) { }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Box(Rect position, string text) => GUIState.Shown(position, text);
+        public static void Box(Rect position, string text, GUIStyle style) => GUIState.Shown(position, text);
+        public static void Box(Rect position, GUIContent content) => GUIState.Shown(position, content?.text);
+        public static void Box(Rect position, GUIContent content, GUIStyle style) => GUIState.Shown(position, content?.text);
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
@@ -196,10 +196,10 @@ namespace UnityEngine
             return false;
         }
 
-        public static bool Button(Rect position, string text) => DoClick(position, GUIState.NextId());
-        public static bool Button(Rect position, string text, GUIStyle style) => DoClick(position, GUIState.NextId());
-        public static bool Button(Rect position, GUIContent content) => DoClick(position, GUIState.NextId());
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => DoClick(position, GUIState.NextId());
+        public static bool Button(Rect position, string text) => GUIState.Shown(position, text, DoClick(position, GUIState.NextId()));
+        public static bool Button(Rect position, string text, GUIStyle style) => GUIState.Shown(position, text, DoClick(position, GUIState.NextId()));
+        public static bool Button(Rect position, GUIContent content) => GUIState.Shown(position, content?.text, DoClick(position, GUIState.NextId()));
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) => GUIState.Shown(position, content?.text, DoClick(position, GUIState.NextId()));
         public static bool Button(Rect position, Texture image) => DoClick(position, GUIState.NextId());
 
         public static bool Toggle(Rect position, bool value, string text) => Toggle(position, value, text, skin.toggle);
@@ -301,13 +301,23 @@ namespace UnityEngine.StandIn
         static GUISkin defaultSkin;
         static int owner, sequence;
         static Vector2 lastMouse;
+        static List<KeyValuePair<Rect, string>> painting = new List<KeyValuePair<Rect, string>>();
+        /// <summary>The texts the last repaint showed, with their GUI rects.</summary>
+        internal static List<KeyValuePair<Rect, string>> shown = new List<KeyValuePair<Rect, string>>();
+
+        /// <summary>Notes a control's text while the repaint pass draws it.</summary>
+        internal static bool Shown(Rect r, string text, bool result = false)
+        {
+            if (Event.current != null && Event.current.type == EventType.Repaint && !string.IsNullOrEmpty(text)) painting.Add(new KeyValuePair<Rect, string>(r, text));
+            return result;
+        }
 
         internal static GUISkin DefaultSkin => defaultSkin != null ? defaultSkin : (defaultSkin = new GUISkin { name = "GameSkin" });
 
         internal static void Reset()
         {
             hot = keyboard = 0; skin = null; nextName = focusName = null; names.Clear(); ids.Clear(); owner = sequence = 0;
-            lastMouse = Vector2.zero; Event.current = null;
+            lastMouse = Vector2.zero; Event.current = null; painting.Clear(); shown.Clear();
             GUI.color = GUI.backgroundColor = GUI.contentColor = Color.white; GUI.enabled = true; GUI.changed = false;
         }
 
@@ -359,7 +369,8 @@ namespace UnityEngine.StandIn
                 var m = Engine.FindMethod(mb.GetType(), "OnGUI");
                 if (m != null) withGui.Add(new KeyValuePair<MonoBehaviour, System.Reflection.MethodInfo>(mb, m));
             }
-            if (withGui.Count == 0) { lastMouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return; }
+            painting.Clear();
+            if (withGui.Count == 0) { lastMouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); shown.Clear(); return; }
             foreach (var e in FrameEvents())
             {
                 e.rawType = e.type;
@@ -376,11 +387,14 @@ namespace UnityEngine.StandIn
                 }
             }
             Event.current = null;
+            shown = new List<KeyValuePair<Rect, string>>(painting);
         }
     }
 
     public static partial class Engine
     {
         static partial void StepGUI() => GUIState.Step(behaviours);
+        /// <summary>The immediate-mode GUI's texts on screen (labels, boxes, buttons), with their GUI rects.</summary>
+        public static IReadOnlyList<KeyValuePair<Rect, string>> GUITexts => GUIState.shown;
     }
 }
