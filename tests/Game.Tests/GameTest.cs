@@ -30,6 +30,7 @@ namespace Game.Tests
             typeof(SoundManager).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             MCP.isDebug = false;
             MCP.userInfo = null;
+            MCP.appTypeVanity = "1";
             SolriVioUtility.lastMenuScreen.Clear();
         }
 
