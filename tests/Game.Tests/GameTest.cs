@@ -32,6 +32,9 @@ namespace Game.Tests
             MCP.userInfo = null;
             MCP.appTypeVanity = "1";
             SolriVioUtility.lastMenuScreen.Clear();
+            GamesScreen.returnPageIndex = -1;
+            GameBase.sceneToLoad = null;
+            GameGizmoMenu.inGamePauseAction = null;
         }
 
         /// <summary>Loads a scene the way the player starts on it, and lets it settle.</summary>
