@@ -60,7 +60,7 @@ public class SideGizmo : MonoBehaviour
             localCanvas = GameObject.Find("Canvas");
         }
         // The speed of 1.5 applies to every slide, opening or closing.
-        if(localCanvas != null || !gizmoPushesScreen) {
+        if(localCanvas != null && gizmoPushesScreen) {
             localCanvas.GetComponent<Animator>().speed = 1.5f;
             if(gizmoOpen) {
                 localCanvas.GetComponent<Animator>().SetTrigger("SlideOn");

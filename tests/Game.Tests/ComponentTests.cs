@@ -154,6 +154,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SideMenuSlidesTheScreenOnlyWhenItPushesIt()
+        {
+            Load("Games_Screen");
+            var canvas = Object.FindObjectOfType<SideGizmo>().localCanvas.GetComponent<Animator>();
+            D.Press("MenuButton");
+            Assert.True(canvas.GetBool("SlideOn"));
+            canvas.ResetTrigger("SlideOn");
+            Object.FindObjectOfType<SideGizmo>().gizmoPushesScreen = false;
+            D.Press("MenuButton");
+            D.Press("MenuButton");
+            Assert.False(canvas.GetBool("SlideOn") || canvas.GetBool("SlideOff"));
+            NoErrors();
+        }
+
+        [Fact]
         public void MotionPartsMoveFadeSlideAndSpeak()
         {
             Load("MotionLooks");
