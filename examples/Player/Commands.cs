@@ -113,10 +113,13 @@ PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is t
             if (s.Score != last.Score && s.Score != null) o.WriteLine("score: " + s.Score);
             for (int i = last.Urls; i < s.Urls; i++) o.WriteLine("url: " + Application.OpenedUrls[i]);
             for (int i = last.Errors; i < s.Errors && i < Engine.Errors.Count; i++) o.WriteLine("error in game code: " + Engine.Errors[i].GetType().Name + ": " + Engine.Errors[i].Message);
+            if (Cursor.CurrentTexture != lastCursor) o.WriteLine("cursor: " + (Cursor.CurrentTexture != null ? Cursor.CurrentTexture.name : "system"));
+            lastCursor = Cursor.CurrentTexture;
             if (Application.QuitRequested && !lastQuit) o.WriteLine("quit asked");
             lastQuit = Application.QuitRequested;
             last = s;
         }
         bool lastQuit;
+        Texture2D lastCursor;
     }
 }
