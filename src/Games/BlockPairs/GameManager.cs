@@ -442,14 +442,15 @@ namespace Games.BlockPairs {
 
 		public void GridComplete(int percentage) {
 			grid_completes++;
-			levels.timer.Stop();
-			started = false;
 
 			string s = LevelHints(percentage);
 			Debug.Log(levels.timer.Elapsed.Seconds);
 
-			// The level ends only when every grid shown reports completion.
+			// The level ends only when every grid shown reports completion; the other grids keep
+			// taking clicks until then.
 			if (grid_completes == grids_currently) {
+				levels.timer.Stop();
+				started = false;
 				attempts_now++;
 				LevelComplete();
 			}
