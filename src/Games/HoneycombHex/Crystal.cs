@@ -18,6 +18,17 @@ namespace Games.HoneycombHex
 		/// settling logic and are kept asleep. Type 2 also skips the first Settle in Start.
 		/// </summary>
 		public int boundaryType;
+
+		/// <summary>
+		/// The values of boundaryType: a free crystal in play, a wall tile that rides up with each
+		/// new line, and a fixed tile that never moves.
+		/// </summary>
+		public static class BoundaryType
+		{
+			public const int free = 0;
+			public const int wall = 1;
+			public const int top = 2;
+		}
 		public Color color;
 		[HideInInspector]
 		public Vector3 hexPosition;

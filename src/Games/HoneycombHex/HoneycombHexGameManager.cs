@@ -41,6 +41,7 @@ namespace Games.HoneycombHex
 		
 		IEnumerator SetupBase() {
 			yield return StartCoroutine(GameBase.Instance.Init(this));
+			GameBase.Instance.SetGameBaseInGamePauseAction(Pause);
 			ChangeLevel(0);
 		}
 		
@@ -891,10 +892,10 @@ namespace Games.HoneycombHex
 		void ReadLevel(int lvlNb) {
 
 			levels.Clear();
-			// Levels are read from the TextAsset, not from pathToLevelsFile, so editor saves only
-			// show up here once that asset is reloaded. If the level number is out of range, the
+			// Levels are read from pathToLevelsFile, where the editor saves them, and from the
+			// TextAsset while that file does not exist. If the level number is out of range, the
 			// current settings are kept.
-			levels.AddRange(JsonMapper.ToObject<Level[]>(levelsFile.text));
+			levels.AddRange(JsonMapper.ToObject<Level[]>(File.Exists(pathToLevelsFile) ? File.ReadAllText(pathToLevelsFile) : levelsFile.text));
 
 			if (lvlNb < levels.Count) {
 								
@@ -998,6 +999,7 @@ namespace Games.HoneycombHex
 		}
 
 		public void PauseGame(bool on) {
+			GameBase.Instance.ToggleGamePause(on, Resume);
 			if (on) {
 				gamePaused = true;
 				Time.timeScale = 0;
@@ -1207,7 +1209,7 @@ namespace Games.HoneycombHex
 					continue;
 
 				// check if each crystal is close to a snap grid position
-				float x = Mathf.Round(transform.position.x/(longestHexagonRadius/2 * 3));	
+				float x = Mathf.Round(c.transform.position.x/(longestHexagonRadius/2 * 3));	
 				// Rounds to the nearest grid cell. Odd columns sit half a row lower, so x%2 shifts
 				// y by one shortest radius before rounding and takes one row off afterwards. This
 				// keeps the row index at the same parity as the column.

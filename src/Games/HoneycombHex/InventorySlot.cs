@@ -132,8 +132,7 @@ namespace Games.HoneycombHex
 
         public bool Available()
         {
-            // As written this always returns false, so Buy and AddSmartBomb never create a bomb.
-            return false;
+            return unlocked && items.Count < maxItems;
         }
 
         public void Add(SmartBombBase item)

@@ -11,7 +11,7 @@ namespace Games.HoneycombHex
         public override void Start()
         {
             base.Start();
-            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[(int)HoneycombHexGameManager.SmartBombType.Colourbomb];
+            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[(int)HoneycombHexGameManager.SmartBombType.ColourBomb];
         }
 
         /// <summary>

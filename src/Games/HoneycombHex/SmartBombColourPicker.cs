@@ -15,7 +15,7 @@ namespace Games.HoneycombHex
         public override void Start()
         {
             base.Start();
-            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[(int)HoneycombHexGameManager.SmartBombType.Pickcolour];
+            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[(int)HoneycombHexGameManager.SmartBombType.ColourPicker];
             // The colour comes from the slot, so every picker in a slot shares one colour.
             pickedIndex = manager.inventory[slot].pickedColorNumber;
             pickedColor = manager.selectedColorOptions[pickedIndex];
