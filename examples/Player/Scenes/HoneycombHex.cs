@@ -110,14 +110,15 @@ namespace Player.Scenes
                 Place(NewCrystal("Floor" + x, Crystal.BoundaryType.top, true), x, x % 2 - 2);
 
             // A grounded crystal touching the TopBoundary (from row 20 up) ends the game; falling crystals pass
-            // through it (they ignore the "Finish" collider) until they are below row 19.
+            // through it (they ignore the "Finish" collider) until they are below row 19. Both boundaries lie
+            // behind the crystals, so a touch there reaches the crystal.
             var top = Go("TopBoundary");
             top.tag = "Finish";
-            top.transform.position = new Vector3(37.5f, 20.5f * S + 15, 0);
+            top.transform.position = new Vector3(37.5f, 20.5f * S + 15, 1);
             top.Add<BoxCollider2D>().size = new Vector2(79, 30);
             top.Add<TopBoundary>();
             var alert = Go("AlertBoundary");
-            alert.transform.position = new Vector3(37.5f, 17.5f * S, 0);
+            alert.transform.position = new Vector3(37.5f, 17.5f * S, 1);
             var alertCollider = alert.Add<BoxCollider2D>();
             alertCollider.size = new Vector2(75, 3 * S);
             alertCollider.isTrigger = true;
