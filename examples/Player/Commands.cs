@@ -26,7 +26,7 @@ Commands on standard input, one a line:
   slider PATH V       set a slider
   type PATH TEXT      type into an input field (\n ends the edit)
   select PATH N       pick option N of a dropdown
-  load SCENE          load a scene
+  load SCENE [GAME]   load a scene; for GameBase, GAME is the game scene the shell hosts (GameBase.sceneToLoad)
   show PATH           an object and its components
   tree                the hierarchy
   texts               every text on screen
@@ -70,7 +70,7 @@ PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is t
                     case "slider": d.Slider(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), F(parts.Last())); break;
                     case "select": d.Select(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), int.Parse(parts.Last())); break;
                     case "type": d.Type(parts[1], rest.Substring(parts[1].Length).TrimStart(' ').Replace("\\n", "\n")); break;
-                    case "load": d.Load(parts[1]); break;
+                    case "load": if (parts.Length > 2) GameBase.sceneToLoad = parts[2]; d.Load(parts[1]); break;
                     case "show": o.Write(d.Show(rest)); break;
                     case "tree": o.Write(d.Tree()); break;
                     case "texts": foreach (var kv in Driver.VisibleTexts()) o.WriteLine("  " + kv.Key + ": " + Quote(kv.Value)); break;
