@@ -82,7 +82,7 @@ namespace Player.Scenes
             Text("CurrentMultiplier", world.transform, "", 56, 109, 20, 6);
             gm.gameOverScoreText = Text("GameOverScoreText", world.transform, "", 38, 60, 60, 10);
 
-            var gameOver = Canvas("GameOverCanvas", null, RenderMode.WorldSpace);
+            var gameOver = Canvas("HexGameOverCanvas", null, RenderMode.WorldSpace);
             gm.gameOverCanvas = gameOver.GetComponent<Canvas>();
             gm.gameOverContainer = Rect("GameOverContainer", gameOver.transform, 38, 45, 80, 60).gameObject;
 
