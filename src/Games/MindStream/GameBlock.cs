@@ -327,7 +327,7 @@ namespace Games.MindStream
         {
             switch (type)
             {
-                case PositionType.Empty:
+                case PositionType.Blank:
                     if (colorFill)
                     {
                         Object.Destroy(colorFill);

@@ -135,6 +135,8 @@ namespace UnityEngine
     {
         public static int hotControl { get => GUIState.hot; set => GUIState.hot = value; }
         public static int keyboardControl { get => GUIState.keyboard; set => GUIState.keyboard = value; }
+        /// <summary>The system clipboard's text.</summary>
+        public static string systemCopyBuffer { get; set; } = "";
         public static int GetControlID(FocusType focus) => GUIState.NextId();
         public static int GetControlID(int hint, FocusType focus) => GUIState.NextId();
         public static int GetControlID(FocusType focus, Rect position) => GUIState.NextId();
