@@ -213,11 +213,13 @@ namespace Games.MindStream
             if (bg_color == null)
             {
                 bg_color = GameObject.CreatePrimitive(PrimitiveType.Quad);
+                // As with the marker, mouse events must reach the tile underneath.
+                bg_color.GetComponent<Collider>().enabled = false;
             }
 
-            // new position
-            bg_color.transform.localPosition = new Vector3(0, 0, -1);
+            // new position, under this tile
             bg_color.transform.SetParent(masterGameParent.transform);
+            bg_color.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -1);
 
             Vector3 temp = transform.localScale;
             Vector3 new_scale = new Vector3(temp.x,

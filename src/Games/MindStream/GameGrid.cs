@@ -567,28 +567,28 @@ namespace Games.MindStream
 		{
 			if (pos.PosX > 0)
 			{
-				if (cLevel.GetPosition(pos.PosX - 1, pos.PosY).Color == pos.Color)
+				if (cLevel.GetPosition(pos.PosX - 1, pos.PosY).Color == pos.Color && cLevel.GetPosition(pos.PosX - 1, pos.PosY).Shape == pos.Shape)
 				{
 					return true;
 				}
 			}
 			if (pos.PosY > 0)
 			{
-				if (cLevel.GetPosition(pos.PosX, pos.PosY - 1).Color == pos.Color)
+				if (cLevel.GetPosition(pos.PosX, pos.PosY - 1).Color == pos.Color && cLevel.GetPosition(pos.PosX, pos.PosY - 1).Shape == pos.Shape)
 				{
 					return true;
 				}
 			}
 			if (pos.PosX < cLevel.Map_width-1)
 			{
-				if (cLevel.GetPosition(pos.PosX + 1, pos.PosY).Color == pos.Color)
+				if (cLevel.GetPosition(pos.PosX + 1, pos.PosY).Color == pos.Color && cLevel.GetPosition(pos.PosX + 1, pos.PosY).Shape == pos.Shape)
 				{
 					return true;
 				}
 			}
 			if (pos.PosY < cLevel.Map_height - 1)
 			{
-				if (cLevel.GetPosition(pos.PosX, pos.PosY + 1).Color == pos.Color)
+				if (cLevel.GetPosition(pos.PosX, pos.PosY + 1).Color == pos.Color && cLevel.GetPosition(pos.PosX, pos.PosY + 1).Shape == pos.Shape)
 				{
 					return true;
 				}
@@ -604,7 +604,7 @@ namespace Games.MindStream
 		/// <returns></returns>
 		public bool PathBetweenPoints (MapPosition firstPos, MapPosition lastPos) {
 			// This is not a full path search. Each end only needs one orthogonal neighbour of the
-			// same colour, and shape is ignored.
+			// same colour and shape.
 			bool firstHasAdjacent = HasAdjacentPoint(firstPos);
 			bool lastHasAdjacent = HasAdjacentPoint(lastPos);
 			return (firstHasAdjacent && lastHasAdjacent);
