@@ -37,12 +37,15 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>The ray against the collider's box, in the collider's local space (so rotation and scale count).
-        /// A ray that starts inside does not hit, as in Unity.</summary>
+        /// A ray that starts inside does not hit, as in Unity. A collider scaled flat on an axis (a quad's box at z scale 0)
+        /// has no local space; Unity keeps it a thin box, so it is tested as its world box.</summary>
         static bool Raycast(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
         {
             hit = default;
-            var t = c.transform; var lb = c.LocalBox;
-            Vector3 o = t.InverseTransformPoint(ray.origin), d = t.InverseTransformVector(ray.direction);
+            var t = c.transform; var ls = t.lossyScale;
+            bool flat = ls.x == 0 || ls.y == 0 || ls.z == 0;
+            var lb = flat ? WorldBounds(c) : c.LocalBox;
+            Vector3 o = flat ? ray.origin : t.InverseTransformPoint(ray.origin), d = flat ? ray.direction : t.InverseTransformVector(ray.direction);
             float t0 = 0, t1 = maxDistance; int axis = -1; float sign = 0;
             for (int i = 0; i < 3; i++)
             {
@@ -56,7 +59,7 @@ namespace UnityEngine.StandIn
             }
             if (axis < 0) return false;
             var n = Vector3.zero; n[axis] = sign;
-            hit = new RaycastHit { collider = c, point = ray.GetPoint(t0), normal = t.TransformDirection(n).normalized, distance = t0 };
+            hit = new RaycastHit { collider = c, point = ray.GetPoint(t0), normal = flat ? n : t.TransformDirection(n).normalized, distance = t0 };
             return true;
         }
 
