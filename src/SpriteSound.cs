@@ -91,6 +91,7 @@ public class SpriteSound : MonoBehaviour
         if (source >= 0)
         {
             if (SoundManager.Instance != null) { SoundManager.Instance.StopSFXSource(source); }
+            source = -1;
             if (gameObject != null) { gameObject.SetActive(false); }
         }
     }

@@ -311,7 +311,7 @@ namespace JungleFrenzy
                 genLevel.TogglePlayerVisualMovement(true);
                 genLevel.ToggleSignParticleMovement(true);
 
-                playerObj.GetComponent<PlayerController>().ToggleAudio(true);
+                playerObj.GetComponent<PlayerController>().ToggleAudio(false);
 
                 ToggleBackgroundAnim(true);
             }
@@ -484,7 +484,7 @@ namespace JungleFrenzy
             genLevel.TogglePlayerVisualMovement(false);
             genLevel.ToggleSignParticleMovement(false);
 
-            playerObj.GetComponent<PlayerController>().ToggleAudio(false);
+            playerObj.GetComponent<PlayerController>().ToggleAudio(true);
 
             ToggleBackgroundAnim(false);
         }
@@ -654,7 +654,7 @@ namespace JungleFrenzy
             string format = "";
             // Shortens the score to three or four leading digits plus a suffix, dividing by 1000
             // while the value is 10000 or more: 9999 stays "9999", 12345 becomes "12 K", 12345678
-            // becomes "12 B". A fourth division keeps " T", so values beyond that range still show
+            // becomes "12 M". A fifth division keeps " T", so values beyond that range still show
             // " T".
             for (; score >= 10000; score /= 1000)
             {
@@ -664,6 +664,9 @@ namespace JungleFrenzy
                         format = " K";
                         break;
                     case " K":
+                        format = " M";
+                        break;
+                    case " M":
                         format = " B";
                         break;
                     case " B":

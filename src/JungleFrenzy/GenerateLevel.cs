@@ -263,31 +263,30 @@ namespace JungleFrenzy
                             obj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
                             obj.GetComponent<Collider2D>().enabled = true;
                             if(obj.GetComponent<SpriteAnim>() != null) obj.GetComponent<SpriteAnim>().paused = false;
-                            if (GetComponent<MonsterWobble>() != null) GetComponent<MonsterWobble>().enabled = true;
+                            if (obj.GetComponent<MonsterWobble>() != null) obj.GetComponent<MonsterWobble>().enabled = true;
                             collectableObjects.Add(obj);
                             break;
                         case (int)ObjectTypes.GemCollectable:
                             obj.transform.localScale = Vector3.one;
                             obj.GetComponent<Collider2D>().enabled = true;
                             if(obj.GetComponent<SpriteAnim>() != null) obj.GetComponent<SpriteAnim>().paused = false;
-                            if (GetComponent<MonsterWobble>() != null) GetComponent<MonsterWobble>().enabled = true;
+                            if (obj.GetComponent<MonsterWobble>() != null) obj.GetComponent<MonsterWobble>().enabled = true;
                             collectableObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.WallLeft:
-                        case (int)ObjectTypes.WallMiddle:
-                        case (int)ObjectTypes.WallRight:
-                        case (int)ObjectTypes.ObstacleRope:
+                        case (int)ObjectTypes.Fire:
+                        case (int)ObjectTypes.FlyTrap:
+                        case (int)ObjectTypes.FloorSpikes:
+                        case (int)ObjectTypes.WaterfallSound:
                             obstacleObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.MonsterSeaSmall:
-                        case (int)ObjectTypes.MonsterSeaBig:
-                        case (int)ObjectTypes.MonsterAirSmall:
-                        case (int)ObjectTypes.MonsterAirBig:
-                        case (int)ObjectTypes.MonsterGroundBig:
+                        case (int)ObjectTypes.Wasp:
+                        case (int)ObjectTypes.Bees:
+                        case (int)ObjectTypes.Bird:
+                        case (int)ObjectTypes.Snake:
                             obj.GetComponent<BobUIElement>().StartSet();
                             obstacleObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.SpinnerWood:
+                        case (int)ObjectTypes.Boulder:
                             obstacleObjects.Add(obj);
                             break;
                         default:

@@ -63,7 +63,8 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { var l = Engine.FindObjects(typeof(T), false); var r = new T[l.Count]; for (int i = 0; i < r.Length; i++) r[i] = (T)l[i]; return r; }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { var l = Engine.FindObjects(typeof(T), includeInactive); var r = new T[l.Count]; for (int i = 0; i < r.Length; i++) r[i] = (T)l[i]; return r; }
         public static Object FindObjectOfType(Type t) { var l = Engine.FindObjects(t, false); return l.Count > 0 ? l[0] : null; }
-        public static Object[] FindObjectsOfType(Type t) => Engine.FindObjects(t, false).ToArray();
+        /// <summary>An array of the asked type (cast-able to T[]), as Unity returns.</summary>
+        public static Object[] FindObjectsOfType(Type t) { var l = Engine.FindObjects(t, false); var r = (Object[])Array.CreateInstance(t, l.Count); l.CopyTo(r); return r; }
     }
 
     /// <summary>A plain asset object (placeholders and the like) with Unity's name and null semantics.</summary>
