@@ -311,7 +311,7 @@ namespace JungleFrenzy
                 genLevel.TogglePlayerVisualMovement(true);
                 genLevel.ToggleSignParticleMovement(true);
 
-                playerObj.GetComponent<PlayerController>().ToggleAudio(false);
+                playerObj.GetComponent<PlayerController>().ToggleAudio(true);
 
                 ToggleBackgroundAnim(true);
             }
@@ -484,7 +484,7 @@ namespace JungleFrenzy
             genLevel.TogglePlayerVisualMovement(false);
             genLevel.ToggleSignParticleMovement(false);
 
-            playerObj.GetComponent<PlayerController>().ToggleAudio(true);
+            playerObj.GetComponent<PlayerController>().ToggleAudio(false);
 
             ToggleBackgroundAnim(false);
         }

@@ -468,6 +468,9 @@ namespace JungleFrenzy
         }
         IEnumerator SpawnSignpost(float distVan)
         {
+            // Waits a frame first, so Update has stored this coroutine before the end below clears
+            // it; a body that ran straight through would leave it set and block every later sign.
+            yield return null;
             while(ObjectPool.Instance.IsWaterfallSprite(groundObjects[groundObjects.Count - 1].GetComponent<Image>().sprite)) yield return new WaitForSeconds(0.1f);
             waitForSign = true;
             // Records which signpost multiple is now shown. Until this runs, Update keeps seeing a

@@ -208,7 +208,15 @@ namespace Player.Scenes
         }
 
         [Prefab(Prefabs + "Wasp")] static GameObject Wasp() => Hazard("Wasp", 50, 50, 30);
-        [Prefab(Prefabs + "Bees")] static GameObject Bees() => Hazard("Bees", 80, 60, 30);
+        [Prefab(Prefabs + "Bees")]
+        static GameObject Bees()
+        {
+            var go = Hazard("Bees", 80, 60, 30);
+            var sound = go.Add<SpriteSound>();
+            sound.sound = Resources.Load<AudioClip>("Games/JungleFrenzy/Audio/Bees");
+            sound.looping = true;
+            return go;
+        }
         [Prefab(Prefabs + "Bird")] static GameObject Bird() => Hazard("Bird", 80, 60, 30);
         [Prefab(Prefabs + "Snake")] static GameObject Snake() => Hazard("Snake", 100, 40, 10);
         [Prefab(Prefabs + "Fire")] static GameObject Fire() => Hazard("Fire", 60, 80);
