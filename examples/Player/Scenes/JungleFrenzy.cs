@@ -77,6 +77,9 @@ namespace Player.Scenes
             countdown.gameObject.SetActive(false);
             var gameOverPanel = Image("GameOverPanel", hud, 0, 0, 800, 600).gameObject;
             gameOverPanel.SetActive(false);
+            // The distance and speed readouts the manager writes in debug mode, hidden otherwise.
+            Tmp("DistText", hud, "", -660, 380, 300, 60).gameObject.Add<DebugOnly>();
+            Tmp("SpeedText", hud, "", -660, 320, 300, 60).gameObject.Add<DebugOnly>();
             var caveman = Image("Caveman", hud, -700, -100, 200, 200).gameObject.Add<SpriteAnim>();
             caveman.paused = true;
 
