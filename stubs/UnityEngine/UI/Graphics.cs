@@ -35,6 +35,10 @@ namespace UnityEngine.UI
         }
         public CanvasRenderer canvasRenderer { get { var r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); } }
         public int depth => -1;
+        /// <summary>The frame the graphic was last enabled in: its canvas draws it at that frame's end, and until
+        /// then the input module's raycast passes it by, as Unity's skips a graphic its canvas has not drawn.</summary>
+        [NonSerialized] internal int enabledFrame = -1;
+        internal override void EngineEnable() => enabledFrame = Time.frameCount;
 
         public virtual void SetAllDirty() { }
         public virtual void SetLayoutDirty() { }

@@ -49,8 +49,8 @@ namespace UnityEngine.StandIn
 
         // ---- raycasting ----------------------------------------------------------------------------
         /// <summary>The UI graphics under a screen point, topmost first: overlay canvases above the others,
-        /// then by sorting order, then later in the hierarchy above earlier.</summary>
-        internal static List<RaycastResult> Raycast(Vector2 p)
+        /// then by sorting order, then later in the hierarchy above earlier; drawnOnly leaves out the graphics enabled this frame.</summary>
+        internal static List<RaycastResult> Raycast(Vector2 p, bool drawnOnly = false)
         {
             var hits = new List<KeyValuePair<long, RaycastResult>>();
             var corners = new Vector3[4];
@@ -61,6 +61,7 @@ namespace UnityEngine.StandIn
                 foreach (var c in go.components)
                 {
                     if (!(c is Graphic g) || g.destroyed || !g.raycastTarget || !g.isActiveAndEnabled) continue;
+                    if (drawnOnly && g.enabledFrame == Time.frameCount) continue;
                     if (!Raycastable(g, out var sortCanvas, out var root)) continue;
                     var cam = root.renderMode == RenderMode.WorldSpace ? root.EventCamera : null;
                     if (root.renderMode == RenderMode.WorldSpace && cam == null) continue;
@@ -153,7 +154,7 @@ namespace UnityEngine.StandIn
             pe.delta = pos - pe.position;
             pe.position = pos;
             pe.button = PointerEventData.InputButton.Left;
-            var hits = Raycast(pos);
+            var hits = Raycast(pos, true);
             pe.pointerCurrentRaycast = hits.Count > 0 ? hits[0] : default;
             return pe;
         }
