@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Games.BlockPairs {
 	/// <summary>
 	/// One board of face-down blocks laid out in pairs of a type. Two blocks turned over in a row are
-	/// checked: a pair stays open and scores, a mismatch turns both back after a moment. The board
+	/// checked: a pair stays open and scores, a mismatch turns both back after the open time. The board
 	/// tells the manager when every pair is found.
 	/// </summary>
 	public class GameGrid : MonoBehaviour {
@@ -21,8 +21,7 @@ namespace Games.BlockPairs {
 		private int pairs_found;
 		private int checks; //pair checks made on this board, for the completion percentage
 		private Coroutine flipBack;
-
-		private const float MISMATCH_SHOW_TIME = 1f;
+		private BlockPairsLevel cLevel;
 
 		// Materials and types are parallel lists: materials[i] is the face of cube_types[i].
 		public void setMaterials(List<Material> materials, List<CubeType> cube_types, GameObject cubePrefab) {
@@ -32,6 +31,7 @@ namespace Games.BlockPairs {
 		}
 
 		public void UpdateGrid(BlockPairsLevel level, int num_grid, int total_grids) {
+			cLevel = level;
 			int cells = level.width * level.height;
 			pairs_total = cells / 2;
 			pairs_found = 0;
@@ -112,7 +112,7 @@ namespace Games.BlockPairs {
 
 		private IEnumerator FlipBackPair(GameBlock a, GameBlock b) {
 			SetClicks(false);
-			yield return new WaitForSeconds(MISMATCH_SHOW_TIME);
+			yield return new WaitForSeconds(GetOpenSeconds());
 			while (paused) {
 				yield return null;
 			}
@@ -158,6 +158,18 @@ namespace Games.BlockPairs {
 
 		public void Resume() {
 			paused = false;
+		}
+
+		// A mismatched pair stays open for the level difficulty's open time.
+		private float GetOpenSeconds() {
+			switch (cLevel.difficulty) {
+				case Constants.BLOCK_PAIRS_DIFFICULTY_MEDIUM:
+					return Constants.DIFFICULTY_MEDIUM_OPEN_TIME;
+				case Constants.BLOCK_PAIRS_DIFFICULTY_HARD:
+					return Constants.DIFFICULTY_HARD_OPEN_TIME;
+				default:
+					return Constants.DIFFICULTY_EASY_OPEN_TIME;
+			}
 		}
 
 		private static void Shuffle(List<int> list) {
