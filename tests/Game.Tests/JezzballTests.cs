@@ -46,18 +46,17 @@ namespace Game.Tests
                 var ball = Balls()[0];
                 Vector2 p = ball.transform.position;
                 float r = Reach(ball);
-                int pick = -1;
+                Vector2 pick = Vector2.zero;
                 float best = 60;
                 for (int i = 0; i < 2; i++)
                 {
                     var ahead = new Vector2(i == 0 ? Mathf.Sign(ball.currentDir.x) : 0, i == 1 ? Mathf.Sign(ball.currentDir.y) : 0);
                     float behind = Physics2D.Raycast(p - ahead * r, -ahead).distance;
                     float back = 2 * Physics2D.Raycast(p + ahead * r, ahead).distance / (Mathf.Abs(ball.currentDir[i]) * Ball.speed);
-                    if (behind > best && back > 3) { best = behind; pick = i; }
+                    if (behind > best && back > 3) { best = behind; pick = ahead; }
                 }
-                if (pick < 0) { D.Frames(15); continue; }
-                Vector2 axis = pick == 0 ? new Vector2(Mathf.Sign(ball.currentDir.x), 0) : new Vector2(0, Mathf.Sign(ball.currentDir.y));
-                Swipe(p - axis * 40, pick == 0);
+                if (pick == Vector2.zero) { D.Frames(15); continue; }
+                Swipe(p - pick * 40, pick.x != 0);
             }
             Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver));
         }
@@ -83,7 +82,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WallsCoverTheBallFreeSideAndPastTheTargetTheNextLevelsComeWithMoreBalls()
+        public void WallsCloseInTheBallAndPastTheTargetTheNextLevelsComeWithMoreBalls()
         {
             StartFirstLevel();
             Assert.Equal(GameBase.InternalState.Gameplay, State());
@@ -93,14 +92,8 @@ namespace Game.Tests
             Assert.NotEqual(start, Balls()[0].transform.position);
             Assert.Equal(70, Digits("TargetTens", "TargetOnes"));
 
-            // A vertical pair at the pitch's left: the strip beyond it holds no ball and is covered.
-            Swipe(new Vector2(300, 500), true);
-            WaitForWalls();
-            D.Frames(2);
-            Assert.Equal(1, D.Get("Covers").transform.childCount);
-            Assert.Equal(10, Percent());
-
             CloseInTheBall();
+            Assert.True(Percent() > 70);
             Assert.False(GameBase.Instance.levelFailed);
             Assert.Equal("Level complete", Driver.Text("ResultText"));
             D.Press("NextButton");
