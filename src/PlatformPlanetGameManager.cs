@@ -968,7 +968,7 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
     public void SetBonusSize(float size)
     {
         Debug.Log("Bonus Size Changed: " + bonusSizeSlider.value);
-        minMoveDuration = bonusSizeSlider.value;
+        accuracyBonusScale = bonusSizeSlider.value;
     }
     public void SetColorSteps(int steps)
     {

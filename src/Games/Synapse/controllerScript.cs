@@ -19,7 +19,8 @@ namespace Games.Synapse
             Teleport,
             RotatingDeflector,
             StartPos,
-            EndPos
+            EndPos,
+            Empty
         }
 
         gridScript grid;
