@@ -263,31 +263,30 @@ namespace JungleFrenzy
                             obj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
                             obj.GetComponent<Collider2D>().enabled = true;
                             if(obj.GetComponent<SpriteAnim>() != null) obj.GetComponent<SpriteAnim>().paused = false;
-                            if (GetComponent<MonsterWobble>() != null) GetComponent<MonsterWobble>().enabled = true;
+                            if (obj.GetComponent<MonsterWobble>() != null) obj.GetComponent<MonsterWobble>().enabled = true;
                             collectableObjects.Add(obj);
                             break;
                         case (int)ObjectTypes.GemCollectable:
                             obj.transform.localScale = Vector3.one;
                             obj.GetComponent<Collider2D>().enabled = true;
                             if(obj.GetComponent<SpriteAnim>() != null) obj.GetComponent<SpriteAnim>().paused = false;
-                            if (GetComponent<MonsterWobble>() != null) GetComponent<MonsterWobble>().enabled = true;
+                            if (obj.GetComponent<MonsterWobble>() != null) obj.GetComponent<MonsterWobble>().enabled = true;
                             collectableObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.WallLeft:
-                        case (int)ObjectTypes.WallMiddle:
-                        case (int)ObjectTypes.WallRight:
-                        case (int)ObjectTypes.ObstacleRope:
+                        case (int)ObjectTypes.Fire:
+                        case (int)ObjectTypes.FlyTrap:
+                        case (int)ObjectTypes.FloorSpikes:
+                        case (int)ObjectTypes.WaterfallSound:
                             obstacleObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.MonsterSeaSmall:
-                        case (int)ObjectTypes.MonsterSeaBig:
-                        case (int)ObjectTypes.MonsterAirSmall:
-                        case (int)ObjectTypes.MonsterAirBig:
-                        case (int)ObjectTypes.MonsterGroundBig:
+                        case (int)ObjectTypes.Wasp:
+                        case (int)ObjectTypes.Bees:
+                        case (int)ObjectTypes.Bird:
+                        case (int)ObjectTypes.Snake:
                             obj.GetComponent<BobUIElement>().StartSet();
                             obstacleObjects.Add(obj);
                             break;
-                        case (int)ObjectTypes.SpinnerWood:
+                        case (int)ObjectTypes.Boulder:
                             obstacleObjects.Add(obj);
                             break;
                         default:
@@ -469,6 +468,9 @@ namespace JungleFrenzy
         }
         IEnumerator SpawnSignpost(float distVan)
         {
+            // Waits a frame first, so Update has stored this coroutine before the end below clears
+            // it; a body that ran straight through would leave it set and block every later sign.
+            yield return null;
             while(ObjectPool.Instance.IsWaterfallSprite(groundObjects[groundObjects.Count - 1].GetComponent<Image>().sprite)) yield return new WaitForSeconds(0.1f);
             waitForSign = true;
             // Records which signpost multiple is now shown. Until this runs, Update keeps seeing a
