@@ -294,10 +294,12 @@ public class GameBase : MonoBehaviour
 		string database = game.GetGameDatabase();
 		int difficulty = Mathf.Max(0, game.GetDifficulty());
 
-		resultText.text = levelFailed ? "Level failed" : "Level complete";
+		// A game of one level is an endless run: it ends in a game over, with no level to go on to.
+		bool levelled = levelCount[Mathf.Min(difficulty, levelCount.Length - 1)] > 1;
+		resultText.text = levelFailed ? "Level failed" : levelled ? "Level complete" : "Game over";
 		scoreText.text = score == -1 ? "" : "Score: " + score;
-		levelText.text = levelCount[Mathf.Min(difficulty, levelCount.Length - 1)] > 1 ? "Level " + (level + 1) : "";
-		nextButton.gameObject.SetActive(!levelFailed);
+		levelText.text = levelled ? "Level " + (level + 1) : "";
+		nextButton.gameObject.SetActive(levelled && !levelFailed);
 
 		if (!levelFailed && level + 1 > PlayerPrefs.GetInt(LevelsPassedKey(difficulty), 0))
 		{

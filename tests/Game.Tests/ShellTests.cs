@@ -190,7 +190,7 @@ namespace Game.Tests
         /// <summary>A game with no labels, a score and a level number set by the test, counting its calls.</summary>
         public class BareGame : MonoBehaviour, IGame
         {
-            public int score = -1, level, restarts, pauses;
+            public int score = -1, level, restarts, pauses, levels = 7;
             public List<string> labels = new List<string>();
 
             IEnumerator Start()
@@ -215,13 +215,13 @@ namespace Game.Tests
             public List<string> GetDifficultyLabels() => labels;
             public int GetScore() => score;
             public int GetLevelNumber() => level;
-            public int GetNumberOfLevels() => 7;
+            public int GetNumberOfLevels() => levels;
             public int GetNumberOfLevels(int _difficulty) => 3;
         }
 
-        BareGame StartBareGame()
+        BareGame StartBareGame(int levels = 7)
         {
-            Engine.RegisterScene("BareGame", () => new GameObject("BareGame").AddComponent<BareGame>());
+            Engine.RegisterScene("BareGame", () => new GameObject("BareGame").AddComponent<BareGame>().levels = levels);
             GameBase.sceneToLoad = "BareGame";
             Load("GameBase", 5);
             return UnityEngine.Object.FindObjectOfType<BareGame>();
@@ -267,6 +267,19 @@ namespace Game.Tests
             Assert.Equal("Levels passed: 3", Driver.Text("LevelsPassedText"));
             D.Press("HighscoreCanvas/CloseButton");
             Assert.Equal(GameBase.InternalState.GameOver, State());
+            NoErrors();
+        }
+
+        [Fact]
+        public void AGameOfOneLevelEndsInAGameOverWithNoLevelToGoOnTo()
+        {
+            var game = StartBareGame(1);
+            D.Press("PlayButton");
+            game.score = 10;
+            EndLevel(false);
+            Assert.Equal("Game over", Driver.Text("ResultText"));
+            Assert.Null(Driver.Text("LevelText"));
+            Assert.False(D.Get("GameOverCanvas/NextButton").activeSelf);
             NoErrors();
         }
 
