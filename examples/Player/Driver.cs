@@ -216,7 +216,7 @@ namespace Player
                 if (c is Behaviour b && !b.enabled) sb.Append(" (disabled)");
                 if (c is Selectable sel) sb.Append(" interactable=").Append(sel.interactable);
                 if (c is Toggle tg) sb.Append(" isOn=").Append(tg.isOn);
-                if (c is Image im) sb.Append(" color=").Append(im.color).Append(im.sprite != null ? " sprite=" + im.sprite.name : "");
+                if (c is Image im) sb.Append(" color=").Append(im.color);
                 if (c is Slider sl) sb.Append(" value=").Append(sl.value);
                 if (c is TMP_Text tt) sb.Append(" \"").Append(tt.text).Append('"');
                 if (c is Text ut) sb.Append(" \"").Append(ut.text).Append('"');
