@@ -160,8 +160,8 @@ public class InsAndOutsGrid : MonoBehaviour
 
 	/// <summary>
 	/// Handles a node touched while drawing. Touching the head does nothing, touching the node
-	/// before the head undoes one step, touching the first node closes the loop, and touching any
-	/// other node already in the path is ignored. A non-adjacent or diagonal node clears the path
+	/// before the head undoes one step, touching the first node from beside the head closes the
+	/// loop, and touching any other node already in the path is ignored. A non-adjacent or diagonal node clears the path
 	/// and starts a new one from that node.
 	/// </summary>
 	public void UpdatePath(InsAndOutsPath p)
@@ -178,16 +178,17 @@ public class InsAndOutsGrid : MonoBehaviour
 				Debug.LogWarning("Moved Back");
 				PlayPathBackSound();
 				ClearPathSections(path.Count - 1, path.Count - 1);
+				RedrawPath();
 				return;
 			}
 			else if (path.Contains(p))
             {
                 int i = path.IndexOf(p);
                 Debug.LogWarning("Collided with path at position " + i);
-                // Only touching the first node closes the loop. Because i is 0 here, start and end
-                // are both 0, so just the first node is removed and then re-added below as the
-                // closing entry.
-                if (i == 0)
+                // Only touching the first node from a node beside the head closes the loop. Because
+                // i is 0 here, start and end are both 0, so just the first node is removed and then
+                // re-added below as the closing entry.
+                if (i == 0 && Mathf.Abs(path[path.Count - 1].xpos - p.xpos) + Mathf.Abs(path[path.Count - 1].ypos - p.ypos) == 1)
                 {
                     int start = 0;
                     int end = i;

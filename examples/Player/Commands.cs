@@ -20,6 +20,7 @@ Commands on standard input, one a line:
   mouse X Y           move the mouse
   touch PATH          click where an object shows
   drag PATH PATH ...  press on the first, move through the others, release on the last
+                      (PATH | PATH | ... where a name has spaces)
   dragxy X Y X Y ...  the same with screen points
   press PATH          press a button (or any clickable UI object)
   toggle PATH on|off  set a toggle
@@ -61,7 +62,7 @@ PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is t
                     case "click": d.Click(new Vector2(F(parts[1]), F(parts[2]))); break;
                     case "mouse": d.MouseTo(new Vector2(F(parts[1]), F(parts[2]))); break;
                     case "touch": d.Touch(rest); break;
-                    case "drag": d.Drag(parts.Skip(1).ToArray()); break;
+                    case "drag": d.Drag(rest.Contains("|") ? rest.Split('|').Select(p => p.Trim()).ToArray() : parts.Skip(1).ToArray()); break;
                     case "dragxy":
                         d.Drag(Enumerable.Range(0, (parts.Length - 1) / 2).Select(i => new Vector2(F(parts[1 + 2 * i]), F(parts[2 + 2 * i]))).ToList());
                         break;

@@ -228,7 +228,7 @@ namespace Player
                 if (c is Image ig) sb.Append(" sprite=").Append(ig.sprite != null ? ig.sprite.name : "none").Append(" fill=").Append(ig.fillAmount);
                 if (c is Selectable se && !(c is Button)) sb.Append(" normal=").Append(se.colors.normalColor).Append(" pressed=").Append(se.colors.pressedColor).Append(" highlightSprite=").Append(se.spriteState.highlightedSprite != null ? se.spriteState.highlightedSprite.name : "none");
                 if (c is SpriteRenderer sr) sb.Append(" sprite=").Append(sr.sprite != null ? sr.sprite.name : "none");
-                if (c is Renderer rd && rd.sharedMaterial != null) sb.Append(" texture=").Append(rd.sharedMaterial.mainTexture != null ? rd.sharedMaterial.mainTexture.name : "none").Append(" offset=").Append(rd.sharedMaterial.mainTextureOffset);
+                if (c is Renderer rd && rd.sharedMaterial != null) sb.Append(" material=").Append(rd.sharedMaterial.name).Append(" texture=").Append(rd.sharedMaterial.mainTexture != null ? rd.sharedMaterial.mainTexture.name : "none").Append(" offset=").Append(rd.sharedMaterial.mainTextureOffset);
                 if (c is Camera cm) sb.Append(" rect=").Append(cm.rect);
                 if (c is Canvas cv) sb.Append(" camera=").Append(cv.worldCamera != null ? cv.worldCamera.name : "none");
                 if (c is CanvasScaler sc) sb.Append(" match=").Append(sc.matchWidthOrHeight);
