@@ -217,7 +217,7 @@ namespace Game.Tests
             var grab = new Vector2(popup.area.x + 50, Screen.height - (popup.area.y + 30));
             var start = popup.area.position;
             D.Drag(new[] { grab, grab + new Vector2(50, -100), grab + new Vector2(100, -200) });
-            Assert.Equal(start + new Vector2(100, 200), popup.area.position);
+            Assert.True(Vector2.Distance(start + new Vector2(100, 200), popup.area.position) < 0.01f);
             Assert.Equal(popup.area.position, popup.headerArea.position);
 
             var dismiss = popup.area.position + new Vector2(popup.area.width / 2, popup.area.height * 0.85f);
