@@ -505,7 +505,7 @@ public static class MCP
             yield return www.SendWebRequest();
             if (www.result != UnityWebRequest.Result.Success)
             {
-                Log(_call + " _failed: " + www.error, 1);
+                Log(_call + " failed: " + www.error, 1);
                 if (_failed != null)
                 {
                     _failed();
