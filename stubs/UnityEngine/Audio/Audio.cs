@@ -54,18 +54,16 @@ namespace UnityEngine
 
         internal static readonly List<AudioSource> active = new List<AudioSource>();
 
-        static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
-
         public AudioClip clip
         {
             get => m_clip;
             set { if (!ReferenceEquals(m_clip, value)) { playing = false; paused = false; clock = 0; delay = 0; } m_clip = value; }
         }
         public AudioMixerGroup outputAudioMixerGroup { get => m_output; set => m_output = value; }
-        public float volume { get => m_volume; set => m_volume = Clamp(value, 0f, 1f); }
-        public float pitch { get => m_pitch; set => m_pitch = Clamp(value, -3f, 3f); }
-        public float panStereo { get => m_pan; set => m_pan = Clamp(value, -1f, 1f); }
-        public float spatialBlend { get => m_spatialBlend; set => m_spatialBlend = Clamp(value, 0f, 1f); }
+        public float volume { get => m_volume; set => m_volume = Mathf.Clamp(value, 0f, 1f); }
+        public float pitch { get => m_pitch; set => m_pitch = Mathf.Clamp(value, -3f, 3f); }
+        public float panStereo { get => m_pan; set => m_pan = Mathf.Clamp(value, -1f, 1f); }
+        public float spatialBlend { get => m_spatialBlend; set => m_spatialBlend = Mathf.Clamp(value, 0f, 1f); }
         public int priority { get => m_priority; set => m_priority = Math.Max(0, Math.Min(256, value)); }
         public bool loop { get => m_loop; set => m_loop = value; }
         public bool mute { get => m_mute; set => m_mute = value; }
@@ -78,7 +76,7 @@ namespace UnityEngine
         public float time
         {
             get => clock;
-            set => clock = m_clip != null ? Clamp(value, 0f, m_clip.length) : 0f;
+            set => clock = m_clip != null ? Mathf.Clamp(value, 0f, m_clip.length) : 0f;
         }
         public int timeSamples
         {
