@@ -63,7 +63,6 @@ namespace UnityEngine
         public GUIContent(string text, string tooltip) : this(text) { this.tooltip = tooltip ?? ""; }
         public GUIContent(string text, Texture image, string tooltip) : this(text, tooltip) { this.image = image; }
         public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
-        internal static GUIContent Temp(string t) => new GUIContent(t);
     }
 
     [Serializable]
