@@ -106,7 +106,7 @@ namespace UnityEngine
             if (cam != null) for (int i = 0; i < 4; i++) c[i] = cam.WorldToScreenPoint(c[i]);
         }
 
-        static Camera CameraFor(RectTransform rt, Camera given)
+        internal static Camera CameraFor(RectTransform rt, Camera given)
         {
             var canvas = rt.GetComponentInParent<Canvas>();
             return canvas != null ? canvas.EventCamera : given;

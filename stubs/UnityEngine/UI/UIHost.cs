@@ -119,9 +119,8 @@ namespace UnityEngine.StandIn
         public static Vector2 ScreenPosition(GameObject go)
         {
             if (!(go?.transform is RectTransform rt)) return Input.mousePosition;
-            var canvas = go.GetComponentInParent<Canvas>();
             var c = new Vector3[4];
-            RectTransformUtility.ScreenCorners(rt, canvas != null ? canvas.EventCamera : null, c);
+            RectTransformUtility.ScreenCorners(rt, RectTransformUtility.CameraFor(rt, null), c);
             return (c[0] + c[2]) / 2f;
         }
 
