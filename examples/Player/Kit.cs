@@ -20,9 +20,10 @@ namespace Player
 
         public static T Add<T>(this GameObject go) where T : Component => go.AddComponent<T>();
 
-        public static Camera MainCamera(string name = "Main Camera", bool orthographic = true, float size = 5f, Vector3? position = null)
+        /// <summary>The camera tagged MainCamera, with the audio listener unless the scene leaves it to another (GameBase owns it beside a game's scene).</summary>
+        public static Camera MainCamera(string name = "Main Camera", bool orthographic = true, float size = 5f, Vector3? position = null, bool listener = true)
         {
-            var go = Go(name, null, typeof(Camera), typeof(AudioListener));
+            var go = listener ? Go(name, null, typeof(Camera), typeof(AudioListener)) : Go(name, null, typeof(Camera));
             go.tag = "MainCamera";
             go.transform.position = position ?? new Vector3(0, 0, -10);
             var cam = go.GetComponent<Camera>();

@@ -32,9 +32,7 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none. It looks along +z at the boards.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(0, 0, -10);
+            MainCamera(orthographic: false, listener: false);
 
             var gm = Go("GameManager").Add<GameManager>();
             gm.gameMasterParent = Go("GameMaster");

@@ -12,12 +12,8 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(0.225f, -0.4f, -10);
-            cam.GetComponent<Camera>().orthographic = true;
-            cam.GetComponent<Camera>().orthographicSize = 3f;
-            var gm = cam.Add<Games.BrainBlocks.GameManager>();
+            var cam = MainCamera(size: 3f, position: new Vector3(0.225f, -0.4f, -10), listener: false);
+            var gm = cam.gameObject.Add<Games.BrainBlocks.GameManager>();
             gm.gridHolder = Go("GridHolder");
             gm.CubeCorrect = Engine.BuildAsset(() => Tile("CubeCorrect", new Color(1f, 0.85f, 0.2f)));
             gm.CubeIncorrect = Engine.BuildAsset(() => Tile("CubeIncorrect", new Color(0.2f, 0.3f, 0.6f)));

@@ -36,12 +36,7 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none.
-            var camGo = Go("Main Camera", null, typeof(Camera));
-            camGo.tag = "MainCamera";
-            camGo.transform.position = new Vector3(0, 0, -10);
-            var cam = camGo.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = Screen.height / 2f;
+            var cam = MainCamera(size: Screen.height / 2f, listener: false);
 
             var canvas = Canvas("HexCanvas", null, RenderMode.WorldSpace);
             canvas.GetComponent<Canvas>().worldCamera = cam;
@@ -50,8 +45,8 @@ namespace Player.Scenes
             scaler.referenceResolution = new Vector2(1920, 1080);
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 
-            var gm = camGo.Add<HexConnect.GameManager>();
-            var gen = camGo.Add<HexConnect.GenerateLevel>();
+            var gm = cam.gameObject.Add<HexConnect.GameManager>();
+            var gen = cam.gameObject.Add<HexConnect.GenerateLevel>();
             gm.localCanvas = gen.localCanvas = canvas;
             gm.backgroundObj = Image("Background", canvas.transform, 0, 0, 1920, 1080).gameObject;
             gm.robotObj = Image("Robot", canvas.transform, -700, -250, 300, 300);

@@ -23,14 +23,9 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(38, 45, -10);
-            var camera = cam.GetComponent<Camera>();
-            camera.orthographic = true;
-            camera.orthographicSize = 58;
+            var camera = MainCamera(size: 58, position: new Vector3(38, 45, -10), listener: false);
             camera.backgroundColor = Background;
-            var gm = cam.Add<HoneycombHexGameManager>();
+            var gm = camera.gameObject.Add<HoneycombHexGameManager>();
             gm.activeCrystals = new List<Crystal>();
             gm.switchControlFirstSelected = new List<Crystal>();
             gm.controlChainSelected = new List<Crystal>();

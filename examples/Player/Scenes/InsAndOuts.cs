@@ -28,11 +28,7 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's cameras have none.
-            var camGo = Go("Main Camera", null, typeof(Camera));
-            camGo.tag = "MainCamera";
-            camGo.transform.position = new Vector3(0, 0, -10);
-            camGo.GetComponent<Camera>().orthographic = true;
-            var gm = camGo.Add<InsAndOutsGameManager>();
+            var gm = MainCamera(listener: false).gameObject.Add<InsAndOutsGameManager>();
             gm.pathColor = new Color(1f, 0.85f, 0.3f);
 
             gm.pathCamera = Go("PathCamera", null, typeof(Camera)).GetComponent<Camera>();

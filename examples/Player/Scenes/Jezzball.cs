@@ -16,17 +16,15 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(0, 0, -10);
-            var gm = cam.Add<GameManager>();
+            var cam = MainCamera(orthographic: false, listener: false);
+            var gm = cam.gameObject.Add<GameManager>();
 
             var canvas = Canvas("JezzballCanvas", null, RenderMode.ScreenSpaceCamera);
             var scaler = canvas.GetComponent<CanvasScaler>();
             scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
             scaler.referenceResolution = new Vector2(1920, 1080);
             gm.localCanvas = canvas.GetComponent<Canvas>();
-            gm.localCanvas.worldCamera = cam.GetComponent<Camera>();
+            gm.localCanvas.worldCamera = cam;
 
             // The pitch: 1600 by 800 canvas units, 80 by 40 cells of one wall width, with a solid boundary on
             // each side that stops the walls and bounces the balls.

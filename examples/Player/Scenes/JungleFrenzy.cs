@@ -22,13 +22,9 @@ namespace Player.Scenes
         public static void Build()
         {
             // GameBase owns the audio listener, so the game's camera has none. It looks at the screen's pixels.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(960, 540, -10);
-            cam.GetComponent<Camera>().orthographic = true;
-            cam.GetComponent<Camera>().orthographicSize = 540;
-            var genLevel = cam.Add<GenerateLevel>();
-            var pool = cam.Add<ObjectPool>();
+            var cam = MainCamera(size: 540, position: new Vector3(960, 540, -10), listener: false);
+            var genLevel = cam.gameObject.Add<GenerateLevel>();
+            var pool = cam.gameObject.Add<ObjectPool>();
 
             var canvas = Canvas("GameCanvas");
             var scaler = canvas.GetComponent<CanvasScaler>();

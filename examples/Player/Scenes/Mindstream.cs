@@ -14,12 +14,8 @@ namespace Player.Scenes
         {
             // GameBase owns the audio listener, so the game's camera has none. The board is 6 units
             // square around (0, 0.5).
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(0, 0.5f, -10);
-            cam.GetComponent<Camera>().orthographic = true;
-            cam.GetComponent<Camera>().orthographicSize = 4f;
-            var gm = cam.Add<Games.MindStream.GameManager>();
+            var cam = MainCamera(size: 4f, position: new Vector3(0, 0.5f, -10), listener: false);
+            var gm = cam.gameObject.Add<Games.MindStream.GameManager>();
 
             var canvas = Canvas("MindStreamCanvas");
             gm.localCanvas = canvas;

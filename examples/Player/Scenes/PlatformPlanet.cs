@@ -23,15 +23,12 @@ namespace Player.Scenes
         {
             // GameBase owns the audio listener, so the game's camera has none. CameraFollow only moves the
             // camera, so it is turned once to look at the stack from its starting offset.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.GetComponent<Camera>().orthographic = false;
-            cam.transform.position = new Vector3(5, 1.4f, 5);
+            var cam = MainCamera(orthographic: false, position: new Vector3(5, 1.4f, 5), listener: false);
             cam.transform.LookAt(new Vector3(0, -0.1f, 0));
-            var follow = cam.Add<CameraFollow>();
+            var follow = cam.gameObject.Add<CameraFollow>();
             follow.offset = new Vector3(5, 1.5f, 5);
-            var gm = cam.Add<PlatformPlanetGameManager>();
-            gm.mainCam = cam.GetComponent<Camera>();
+            var gm = cam.gameObject.Add<PlatformPlanetGameManager>();
+            gm.mainCam = cam;
 
             var scenery = Go("SceneryCamera", null, typeof(Camera));
             scenery.transform.position = new Vector3(0, 2, -20);

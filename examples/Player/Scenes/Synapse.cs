@@ -33,11 +33,8 @@ namespace Player.Scenes
             grid.backgroundPanel = Image("BackgroundPanel", canvas.transform, 0, 0, 420, 420).gameObject;
 
             // GameBase owns the audio listener, so the game's camera has none.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
-            cam.GetComponent<Camera>().orthographic = true;
-            cam.GetComponent<Camera>().orthographicSize = 5f;
-            var ctl = cam.Add<Games.Synapse.controllerScript>();
+            var cam = MainCamera(position: Vector3.zero, listener: false);
+            var ctl = cam.gameObject.Add<Games.Synapse.controllerScript>();
             ctl.gameMasterParent = Go("GameMaster");
             ctl.speed = 8f;
             ctl.fastRotateSpeed = 360f;
