@@ -166,9 +166,8 @@ namespace Player
         {
             foreach (var mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             {
-                var igame = mb.GetType().GetInterface("IGame");
-                if (igame == null || !mb.isActiveAndEnabled) continue;
-                try { return Convert.ToString(igame.GetMethod("GetScore").Invoke(mb, null)); } catch { return null; }
+                if (!(mb is IGame game) || !mb.isActiveAndEnabled) continue;
+                try { return Convert.ToString(game.GetScore()); } catch { return null; }
             }
             return null;
         }
