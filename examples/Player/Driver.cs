@@ -187,12 +187,11 @@ namespace Player
             return s;
         }
 
-        public string Tree(bool all = true)
+        public string Tree()
         {
             var sb = new StringBuilder();
             void Walk(Transform t, int depth)
             {
-                if (!all && !t.gameObject.activeInHierarchy) return;
                 sb.Append(new string(' ', depth * 2)).Append(t.name);
                 if (!t.gameObject.activeSelf) sb.Append(" (off)");
                 var comps = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name);
