@@ -1,7 +1,6 @@
 // The start: the stand-in player. It loads the app's first scene (Login_Screen) or the scene named on the
 // command line, runs frames, reads typed commands on standard input and prints what a player would see change.
 using System;
-using System.IO;
 using UnityEngine.StandIn;
 
 namespace Player

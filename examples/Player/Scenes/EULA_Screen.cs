@@ -1,6 +1,5 @@
 // The EULA_Screen scene: the EULA page and, 1100 units to its right, the disclaimer page, each with its text
 // in a scroll view, a tick box and a Continue button.
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

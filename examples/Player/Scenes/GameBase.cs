@@ -2,7 +2,6 @@
 // pause elements, the level select and highscore rows, the in-game menu (GameGizmoMenu), the event system and
 // the audio listener. GameBase loads the game's own scene (GameBase.sceneToLoad) additively beside it, so a
 // game's scene builds only that game's objects.
-using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;

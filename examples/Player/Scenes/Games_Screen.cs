@@ -1,6 +1,5 @@
 // The Games_Screen scene: the games hub (GamesScreen) with its page arrows, pips and four game buttons, the
 // app-info panel and the hamburger menu (SideGizmo); and the logout popup prefab the menus open.
-using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;

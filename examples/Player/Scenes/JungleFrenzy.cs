@@ -5,7 +5,6 @@
 // falls at ten times Physics2D.gravity, in pixels.
 using System.Collections.Generic;
 using JungleFrenzy;
-using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;

@@ -12,7 +12,6 @@
 // (ParticleSystemAutoDestroy, AutoDestroyParticlePrefab) and a hex board's colliders (FixCollider,
 // SetPosition).
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;

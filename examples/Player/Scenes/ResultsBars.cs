@@ -3,7 +3,6 @@
 // (children Background, FrontScoreBar, MiddleScoreBar, BackScoreBar, their ScoreTexts, CalcScoreBar,
 // TargetGraphic, Star) and a SimpleCountUp (child Text). The colour types are per build index.
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using static Player.Kit;
 

@@ -3,7 +3,6 @@
 // action and is destroyed).
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using static Player.Kit;
 
 namespace Player.Scenes
