@@ -43,6 +43,8 @@ PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is t
 
         static KeyCode Key(string k) => (KeyCode)Enum.Parse(typeof(KeyCode), k, true);
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        /// <summary>The PATH of "COMMAND PATH VALUE": the words between the command and its last one.</summary>
+        static string PathBeforeLast(string[] parts) => string.Join(" ", parts.Skip(1).Take(parts.Length - 2));
 
         /// <summary>Runs one command line; false when it asks to quit.</summary>
         public bool Run(string line)
@@ -67,9 +69,9 @@ PATH is an object's path from a root, or its end (""Panel/Button""); PATH#N is t
                         d.Drag(Enumerable.Range(0, (parts.Length - 1) / 2).Select(i => new Vector2(F(parts[1 + 2 * i]), F(parts[2 + 2 * i]))).ToList());
                         break;
                     case "press": if (!d.Press(rest)) o.WriteLine("(nothing to press at " + rest + ")"); break;
-                    case "toggle": d.Toggle(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), parts.Last() == "on"); break;
-                    case "slider": d.Slider(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), F(parts.Last())); break;
-                    case "select": d.Select(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), int.Parse(parts.Last())); break;
+                    case "toggle": d.Toggle(PathBeforeLast(parts), parts.Last() == "on"); break;
+                    case "slider": d.Slider(PathBeforeLast(parts), F(parts.Last())); break;
+                    case "select": d.Select(PathBeforeLast(parts), int.Parse(parts.Last())); break;
                     case "type": d.Type(parts[1], rest.Substring(parts[1].Length).TrimStart(' ').Replace("\\n", "\n")); break;
                     case "load": if (parts.Length > 2) GameBase.sceneToLoad = parts[2]; d.Load(parts[1]); break;
                     case "show": o.Write(d.Show(rest)); break;
