@@ -5,7 +5,6 @@ using System.Linq;
 using JungleFrenzy;
 using Player;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests

@@ -1,7 +1,6 @@
 // Temple of Gems (Games/Synapse) in the GameBase shell: the sphere sent sliding by arrows or a click until it
 // is stopped, the deflector that turns it, the teleport that moves it, the key that opens the exit, the level
 // completed at the open exit, the next level, pause; and the rule that a slide only takes a reversal.
-using System.Linq;
 using Games.Synapse;
 using Player;
 using UnityEngine;
