@@ -12,7 +12,6 @@ namespace Game.Tests
 {
     public class BlockPairsTests : GameTest
     {
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
         static int Score() => (int)typeof(GameManager).GetField("scores", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<GameManager>());
 
         /// <summary>The blocks in play, by board.</summary>

@@ -47,7 +47,7 @@ namespace Game.Tests
                 Tap(D, lit[i]);
                 Assert.Equal(10 * (i + 1), Score());
             }
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver));
             Assert.Equal("Level complete", Driver.Text("ResultText"));
             NoErrors();
         }
@@ -63,7 +63,7 @@ namespace Game.Tests
 
             var again = WatchLitTiles(D);
             Assert.Equal(lit.Select(t => t.transform.localPosition), again.Select(t => t.transform.localPosition));
-            Assert.Equal(GameBase.InternalState.Gameplay, GameBase.Instance.GetCurrentState());
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
             Assert.Equal(0, Object.FindObjectOfType<GameManager>().GetLevelNumber());
             NoErrors();
         }

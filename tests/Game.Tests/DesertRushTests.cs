@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.True(D.Until(() => Game().nextStageCube.position.z > 15f));
             Assert.True(D.Until(() => Game().GetPoints() == 2 + taken));
             Assert.False(Game().player.dead);
-            Assert.Equal(GameBase.InternalState.Gameplay, GameBase.Instance.GetCurrentState());
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
             NoErrors();
         }
 
@@ -148,10 +148,10 @@ namespace Game.Tests
         public void RestartAfterTheRunStartsAFreshOne()
         {
             StartInShell();
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver, 600));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver, 600));
             Assert.Equal("Score: 1", Driver.Text("ScoreText"));
             D.Press("RestartButton");
-            Assert.Equal(GameBase.InternalState.Gameplay, GameBase.Instance.GetCurrentState());
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
             Assert.True(Game().started);
             Assert.False(Game().player.dead);
             Assert.Equal(1, Game().GetPoints());

@@ -44,6 +44,9 @@ namespace Game.Tests
             D.Frames(frames);
         }
 
+        /// <summary>The state of the GameBase shell hosting the game.</summary>
+        protected static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
+
         /// <summary>Fails on any exception game code threw during the frames so far.</summary>
         protected static void NoErrors()
         {

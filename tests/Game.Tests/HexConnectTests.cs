@@ -19,7 +19,6 @@ namespace Game.Tests
 
         public HexConnectTests() { GameManager.rotClockwise = false; }
 
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
         GameManager Game() => Camera.main.GetComponent<GameManager>();
         string Sprite(string path) => D.Get(path).GetComponent<Image>().sprite.name;
         Color Colour(string tile) => D.Get("HexConnect: " + tile + "/HexImage").GetComponent<Image>().color;

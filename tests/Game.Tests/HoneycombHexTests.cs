@@ -111,7 +111,7 @@ namespace Game.Tests
             string final = "Final score: " + gm.GetScore();
             Assert.NotEqual("Final score: 0", final);
             Assert.Equal(final, Driver.Text("GameOverScoreText"));
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver, 200));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver, 200));
             Assert.Equal("Score: " + gm.GetScore(), Driver.Text("GameOverCanvas/ScoreText"));
             NoErrors();
         }

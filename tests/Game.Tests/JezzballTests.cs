@@ -11,7 +11,6 @@ namespace Game.Tests
 {
     public class JezzballTests : GameTest
     {
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
         static Ball[] Balls() => Object.FindObjectsOfType<Ball>();
         static Wall[] Walls() => Object.FindObjectsOfType<Wall>();
         static GameManager Manager() => Object.FindObjectOfType<GameManager>();

@@ -111,7 +111,7 @@ namespace Game.Tests
             D.Frames(1);
             Assert.Equal(Game.lifeFadedSprite, Game.livesImages[2].sprite);
 
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver, 600));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver, 600));
             Assert.True(Game.lives <= 0 && Tiger.localPosition.x < Screen.width * -0.55f);
             Assert.Equal(Game.GetScore().ToString(), Driver.Text("GameOverCanvas/ScoreText").Split(' ').Last());
 

@@ -34,8 +34,6 @@ namespace Game.Tests
 
         static int Count(string name) => Object.FindObjectsOfType<GameObject>().Count(g => g.name.Contains(name));
 
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
-
         /// <summary>Presses the first cell, drags tile by tile through the corners given, releases on the last.</summary>
         void Walk(params int[] xy)
         {

@@ -200,11 +200,11 @@ namespace Game.Tests
             D.Press("PauseElements/ResumeButton");
             Assert.False(Game.paused);
             D.KeyDown(KeyCode.A);
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver, 20000));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver, 20000));
             Assert.Equal("Score: " + Game.GetPoints(), Player.Driver.Text("GameOverCanvas/ScoreText"));
             D.KeyUp(KeyCode.A);
             D.Press("GameOverCanvas/RestartButton");
-            Assert.Equal(GameBase.InternalState.Gameplay, GameBase.Instance.GetCurrentState());
+            Assert.Equal(GameBase.InternalState.Gameplay, State());
             Assert.True(Game.started && !Game.player.dead);
             Assert.Equal("0", Player.Driver.Text("ScoreArea/ScoreNumber"));
             NoErrors();

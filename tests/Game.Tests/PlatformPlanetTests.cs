@@ -119,7 +119,7 @@ namespace Game.Tests
             D.Click(Spot);
             Assert.Equal(2, Slabs().Count);
 
-            Assert.True(D.Until(() => GameBase.Instance.GetCurrentState() == GameBase.InternalState.GameOver));
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver));
             Assert.Equal("Score: 0", Driver.Text("GameOverCanvas/ScoreText"));
             Assert.True(Gm().startButton.interactable);
             D.Press("RestartButton");

@@ -36,7 +36,6 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
         static bool Interactable(Driver d, string path) => d.Get(path).GetComponent<Button>().interactable;
 
         /// <summary>The names on the game buttons shown, in order.</summary>

@@ -21,7 +21,6 @@ namespace Game.Tests
         static controllerScript Ctl() => Object.FindObjectOfType<controllerScript>();
         static gridScript Grid() => Object.FindObjectOfType<gridScript>();
         static Vector2 At() => Grid().neuronActualPosition;
-        static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
 
         /// <summary>Starts a level from the level select, the levels before it passed.</summary>
         void PlayLevel(int n)
