@@ -13,7 +13,6 @@ namespace Game.Tests
     public class ComponentTests : GameTest
     {
         T Get<T>(string path) where T : Component => D.Get(path).GetComponent<T>();
-        bool Shown(string path) => D.Find(path) != null && D.Find(path).activeInHierarchy;
 
         [Fact]
         public void EachPartRestylesForTheBuild()

@@ -44,6 +44,9 @@ namespace Game.Tests
             D.Frames(frames);
         }
 
+        /// <summary>Whether an object is there and active in the hierarchy.</summary>
+        protected bool Shown(string path) => D.Find(path) != null && D.Find(path).activeInHierarchy;
+
         /// <summary>The state of the GameBase shell hosting the game.</summary>
         protected static GameBase.InternalState State() => GameBase.Instance.GetCurrentState();
 

@@ -56,7 +56,6 @@ namespace Game.Tests
             File.WriteAllText(accounts, db.ToJson());
         }
 
-        bool Shown(string path) => D.Find(path) != null && D.Find(path).activeInHierarchy;
         string Text(string path) => Player.Driver.Text(path);
 
         void LogIn(string user, string password = "password")
