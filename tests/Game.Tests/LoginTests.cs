@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using LitJson;
+using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -56,8 +57,6 @@ namespace Game.Tests
             File.WriteAllText(accounts, db.ToJson());
         }
 
-        string Text(string path) => Player.Driver.Text(path);
-
         void LogIn(string user, string password = "password")
         {
             D.Type("UsernameInput", user);
@@ -72,7 +71,7 @@ namespace Game.Tests
             Load("Login_Screen");
             LogIn(Sample);
             Assert.True(Shown("LoginProblemPopup"));
-            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Driver.Text("LoginProblemPopup/Background/Title"));
             Assert.False(Shown("LoggingInPopup"));
             var a = Account();
             Assert.NotEqual("", (string)a["lastLogin"]);
@@ -95,11 +94,11 @@ namespace Game.Tests
             Assert.Null(MCP.userInfo);
 
             LogIn("unverified@example.com");
-            Assert.Equal(MCP.Text("login_popup03_label01"), Text("LoginProblemPopup/Background/Description"));
+            Assert.Equal(MCP.Text("login_popup03_label01"), Driver.Text("LoginProblemPopup/Background/Description"));
 
             D.Press("LoginProblemPopup/Background/LeaveButton");
             LogIn("disabled@example.com");
-            Assert.Equal(MCP.Text("login_popup05_label01"), Text("LoginProblemPopup/Background/Description"));
+            Assert.Equal(MCP.Text("login_popup05_label01"), Driver.Text("LoginProblemPopup/Background/Description"));
             NoErrors();
         }
 
@@ -122,7 +121,7 @@ namespace Game.Tests
             Assert.Equal("********", D.Get("PasswordInput").GetComponent<TMPro.TMP_InputField>().text);
             D.Press("LoginButton");
             D.Frames(30);
-            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Driver.Text("LoginProblemPopup/Background/Title"));
             NoErrors();
         }
 
@@ -166,7 +165,7 @@ namespace Game.Tests
         {
             Edit(db => db["serverMessage"] = "Maintenance tonight");
             Load("Login_Screen");
-            Assert.Equal("Maintenance tonight", Text("ServerMessagePanel/Server Message"));
+            Assert.Equal("Maintenance tonight", Driver.Text("ServerMessagePanel/Server Message"));
 
             Edit(db => db["serverMessage"] = "");
             Load("Login_Screen");
@@ -208,7 +207,7 @@ namespace Game.Tests
             Edit(db => db["accounts"][0]["course"] = null);
             Load("Login_Screen");
             LogIn(Sample);
-            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Text("LoginProblemPopup/Background/Title"));
+            Assert.Equal(MCP.Text("onboarding_dashboard_accessrestricted01_title"), Driver.Text("LoginProblemPopup/Background/Title"));
             NoErrors();
         }
     }
