@@ -1,6 +1,8 @@
 // The tests' base: a fresh engine and data folder per test, the app's scenes registered as the player does.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Player;
 using UnityEngine.StandIn;
@@ -14,6 +16,8 @@ namespace Game.Tests
     {
         protected readonly Driver D = new Driver();
         protected readonly string DataDir;
+        /// <summary>The account server stand-in, once a test starts it.</summary>
+        protected AccountServer.Server Server { get; private set; }
 
         protected GameTest()
         {
@@ -44,6 +48,28 @@ namespace Game.Tests
             D.Frames(frames);
         }
 
+        /// <summary>Starts the account server stand-in on a free port over a copy of its accounts file in the test's
+        /// folder, and points the app at it; returns the copy's path. Dispose stops it.</summary>
+        protected string StartAccountServer()
+        {
+            string accounts = Path.Combine(DataDir, "accounts.json");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"), accounts);
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Server = new AccountServer.Server();
+            Server.Start(port, accounts);
+            PointAt("http://127.0.0.1:" + port + "/");
+            return accounts;
+        }
+
+        static void PointAt(string url)
+        {
+            Environment.SetEnvironmentVariable("ACCOUNT_SERVER_URL", url);
+            MCP.SetToAppBuild(MCP.AppBuild.Production, false);
+        }
+
         /// <summary>Whether an object is there and active in the hierarchy.</summary>
         protected bool Shown(string path) => D.Find(path) != null && D.Find(path).activeInHierarchy;
 
@@ -56,8 +82,13 @@ namespace Game.Tests
             if (Engine.Errors.Count > 0) throw new Exception("game code threw: " + Engine.Errors[0]);
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
+            if (Server != null)
+            {
+                Server.Stop();
+                PointAt(null);
+            }
             Engine.Reset();
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }

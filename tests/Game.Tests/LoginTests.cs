@@ -1,8 +1,6 @@
 // Login_Screen and EULA_Screen against the account server stand-in, started in-process on a free port.
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using LitJson;
 using Player;
 using UnityEngine;
@@ -14,38 +12,11 @@ namespace Game.Tests
     public class LoginTests : GameTest
     {
         const string Sample = "sample@example.com";
-        readonly AccountServer.Server server = new AccountServer.Server();
         readonly string accounts;
 
         public LoginTests()
         {
-            accounts = Path.Combine(DataDir, "accounts.json");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"), accounts);
-            int port = FreePort();
-            server.Start(port, accounts);
-            PointAt("http://127.0.0.1:" + port + "/");
-        }
-
-        public override void Dispose()
-        {
-            server.Stop();
-            PointAt(null);
-            base.Dispose();
-        }
-
-        internal static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
-        internal static void PointAt(string url)
-        {
-            Environment.SetEnvironmentVariable("ACCOUNT_SERVER_URL", url);
-            MCP.SetToAppBuild(MCP.AppBuild.Production, false);
+            accounts = StartAccountServer();
         }
 
         JsonData Db() => JsonMapper.ToObject(File.ReadAllText(accounts));
@@ -142,7 +113,7 @@ namespace Game.Tests
         [Fact]
         public void PaidAccountAcceptsEulaAndDisclaimerThenGoesToGames()
         {
-            server.Store.SetPaid(Sample);
+            Server.Store.SetPaid(Sample);
             Load("Login_Screen");
             LogIn(Sample);
             D.Frames(30);
@@ -192,7 +163,7 @@ namespace Game.Tests
         [Fact]
         public void RetriesPastFiveShowTheErrorPopup()
         {
-            server.Stop();
+            Server.Stop();
             UnityEngine.StandIn.NetLog.Clear();
             Load("Login_Screen", 30);
             Assert.True(Shown("Canvas/ErrorPopup"));
@@ -203,7 +174,7 @@ namespace Game.Tests
         [Fact]
         public void AccountWithNoCourseGetsAccessRestricted()
         {
-            server.Store.SetPaid(Sample);
+            Server.Store.SetPaid(Sample);
             Edit(db => db["accounts"][0]["course"] = null);
             Load("Login_Screen");
             LogIn(Sample);

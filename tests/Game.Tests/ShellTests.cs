@@ -1,6 +1,5 @@
 // The games hub and the GameBase shell: paging through the games, a game's run through every shell state,
 // the screen history, the hub and in-game menus; then the shell's own rules, with a bare game in it.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,25 +14,12 @@ namespace Game.Tests
 {
     public class ShellTests : GameTest
     {
-        readonly AccountServer.Server server = new AccountServer.Server();
-
         /// <summary>The hub asks the account server for the user's badges: a server of its own, and the sample
         /// user logged in as the login leaves it.</summary>
         public ShellTests()
         {
-            string accounts = System.IO.Path.Combine(DataDir, "accounts.json");
-            System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"), accounts);
-            int port = LoginTests.FreePort();
-            server.Start(port, accounts);
-            LoginTests.PointAt("http://127.0.0.1:" + port + "/");
+            StartAccountServer();
             MCP.userInfo = new MCP.UserInfo { guid = "1001", firstName = "Sam", memberProfile = new MCP.MemberProfile() };
-        }
-
-        public override void Dispose()
-        {
-            server.Stop();
-            LoginTests.PointAt(null);
-            base.Dispose();
         }
 
         static bool Interactable(Driver d, string path) => d.Get(path).GetComponent<Button>().interactable;
