@@ -15,7 +15,6 @@ namespace AccountServer
     public class Server
     {
         HttpListener listener;
-        Thread thread;
 
         public AccountStore Store { get; private set; }
 
@@ -25,8 +24,7 @@ namespace AccountServer
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            thread = new Thread(Serve) { IsBackground = true, Name = "AccountServer" };
-            thread.Start();
+            new Thread(Serve) { IsBackground = true, Name = "AccountServer" }.Start();
         }
 
         public void Stop()
