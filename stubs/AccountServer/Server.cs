@@ -24,7 +24,8 @@ namespace AccountServer
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            new Thread(Serve) { IsBackground = true, Name = "AccountServer" }.Start();
+            var l = listener;
+            new Thread(() => Serve(l)) { IsBackground = true, Name = "AccountServer" }.Start();
         }
 
         public void Stop()
@@ -34,9 +35,9 @@ namespace AccountServer
             listener = null;
         }
 
-        void Serve()
+        // Takes the listener it was started with: a Stop() before the thread runs clears the field.
+        void Serve(HttpListener l)
         {
-            var l = listener;
             while (l.IsListening)
             {
                 HttpListenerContext ctx;
