@@ -75,6 +75,13 @@ namespace UnityEngine
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) { for (var t = this; t != null; t = t.m_parent) v = t.m_localRotation * Vector3.Scale(t.m_localScale, v); return v; }
         public Vector3 InverseTransformVector(Vector3 v) { var o = InverseTransformPoint(Vector3.zero); return InverseTransformPoint(v) - o; }
+        /// <summary>The world-space box around a box in this transform's local space (its centre and eight corners).</summary>
+        internal Bounds TransformBounds(Bounds local)
+        {
+            var b = new Bounds(TransformPoint(local.center), Vector3.zero);
+            for (int i = 0; i < 8; i++) b.Encapsulate(TransformPoint(local.Corner(i)));
+            return b;
+        }
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space space) => position += space == Space.Self ? rotation * t : t;

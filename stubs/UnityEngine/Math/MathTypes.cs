@@ -181,6 +181,8 @@ namespace UnityEngine
         public void Encapsulate(Vector3 p) { var mn = Vector3.Min(min, p); var mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
         public void SetMinMax(Vector3 mn, Vector3 mx) { center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
+        /// <summary>Corner i (0..7) of the box: bit 0 picks max x, bit 1 max y, bit 2 max z.</summary>
+        internal Vector3 Corner(int i) { Vector3 mn = min, mx = max; return new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z); }
         public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 

@@ -27,14 +27,7 @@ namespace UnityEngine.StandIn
         static bool Dynamic(Rigidbody b) => b != null && !b.isKinematic;
         static Vector3 Velocity(Rigidbody b) => Dynamic(b) ? b.m_Velocity : Vector3.zero;
 
-        internal static Bounds WorldBounds(Collider c)
-        {
-            var lb = c.LocalBox; var t = c.transform;
-            var b = new Bounds(t.TransformPoint(lb.center), Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                b.Encapsulate(t.TransformPoint(lb.center + Vector3.Scale(lb.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-            return b;
-        }
+        internal static Bounds WorldBounds(Collider c) => c.transform.TransformBounds(c.LocalBox);
 
         /// <summary>The ray against the collider's box, in the collider's local space (so rotation and scale count).
         /// A ray that starts inside does not hit, as in Unity. A collider scaled flat on an axis (a quad's box at z scale 0)

@@ -57,19 +57,7 @@ namespace UnityEngine
         public void UpdateGIMaterials() { }
 
         /// <summary>World-space box around what the renderer shows.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var local = LocalBounds();
-                var t = transform;
-                Vector3 mn = local.min, mx = local.max;
-                var b = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z)));
-                return b;
-            }
-        }
+        public Bounds bounds => transform.TransformBounds(LocalBounds());
         /// <summary>The shown shape's box in the object's own space.</summary>
         internal virtual Bounds LocalBounds() => new Bounds(Vector3.zero, Vector3.one);
         /// <summary>False when the renderer has nothing to show (a sprite renderer without a sprite).</summary>
@@ -80,13 +68,12 @@ namespace UnityEngine
         {
             if (!m_Enabled || !HasContent || !gameObject.activeInHierarchy) return false;
             var b = bounds;
-            Vector3 mn = b.min, mx = b.max;
             foreach (var cam in cameras)
             {
                 if ((cam.cullingMask & (1 << gameObject.layer)) == 0) continue;
                 if (cam.Sees(b.center)) return true;
                 for (int i = 0; i < 8; i++)
-                    if (cam.Sees(new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z))) return true;
+                    if (cam.Sees(b.Corner(i))) return true;
             }
             return false;
         }
