@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: GameObject.CreatePrimitive (a named object with a built-in mesh, renderer and collider).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,17 +37,9 @@ namespace UnityEngine
             var mesh = PrimitiveMesh(type);
             go.AddComponent<MeshFilter>().sharedMesh = mesh;
             go.AddComponent<MeshRenderer>().sharedMaterial = Renderer.DefaultMaterial;
-            // The 3D colliders belong to the physics part of the stand-in: found by name so this compiles
-            // on its own, and added when that part is present.
-            string collider = type == PrimitiveType.Cube ? "BoxCollider" : type == PrimitiveType.Sphere ? "SphereCollider"
-                : type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? "CapsuleCollider" : "MeshCollider";
-            var ct = Type.GetType("UnityEngine." + collider);
-            if (ct != null && typeof(Component).IsAssignableFrom(ct))
-            {
-                var c = go.AddComponent(ct);
-                var sm = ct.GetProperty("sharedMesh");
-                if (sm != null && sm.CanWrite && sm.PropertyType == typeof(Mesh)) sm.SetValue(c, mesh);
-            }
+            // The stand-in has no SphereCollider or CapsuleCollider: a sphere, capsule or cylinder gets no collider.
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else if (type == PrimitiveType.Quad || type == PrimitiveType.Plane) go.AddComponent<MeshCollider>().sharedMesh = mesh;
             return go;
         }
     }
