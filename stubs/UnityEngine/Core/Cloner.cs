@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
             {
                 // A plain asset (material, sprite and the like): a field-by-field copy.
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>(), true);
+                CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -31,9 +31,7 @@ namespace UnityEngine.StandIn
             {
                 root = CloneTree(srcGo, map);
                 foreach (var kv in map)
-                    if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, map, sc.GetType().Assembly == engineAssembly);
-                foreach (var kv in map)
-                    if (kv.Key is Component sc2) ((Component)kv.Value).OnCloned((Component)sc2);
+                    if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, map);
                 root.name = srcGo.name + "(Clone)";
                 var t = root.transform;
                 if (parent != null) t.SetParent(parent, false);
@@ -87,7 +85,7 @@ namespace UnityEngine.StandIn
 
         /// <summary>The fields Unity would serialize: public or [SerializeField], not static, readonly or [NonSerialized].
         /// Engine types copy every field they do not mark [NonSerialized].</summary>
-        static List<FieldInfo> Fields(Type t, bool engineType)
+        static List<FieldInfo> Fields(Type t)
         {
             if (fieldCache.TryGetValue(t, out var l)) return l;
             l = new List<FieldInfo>();
@@ -117,9 +115,9 @@ namespace UnityEngine.StandIn
             return t.IsSerializable && !t.IsGenericType && !t.IsInterface && !t.IsAbstract;
         }
 
-        static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool engineType)
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
-            foreach (var f in Fields(src.GetType(), engineType))
+            foreach (var f in Fields(src.GetType()))
                 f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
         }
 

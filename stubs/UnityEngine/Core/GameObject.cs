@@ -155,8 +155,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => m_gameObject.CompareTag(t);
         /// <summary>Called once when the component joins its object (engine components set up here).</summary>
         internal virtual void OnAttached() { }
-        /// <summary>Called on a clone after Instantiate copied its fields from the original.</summary>
-        internal virtual void OnCloned(Component original) { }
         /// <summary>Engine-side lifecycle hooks for the engine's own components.</summary>
         internal virtual void EngineEnable() { }
         internal virtual void EngineDisable() { }

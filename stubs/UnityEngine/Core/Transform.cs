@@ -135,12 +135,10 @@ namespace UnityEngine
                 m_localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
                 position = wp;
             }
-            OnParentChanged();
             bool nowActive = gameObject.activeInHierarchy;
             if (!wasActive && nowActive) Engine.Activate(gameObject);
             else if (wasActive && !nowActive) Engine.Deactivate(gameObject);
         }
-        internal virtual void OnParentChanged() { }
 
         public Transform Find(string n)
         {
