@@ -257,7 +257,6 @@ namespace UnityEngine.StandIn
             Invoke(target, m, arg);
             return true;
         }
-        internal static void SendToObject(Object target, string name) => Send(target, name);
 
         static void Invoke(Object target, MethodInfo m, object arg)
         {
@@ -401,9 +400,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        /// <summary>Calls one message on every started, enabled, active behaviour (OnGUI and the like).</summary>
-        public static void Broadcast(string name) => CallAll(name);
-
         static void RunInvokes()
         {
             foreach (var mb in behaviours.ToArray())
@@ -453,7 +449,6 @@ namespace UnityEngine.StandIn
             StepGUI();
             ResumeCoroutines(true, false);
             ProcessDestroys();
-            Input.EndFrame();
         }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Step(); }

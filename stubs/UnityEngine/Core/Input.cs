@@ -130,7 +130,6 @@ namespace UnityEngine
                 m_touches = l.ToArray();
             }
         }
-        internal static void EndFrame() { }
         internal static void Reset()
         {
             held.Clear(); down.Clear(); up.Clear(); queuedKeys.Clear(); queuedTouches.Clear();

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Object, with Unity's null semantics, Destroy and Instantiate.
 using System;
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -71,6 +70,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type t) { var o = (ScriptableObject)Activator.CreateInstance(t, true); Engine.SendToObject(o, "Awake"); Engine.SendToObject(o, "OnEnable"); return o; }
+        public static ScriptableObject CreateInstance(Type t) { var o = (ScriptableObject)Activator.CreateInstance(t, true); Engine.Send(o, "Awake"); Engine.Send(o, "OnEnable"); return o; }
     }
 }
