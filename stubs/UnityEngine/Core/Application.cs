@@ -75,20 +75,18 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
-        static string loadedFrom;
         static string FilePath => Path.Combine(Engine.DataPath, "playerprefs.txt");
         static Dictionary<string, object> V
         {
             get
             {
-                if (values == null || loadedFrom != FilePath) Load();
+                if (values == null) Load();
                 return values;
             }
         }
         static void Load()
         {
             values = new Dictionary<string, object>();
-            loadedFrom = FilePath;
             if (!File.Exists(FilePath)) return;
             foreach (var line in File.ReadAllLines(FilePath, Encoding.UTF8))
             {
