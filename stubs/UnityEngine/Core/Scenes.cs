@@ -15,7 +15,7 @@ namespace UnityEngine.SceneManagement
         public string name => Data?.name;
         public string path => Data == null ? null : "Assets/Scenes/" + Data.name + ".unity";
         public int buildIndex => Data?.buildIndex ?? -1;
-        public bool isLoaded => Data != null && Data.loaded;
+        public bool isLoaded => Data != null;
         public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects()
@@ -66,7 +66,7 @@ namespace UnityEngine.StandIn
 
     public static partial class Engine
     {
-        internal class SceneData { public int handle; public string name; public int buildIndex; public bool loaded; }
+        internal class SceneData { public int handle; public string name; public int buildIndex; }
         class PendingLoad { public string name; public LoadSceneMode mode; public AsyncOperation op; }
 
         const int DontDestroyHandle = -1;
@@ -93,8 +93,8 @@ namespace UnityEngine.StandIn
             foreach (var s in scenes) if (s.handle == handle) return s;
             return null;
         }
-        static readonly SceneData dontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
-        internal static List<SceneData> LoadedScenes() => scenes.FindAll(s => s.loaded);
+        static readonly SceneData dontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad", buildIndex = -1 };
+        internal static List<SceneData> LoadedScenes() => new List<SceneData>(scenes);
         internal static string SceneNameAt(int i) => i >= 0 && i < SceneNames.Count ? SceneNames[i] : null;
 
         static int TargetSceneHandle()
@@ -102,7 +102,7 @@ namespace UnityEngine.StandIn
             if (loading != null) return loading.handle;
             if (GetScene(activeScene) == null)
             {
-                var s = new SceneData { handle = nextHandle++, name = "Untitled", buildIndex = -1, loaded = true };
+                var s = new SceneData { handle = nextHandle++, name = "Untitled", buildIndex = -1 };
                 scenes.Add(s);
                 activeScene = s.handle;
             }
@@ -145,7 +145,7 @@ namespace UnityEngine.StandIn
             {
                 foreach (var s in LoadedScenes()) UnloadNow(s);
             }
-            var data = new SceneData { handle = nextHandle++, name = name, buildIndex = SceneNames.IndexOf(name), loaded = true };
+            var data = new SceneData { handle = nextHandle++, name = name, buildIndex = SceneNames.IndexOf(name) };
             scenes.Add(data);
             var old = new Scene(activeScene);
             loading = data;
@@ -162,7 +162,6 @@ namespace UnityEngine.StandIn
         static void UnloadNow(SceneData s)
         {
             foreach (var r in roots.ToArray()) if (!r.destroyed && r.gameObject.sceneHandle == s.handle) DestroyNow(r.gameObject);
-            s.loaded = false;
             scenes.Remove(s);
             SceneManager.RaiseUnloaded(new Scene(s.handle));
             if (activeScene == s.handle) { var next = LoadedScenes(); activeScene = next.Count > 0 ? next[0].handle : 0; }
