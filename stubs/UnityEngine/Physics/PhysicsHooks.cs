@@ -17,6 +17,15 @@ namespace UnityEngine.StandIn
             for (int i = 0; i < 2; i++) { mouseOver[i] = null; mouseDown[i] = null; }
         }
 
+        /// <summary>A trigger or collision message to the collider's object and, when it differs, to its rigidbody's object.</summary>
+        internal static void SendContact(Component collider, Component body, string message, object arg)
+        {
+            if (collider == null) return;
+            var go = collider.gameObject;
+            SendEvent(go, message, arg);
+            if (body != null && body.gameObject != go) SendEvent(body.gameObject, message, arg);
+        }
+
         // One slot for the 3D hit and one for the 2D hit, as in Unity.
         static readonly GameObject[] mouseOver = new GameObject[2], mouseDown = new GameObject[2];
 

@@ -469,20 +469,12 @@ namespace UnityEngine.StandIn
         {
             if (p.trigger)
             {
-                SendTo(p.A, "OnTrigger" + phase + "2D", p.B.col);
-                SendTo(p.B, "OnTrigger" + phase + "2D", p.A.col);
+                Engine.SendContact(p.A.col, p.A.body, "OnTrigger" + phase + "2D", p.B.col);
+                Engine.SendContact(p.B.col, p.B.body, "OnTrigger" + phase + "2D", p.A.col);
                 return;
             }
-            SendTo(p.A, "OnCollision" + phase + "2D", MakeCollision(p.A, p.B, p.normal, p.vb - p.va, p.points));
-            SendTo(p.B, "OnCollision" + phase + "2D", MakeCollision(p.B, p.A, -p.normal, p.va - p.vb, p.points));
-        }
-        /// <summary>To the collider's object and, when it differs, to its rigidbody's object.</summary>
-        static void SendTo(Entry e, string message, object arg)
-        {
-            if (e.col == null) return;
-            var go = e.col.gameObject;
-            Engine.SendEvent(go, message, arg);
-            if (e.body != null && e.body.gameObject != go) Engine.SendEvent(e.body.gameObject, message, arg);
+            Engine.SendContact(p.A.col, p.A.body, "OnCollision" + phase + "2D", MakeCollision(p.A, p.B, p.normal, p.vb - p.va, p.points));
+            Engine.SendContact(p.B.col, p.B.body, "OnCollision" + phase + "2D", MakeCollision(p.B, p.A, -p.normal, p.va - p.vb, p.points));
         }
         static Collision2D MakeCollision(Entry me, Entry other, Vector2 n, Vector2 rel, List<Vector2> points)
         {

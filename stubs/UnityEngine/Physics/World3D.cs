@@ -169,19 +169,12 @@ namespace UnityEngine.StandIn
         {
             if (p.trigger)
             {
-                SendTo(p.A, "OnTrigger" + phase, p.B.col);
-                SendTo(p.B, "OnTrigger" + phase, p.A.col);
+                Engine.SendContact(p.A.col, p.A.body, "OnTrigger" + phase, p.B.col);
+                Engine.SendContact(p.B.col, p.B.body, "OnTrigger" + phase, p.A.col);
                 return;
             }
-            SendTo(p.A, "OnCollision" + phase, MakeCollision(p.A, p.B, p.normal, p.vb - p.va, withContact ? p.point : (Vector3?)null));
-            SendTo(p.B, "OnCollision" + phase, MakeCollision(p.B, p.A, -p.normal, p.va - p.vb, withContact ? p.point : (Vector3?)null));
-        }
-        static void SendTo(Entry e, string message, object arg)
-        {
-            if (e.col == null) return;
-            var go = e.col.gameObject;
-            Engine.SendEvent(go, message, arg);
-            if (e.body != null && e.body.gameObject != go) Engine.SendEvent(e.body.gameObject, message, arg);
+            Engine.SendContact(p.A.col, p.A.body, "OnCollision" + phase, MakeCollision(p.A, p.B, p.normal, p.vb - p.va, withContact ? p.point : (Vector3?)null));
+            Engine.SendContact(p.B.col, p.B.body, "OnCollision" + phase, MakeCollision(p.B, p.A, -p.normal, p.va - p.vb, withContact ? p.point : (Vector3?)null));
         }
         static Collision MakeCollision(Entry me, Entry other, Vector3 n, Vector3 rel, Vector3? point)
         {
