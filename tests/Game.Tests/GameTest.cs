@@ -25,6 +25,8 @@ namespace Game.Tests
             Directory.CreateDirectory(DataDir);
             Driver.Boot(DataDir);
             ResetAppStatics();
+            // The engine's Random is one process-wide state: every test starts from a fresh process's.
+            UnityEngine.Random.InitState(12345);
         }
 
         /// <summary>The app's statics outlive an engine reset: put back what a fresh start has.</summary>

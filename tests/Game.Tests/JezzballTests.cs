@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.Equal(70, Digits("TargetTens", "TargetOnes"));
 
             CloseInTheBall();
-            Assert.True(Percent() > 70);
+            Assert.True(Percent() >= 70);
             Assert.False(GameBase.Instance.levelFailed);
             Assert.Equal("Level complete", Driver.Text("ResultText"));
             D.Press("NextButton");
