@@ -301,7 +301,7 @@ public class GameBase : MonoBehaviour
 		levelText.text = levelled ? "Level " + (level + 1) : "";
 		nextButton.gameObject.SetActive(levelled && !levelFailed);
 
-		if (!levelFailed && level + 1 > PlayerPrefs.GetInt(LevelsPassedKey(difficulty), 0))
+		if (levelled && !levelFailed && level + 1 > PlayerPrefs.GetInt(LevelsPassedKey(difficulty), 0))
 		{
 			PlayerPrefs.SetInt(LevelsPassedKey(difficulty), level + 1);
 		}

@@ -265,6 +265,9 @@ namespace Game.Tests
             Assert.Equal("Game over", Driver.Text("ResultText"));
             Assert.Null(Driver.Text("LevelText"));
             Assert.False(D.Get("GameOverCanvas/NextButton").activeSelf);
+            D.Press("GameOverCanvas/HighscoresButton");
+            D.Frames(2);
+            Assert.Equal("Levels passed: 0", Driver.Text("LevelsPassedText"));
             NoErrors();
         }
 
