@@ -519,9 +519,12 @@ public class InsAndOutsGameManager : MonoBehaviour, IGame
         started = false;
         currentLevel++;
         // currentLevel starts at 0, so reaching the count means the last level was played; with 3
-        // levels, the one after level index 2 returns to the menu.
+        // levels, the one after level index 2 returns to the menu, where Play starts level index 0.
         if (currentLevel >= GetNumberOfLevels())
+        {
+            currentLevel = 0;
             GoToMenu();
+        }
         else
             StartGame();
     }

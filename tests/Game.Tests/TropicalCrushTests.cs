@@ -73,7 +73,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NextAfterTheLastLevelGoesToTheMenuAndOtherwisePlaysTheFollowingLevel()
+        public void NextAfterTheLastLevelGoesToTheMenuWherePlayStartsTheFirstAndOtherwisePlaysTheFollowingLevel()
         {
             PlayerPrefs.SetInt("tropicalcrush_levelsPassed0", 5);
             GameBase.sceneToLoad = "InsAndOuts";
@@ -86,8 +86,7 @@ namespace Game.Tests
             D.Press("GameOverCanvas/NextButton");
             Assert.True(D.Get("GameBase/InstructionCanvas").activeInHierarchy);
 
-            D.Press("InstructionCanvas/LevelSelectButton");
-            D.Press("LevelSelectCanvas/Levels/Level1");
+            D.Press("InstructionCanvas/PlayButton");
             WaitForLevel("Level 1");
             DrawLoop(Level1Loop);
             Assert.True(LevelCompleteShows());
