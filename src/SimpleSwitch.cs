@@ -22,22 +22,26 @@ public class SimpleSwitch : MonoBehaviour
     private bool movingSwitch;
 
     private Action onToggleAction;
+
+    private float onX = float.NaN;
     
     /// <summary>
-    /// Sets colours without animating. The off branch moves the pip 26 left and assumes it was
-    /// placed at the on position; calling it twice with false moves it 52.
+    /// Sets colours without animating. The pip is placed at the on position, where it stands at the
+    /// first call; the off branch puts it 26 left of there, however often it is called.
     /// </summary>
     public void SetSwitch(bool isOnValue)
     {
         isOn = isOnValue;
+        if (float.IsNaN(onX)) onX = toggleSwitch.localPosition.x;
         if (isOn)
         {
+            toggleSwitch.localPosition = new Vector3(onX, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
             toggleSwitch.GetComponent<Image>().color = switchColours[1];
             transform.GetComponent<Image>().color = switchBackgroundColours[1];
         }
         else
         {
-            toggleSwitch.localPosition = new Vector3(toggleSwitch.localPosition.x-26f, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
+            toggleSwitch.localPosition = new Vector3(onX-26f, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
             toggleSwitch.GetComponent<Image>().color = switchColours[0];
             transform.GetComponent<Image>().color = switchBackgroundColours[0];
         }

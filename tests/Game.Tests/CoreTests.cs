@@ -51,7 +51,9 @@ namespace Game.Tests
             D.Frames(30);
             D.Slider("VolumeSlider", 0.5f);
             D.Slider("MusicSlider", 0.2f);
+            D.Slider("ScreenSizeSlider", 2);
             D.Slider("ScreenSizeSlider", 1);
+            Assert.Equal(-13, D.Get("MusicSwitch/Pip").transform.localPosition.x);
 
             Assert.Equal(0, PlayerPrefs.GetInt("MUSIC_ENABLED"));
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("SOUND_VOLUME"), 3);
