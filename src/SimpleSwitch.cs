@@ -33,15 +33,14 @@ public class SimpleSwitch : MonoBehaviour
     {
         isOn = isOnValue;
         if (float.IsNaN(onX)) onX = toggleSwitch.localPosition.x;
+        toggleSwitch.localPosition = new Vector3(isOn ? onX : onX-26f, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
         if (isOn)
         {
-            toggleSwitch.localPosition = new Vector3(onX, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
             toggleSwitch.GetComponent<Image>().color = switchColours[1];
             transform.GetComponent<Image>().color = switchBackgroundColours[1];
         }
         else
         {
-            toggleSwitch.localPosition = new Vector3(onX-26f, toggleSwitch.localPosition.y, toggleSwitch.localPosition.z);
             toggleSwitch.GetComponent<Image>().color = switchColours[0];
             transform.GetComponent<Image>().color = switchBackgroundColours[0];
         }
