@@ -15,11 +15,6 @@ namespace Game.Tests
     {
         HoneycombHexGameManager gm;
 
-        public HoneycombHexTests()
-        {
-            UnityEngine.Random.InitState(12345);
-        }
-
         /// <summary>Starts the game in the shell (with the shipped levels, or these edits of them) and waits for a still board.</summary>
         void Play(Func<string, string> editLevels = null)
         {
