@@ -38,6 +38,7 @@ public class Back : MonoBehaviour
 		if (screenName == "InsightFeedbackReport_Screen" || screenName == "InsightFeedbackReport_ScreenJr" || screenName == "Overview")
 		{
 			StartCoroutine(SolriVioUtility.LoadMenu("HomeScreen"));
+			return;
 		}
 
 		// lastMenuScreen works as a stack: the top entry is popped and loaded.
