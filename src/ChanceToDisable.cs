@@ -12,10 +12,10 @@ public class ChanceToDisable : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-		// Seeding the global generator with the current millisecond also resets Random for every
-		// other script; seedMultiplier keeps objects started in the same millisecond apart.
-		UnityEngine.Random.InitState(System.DateTime.Now.Millisecond * seedMultiplier);
-        float randomValue = UnityEngine.Random.Range(0f, 100f);
+		// A per-instance generator leaves Random untouched for every other script; the instance id
+		// keeps objects started in the same millisecond apart.
+		System.Random rng = new System.Random(unchecked(System.DateTime.Now.Millisecond * seedMultiplier ^ GetInstanceID()));
+        double randomValue = rng.NextDouble() * 100.0;
         
         // The shared static chance, 20 by default, lets one setting drive every instance that opts
         // in.
