@@ -75,8 +75,8 @@ public class ChangeToggleColor : MonoBehaviour
                     disabledColorToSet.a = fDisabledAlpha;
 
                     // A fresh ColorBlock starts with every field at its default, so the multiplier
-                    // and fade time are set explicitly here. The selected colour is never
-                    // assigned.
+                    // and fade time are set explicitly here. The selected colour is assigned
+                    // from the mapper too.
                     ColorBlock colors = new ColorBlock();
                     colors.colorMultiplier = 1f;
                     colors.fadeDuration = 0.1f;
@@ -84,6 +84,7 @@ public class ChangeToggleColor : MonoBehaviour
                     colors.highlightedColor = highlightedColorToSet;
                     // The mapper's "selected" colour is used as the pressed colour.
                     colors.pressedColor = selectedColorToSet;
+                    colors.selectedColor = selectedColorToSet;
                     colors.disabledColor = disabledColorToSet;
 
                     m_ToggleToSwap.colors = colors;
