@@ -14,6 +14,13 @@ public class ClickObject : MonoBehaviour
     private Vector3 currentScale = new Vector3(0.1f, 0.1f, 0.1f);
 
     private Image image;
+    private bool pulseResetting;
+
+    void OnDisable()
+    {
+        // Deactivation stops the reset coroutine, so allow it to start again when re-enabled.
+        pulseResetting = false;
+    }
 
     // Use this for initialization
     void Start()
@@ -32,16 +39,18 @@ public class ClickObject : MonoBehaviour
     /// </summary>
     IEnumerator ResetPulse(float waitTime = 0.25f)
     {
+        pulseResetting = true;
         image.enabled = false;
         this.transform.localScale = Vector2.zero;
         yield return new WaitForSeconds(waitTime);
         clickTimer = 0f;
         image.enabled = true;
+        pulseResetting = false;
     }
     void Update()
     {
         clickTimer += Time.deltaTime;
-        // Update keeps running during the reset wait, so a new coroutine starts every frame until
+        // Update keeps running during the reset wait, so only one reset coroutine is started until
         // clickTimer is cleared.
         if(clickTimer > clickInterval)
         {
@@ -49,7 +58,7 @@ public class ClickObject : MonoBehaviour
             {
                 Destroy(this.gameObject);
             }
-            else
+            else if(!pulseResetting)
             {
                 StartCoroutine(ResetPulse());
             }
