@@ -47,8 +47,7 @@ public class CoroutineManager
     {
         if(CheckGameobject())
         {
-            Coroutine newCoroutine = couGameObject.GetComponent<CoroutineHandler>().StartNewCoroutine(coroutineToRun);
-            CoroutineMetaData thisCoroutine = new CoroutineMetaData(name, thisID, coroutineToRun, newCoroutine, waitForEnd);
+            CoroutineMetaData thisCoroutine = new CoroutineMetaData(name, thisID, coroutineToRun, null, waitForEnd);
 
             if (allActiveCoroutines == null)
             {
@@ -60,6 +59,9 @@ public class CoroutineManager
             Debug.Log("[#0001] Coroutine added: " + name + " - Coroutine count: " + allActiveCoroutines.Count);
 
             AddLineToDebugText(name);
+
+            Coroutine newCoroutine = couGameObject.GetComponent<CoroutineHandler>().StartNewCoroutine(coroutineToRun);
+            thisCoroutine.SetCoroutine(newCoroutine);
 
             return newCoroutine;
         }
@@ -239,6 +241,11 @@ public class CoroutineManager
         public Coroutine GetCoroutine()
         {
             return cou;
+        }
+
+        public void SetCoroutine(Coroutine _couToSet)
+        {
+            cou = _couToSet;
         }
 
         public bool GetWaitForEnd()
