@@ -416,12 +416,14 @@ public class DesertGameStageSystem : MonoBehaviour
         if (possibleHoles.Count > 0)
         {
             var newPositionPossibleFound = false;
+            var triedPositions = new HashSet<int>();
 
             // Keep re-rolling until some remaining path cell is between the min and max step
-            // distance from the hole. If no cell qualifies, this never ends.
-            while (!newPositionPossibleFound)
+            // distance from the hole. If no cell qualifies, a random remaining cell is used.
+            while (!newPositionPossibleFound && triedPositions.Count < possibleHoles.Count)
             {
                 var potentialNewPosition = Random.Range(0, possibleHoles.Count);
+                triedPositions.Add(potentialNewPosition);
 
                 var spacesAway = NumberOfMovesAwayOnPath(holePosition, possibleHoles[potentialNewPosition].position);
 
@@ -444,6 +446,13 @@ public class DesertGameStageSystem : MonoBehaviour
 
                     possibleHoles.RemoveAt(possibleHoles.IndexOf(possibleHoles[potentialNewPosition]));
                 }
+            }
+
+            if (!newPositionPossibleFound)
+            {
+                var fallbackPosition = Random.Range(0, possibleHoles.Count);
+                newPlayerPosition = possibleHoles[fallbackPosition].position;
+                possibleHoles.RemoveAt(fallbackPosition);
             }
         }
 
