@@ -140,6 +140,8 @@ public class DoodleJumpEnemy : MonoBehaviour
         // Undoes DieTrigger: the body goes back to kinematic and the collider is turned on again,
         // so a recycled enemy neither falls nor ignores bullets.
         transform.GetComponent<Rigidbody2D>().isKinematic = true;
+        transform.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        transform.GetComponent<Rigidbody2D>().angularVelocity = 0f;
         transform.GetComponent<Rigidbody2D>().gravityScale = 1f;
         transform.localRotation = Quaternion.identity;
         transform.GetComponent<BoxCollider2D>().enabled = true;
