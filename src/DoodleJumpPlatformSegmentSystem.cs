@@ -109,7 +109,7 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
 
 		int enemyMaxNumber = GetEnemyMaxNumber();
         
-        // Each pass adds one entry whether or not the pool returned a platform, so this loop
+        // Each pass counts one platform whether or not the pool returned one, so this loop
         // always ends after numberOfPlatforms passes; if numberOfPlatforms is 0 it never runs.
         while (currentNumberOfPlatforms != numberOfPlatforms)
         {
@@ -180,9 +180,12 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
                     Debug.LogError("CAN'T SELECT PLATFORM FROM POOL");
                 }
 
-				// A null transform is still added when the pool is empty; the later loops read
+				// Only a transform returned by the pool is added; the later loops read
 				// .name from these entries.
-				platformSegmentTransforms.Add(selectedTransform);
+				if (selectedTransform != null)
+				{
+					platformSegmentTransforms.Add(selectedTransform);
+				}
 				currentNumberOfPlatforms++;
             }
         }
