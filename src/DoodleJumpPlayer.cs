@@ -896,7 +896,8 @@ public class DoodleJumpPlayer : MonoBehaviour
         }
         Destroy(shield.gameObject);
         shield = null;
-        state = PlayerState.Left;
+        if (state == PlayerState.Left || state == PlayerState.Right)
+            state = transform.localScale.x < 0 ? PlayerState.Left : PlayerState.Right;
     }
 
     public bool IsRocketApplied()
