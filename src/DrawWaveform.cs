@@ -95,7 +95,7 @@ public class DrawWaveform : MonoBehaviour {
 
         if (waveform != null)
         {
-            if (source.isPlaying)
+            if (source != null && source.isPlaying)
             {
                 if (!waveform.activeSelf)
                 {
