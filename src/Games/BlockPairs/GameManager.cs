@@ -459,8 +459,8 @@ namespace Games.BlockPairs {
 		private string LevelHints(float perc) {
 			string text = string.Empty;
 
-			// Elapsed.Seconds is only the seconds part, 0 to 59, not the total elapsed time.
-			var timer = levels.timer.Elapsed.Seconds;
+			// Elapsed.TotalSeconds is the whole elapsed time, minutes included.
+			var timer = levels.timer.Elapsed.TotalSeconds;
 
 			Debug.Log(" seconds to complete :" + timer);
 
