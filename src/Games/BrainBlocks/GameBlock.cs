@@ -174,6 +174,7 @@ public class GameBlock : MonoBehaviour
 		}
 
 		isRotating = false;
+		rotationType = 0;
 		flipped = false;
 
 		transform.localEulerAngles = new Vector3(0,0,0);
