@@ -52,7 +52,7 @@ public class GameGrid : MonoBehaviour
 				gridHolder.transform.Rotate(Vector3.forward, speed_rotation * Time.deltaTime);
 				// A left turn stops once the angle reaches the target, then snaps to the exact
 				// target so any overshoot from this frame is dropped.
-				if(rot.z >= rotation_target){
+				if(StepAngle(rot.z) >= rotation_target){
 					rot.z = rotation_target;
 					gridHolder.transform.localEulerAngles = rot;
 					isRotating = false;
@@ -79,7 +79,7 @@ public class GameGrid : MonoBehaviour
 					gridHolder.transform.Rotate(Vector3.back, speed_rotation * Time.deltaTime);
 					// A right turn stops within 5 degrees of the target, so it ends slightly early
 					// and then snaps to the target.
-					if( rot.z - 5 <= rotation_target){
+					if( StepAngle(rot.z) - 5 <= rotation_target){
 						rot.z = rotation_target;
 						gridHolder.transform.localEulerAngles = rot;
 						isRotating = false;
@@ -251,6 +251,15 @@ public class GameGrid : MonoBehaviour
 		rotation_target = (int)gridHolder.transform.localEulerAngles.z + rotation_value;
 		isRotating = true;
 		c_rotation++;
+	}
+
+	// Angle of the holder counted from the start of the current step, so it does not wrap at 0/360.
+	private float StepAngle(float z)
+	{
+		float start = rotation_target - rotation_value;
+		if(rotationType == ROTATE_LEFT)
+			return start + Mathf.Repeat(z - start, 360f);
+		return start + 1 - Mathf.Repeat(start + 1 - z, 360f);
 	}
 
 	// this function should start the actual enable, blocks 
