@@ -241,6 +241,7 @@ namespace Game.Tests
             Play();
             var rune = gm.activeCrystals.First(c => c.type != Crystal.Type.normal);
             var kind = rune.type == Crystal.Type.darkMono ? Timer.Type.Mono : Timer.Type.RockOn;
+            var camera = Camera.main.transform.position;
             for (int i = 0; i < 4 && rune.type != Crystal.Type.normal; i++)
             {
                 int level = rune.rockLevel;
@@ -250,8 +251,10 @@ namespace Game.Tests
                 Assert.False(rune.destroyed);
                 Assert.True(rune.rockLevel < level || rune.type == Crystal.Type.normal);
                 Settle();
+                Assert.True(D.Until(() => Camera.main.transform.position == camera, 120)); // the blast's shake is over
             }
             Assert.Equal(Crystal.Type.normal, rune.type);
+            Assert.Same(gm.rockSprites[rune.rockLevel], rune.spriteRenderer.sprite);
             Assert.Contains(gm.timers, t => t.type == kind);
             NoErrors();
         }

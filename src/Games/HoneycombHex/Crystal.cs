@@ -510,7 +510,7 @@ namespace Games.HoneycombHex
 			// A tile resting on support has its vertical speed zeroed. Support means a tile below,
 			// or tiles on both lower diagonals. Horizontal drift is kept so the tile can still
 			// slide into place.
-			if (Mathf.Abs(base.transform.position.x - column) < this.manager.longestHexagonRadius * 0.5f && ((this.neighbours[1] != null && this.neighbours[1].IsTouching(this, 1, epsilon)) || (this.neighbours[0] != null && this.neighbours[2] != null && this.neighbours[0].IsTouching(this, 0, epsilon) && this.neighbours[2].IsTouching(this, 2, epsilon))))
+			if (Mathf.Abs(base.transform.position.x - column * this.manager.longestHexagonRadius * 1.5f) < this.manager.longestHexagonRadius * 0.5f && ((this.neighbours[1] != null && this.IsTouching(this.neighbours[1], 1, epsilon)) || (this.neighbours[0] != null && this.neighbours[2] != null && this.IsTouching(this.neighbours[0], 0, epsilon) && this.IsTouching(this.neighbours[2], 2, epsilon))))
 			{
 				base.GetComponent<Rigidbody2D>().velocity = new Vector2(base.GetComponent<Rigidbody2D>().velocity.x, 0f);
 			}
@@ -682,8 +682,9 @@ namespace Games.HoneycombHex
 		}
 
 		/// <summary>
-		/// Clamps the level to 0..maxRockLevel. Reaching 0 fires any pending rune and restores the
-		/// hex sprite. The colour shown is mono if the tile was drained while covered.
+		/// Clamps the level to 0..maxRockLevel. Reaching 0 fires any pending rune, which covers the
+		/// tile again, or else restores the hex sprite. The colour shown is mono if the tile was
+		/// drained while covered.
 		/// </summary>
 		public void CoverByRock(int i)
 		{
@@ -701,6 +702,7 @@ namespace Games.HoneycombHex
 				if (this.type == Crystal.Type.darkMono || this.type == Crystal.Type.darkRockOn)
 				{
 					this.ActivateDarkRune();
+					return;
 				}
 				if (this.colorDrained)
 				{
