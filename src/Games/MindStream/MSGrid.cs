@@ -80,9 +80,9 @@ namespace Games.MindStream
 
         public MapPosition GetPositionColor(int x, int y, PositionColor color)
         {
-            // Returns a cell only for x in 1..width-1 and y in 1..height-1 with a matching colour,
+            // Returns a cell only for x in 0..width-1 and y in 0..height-1 with a matching colour,
             // otherwise null.
-            if (x > 0 && x < this.Map_width && y > 0 && y < map_height)
+            if (x >= 0 && x < this.Map_width && y >= 0 && y < map_height)
             {
                 MapPosition m = GetPosition(x, y);
                 if (m.Color == color)
@@ -364,7 +364,7 @@ namespace Games.MindStream
             {
                 char[] delimiterSpace = { ' ' };
                 char[] delimiterOne = { '|' };
-                var symbols = row.Split(delimiterSpace);
+                var symbols = row.Split(delimiterSpace, StringSplitOptions.RemoveEmptyEntries);
                 idx_i = 0;
                 foreach(var symbol in symbols)
                 {
