@@ -102,6 +102,10 @@ namespace Games.Synapse
                 {
                     continue;
                 }
+                else if (grid.grid[(int)pos.x, (int)pos.y] == null)
+                {
+                    obj.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 0.05f);
+                }
                 else if (grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>() is Deflector)
                 {
                     if (((Deflector)grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>()).NeedToSkip())
@@ -672,15 +676,14 @@ namespace Games.Synapse
                     }
 
                     // After the rotation, any deflector that reports NeedToSkip is turned up to
-                    // five more times. The whole pass repeats while anything changed. In play mode
-                    // there is no cap on passes. In the editor the loop is capped at 100 passes,
-                    // so a layout that never settles cannot hang it.
+                    // five more times. The whole pass repeats while anything changed. The loop is
+                    // capped at 100 passes, so a layout that never settles cannot hang the game.
                     int loop = 0;
 
 
                     while (true)
                     {
-                        if (editor) loop++;
+                        loop++;
                         bool changed = false;
 
                         for (int i = 0; i < RotatingDeflector.positions.Count; i++)
@@ -698,7 +701,7 @@ namespace Games.Synapse
 
                         }
 
-                        if (changed && !editor) continue;
+                        if (changed && !editor && loop < 100) continue;
                         if (editor && loop < 100 && changed) continue;
                         break;
                     }
