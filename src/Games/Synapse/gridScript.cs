@@ -177,7 +177,17 @@ namespace Games.Synapse
 
         public void ReadFromJson(int levelNB)
         {
-            var jsonString = levelsFile.ToString();
+            string jsonString;
+            if (BuildID.IsMobileBuild() || !File.Exists(filePath))
+            {
+                jsonString = levelsFile.ToString();
+            }
+            else
+            {
+                StreamReader reader = new StreamReader(filePath);
+                jsonString = reader.ReadToEnd();
+                reader.Close();
+            }
             
             JSONLevel level = new JSONLevel();
             List<JSONLevel> levels = new List<JSONLevel>();
