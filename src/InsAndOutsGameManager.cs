@@ -85,7 +85,7 @@ public class InsAndOutsGameManager : MonoBehaviour, IGame
         gridInfo[7] = new IAOGridInfo(12, 8, new Vector3(5.5f, 3.5f, 2f), new Vector3(16.5f, 12.25f, 1f));
         gridInfo[8] = new IAOGridInfo(13, 9, new Vector3(6f, 4f, 2f), new Vector3(18f, 14f, 1f));
 
-        gridInfo[9] = new IAOGridInfo(14, 10, new Vector3(6.5f, 9.5f, 2f), new Vector3(18.5f, 14.5f, 1f));
+        gridInfo[9] = new IAOGridInfo(14, 10, new Vector3(6.5f, 4.5f, 2f), new Vector3(18.5f, 14.5f, 1f));
         
         grid = null;
         cam = GetComponent<Camera>();
