@@ -555,6 +555,7 @@ namespace JungleFrenzy
                 Debug.LogWarning("KILL BOTTOM");
 
                 GameManager.Instance.lives = 0;
+                isInvincible = false;
                 StartCoroutine(KillPlayer());
             }
         }

@@ -123,6 +123,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FallingBelowTheScreenWhileStillInvincibleEndsTheRun()
+        {
+            StartRun();
+            Assert.True(D.Until(() => Game.lives == 2, 900));
+            Tiger.localPosition = new Vector3(Tiger.localPosition.x, -Screen.height - 100, 0);
+            Assert.True(D.Until(() => State() == GameBase.InternalState.GameOver, 300));
+            NoErrors();
+        }
+
+        [Fact]
         public void PauseHoldsTheRunAndResumeGoesOn()
         {
             StartRun();
