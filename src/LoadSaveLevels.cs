@@ -64,9 +64,9 @@ public class LoadSaveLevels : MonoBehaviour
         }
         levelNameButtons.Clear();
 
-        // The list is reread from the TextAsset, so any in-memory edits that were not written out
-        // are lost here.
-        levels = JsonMapper.ToObject<List<InsAndOutsLevel>>(levelsFile.text);
+        // The list is reread from the last saved list, or from the TextAsset if nothing was saved
+        // yet, so any in-memory edits that were not saved are lost here.
+        levels = JsonMapper.ToObject<List<InsAndOutsLevel>>(string.IsNullOrEmpty(levelJSON) ? levelsFile.text : levelJSON);
         Debug.Log("Levels list contains " + levels.Count.ToString() + " levels");
         foreach (InsAndOutsLevel l in levels)
         {  
@@ -146,8 +146,8 @@ public class LoadSaveLevels : MonoBehaviour
         {
             levels.Remove(l);
             Debug.LogWarning("Deleting Selected Level");
-            // The save runs before the reload because the reload rereads the asset and would undo
-            // the removal.
+            // The save runs before the reload because the reload rereads the saved list and would
+            // undo the removal.
             SaveLevelsFile();
             LoadLevelsFile();
         }
@@ -215,8 +215,7 @@ public class LoadSaveLevels : MonoBehaviour
                 levels.Add(l);
 
                 SaveLevelsFile();
-                // The reload rebuilds the buttons, but the TextAsset text may not show the new
-                // file contents until the asset is reimported.
+                // The reload rebuilds the buttons from the list that was just saved.
                 LoadLevelsFile();
             }
             else
@@ -234,10 +233,10 @@ public class LoadSaveLevels : MonoBehaviour
     {
         // Writing happens only in the editor, to a path relative to the project root; other builds
         // keep changes in memory only.
+        levelJSON = JsonMapper.ToJson(levels);
         if (BuildID.IsUnityEditor())
         {
             Debug.LogWarning("Saving list of levels");
-            levelJSON = JsonMapper.ToJson(levels);
             Debug.LogWarning(levelJSON);
             //now we write to file
             using (StreamWriter outputFile = new StreamWriter("Assets/Resources/Games/InsAndOuts/Levels/InsAndOutsLevels.txt", false))
