@@ -14,6 +14,8 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     public static ObjectPool Instance;
 
+    bool poolsFilled;
+
     public Transform groundParent;
     public Transform platformParent;
     public Transform collectableParent;
@@ -150,11 +152,12 @@ public class ObjectPool : MonoBehaviour
     GameObject groundRightUnderWaterPrefab;
 
     /// <summary>
-    /// Only publishes the singleton; pools are filled later in Start.
+    /// Publishes the singleton and fills the pools, so other components can use them from their own Start.
     /// </summary>
     private void Awake()
     {
         Instance = this;
+        Start();
     }
 
     /// <summary>
@@ -163,6 +166,8 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     private void Start()
     {
+        if (poolsFilled) { return; }
+        poolsFilled = true;
         string assetsPath = "Games/JungleFrenzy/Prefabs/";
         // Reads .asset straight after starting the request, which forces the load to finish
         // synchronously on the same frame.
