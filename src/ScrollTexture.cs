@@ -63,23 +63,23 @@ public class ScrollTexture : MonoBehaviour {
                 {
                     // Both x branches give the same result; the wrap target does not depend on the
                     // sign.
-                    pos.x = imagesToScroll[currentEndIndex].rect.x + (imagesToScroll[currentEndIndex].rect.width * 0.5f) - wrapOffset;
+                    pos.x = imagesToScroll[currentEndIndex].localPosition.x + imagesToScroll[currentEndIndex].rect.x + (imagesToScroll[currentEndIndex].rect.width * 0.5f) - wrapOffset;
                     pos.x += imagesToScroll[i].rect.width;
                 }
                 else if (scrollDir.x < 0f)
                 {
-                    pos.x = imagesToScroll[currentEndIndex].rect.x + (imagesToScroll[currentEndIndex].rect.width * 0.5f) - wrapOffset;
+                    pos.x = imagesToScroll[currentEndIndex].localPosition.x + imagesToScroll[currentEndIndex].rect.x + (imagesToScroll[currentEndIndex].rect.width * 0.5f) - wrapOffset;
                     pos.x += imagesToScroll[i].rect.width;
                 }
 
                 if(scrollDir.y > 0f)
                 {
-                    pos.y = imagesToScroll[currentEndIndex].rect.y + (imagesToScroll[currentEndIndex].rect.height * 0.5f) - wrapOffset;
+                    pos.y = imagesToScroll[currentEndIndex].localPosition.y + imagesToScroll[currentEndIndex].rect.y + (imagesToScroll[currentEndIndex].rect.height * 0.5f) - wrapOffset;
                     pos.y += imagesToScroll[i].rect.height;
                 }
                 else if (scrollDir.y < 0f)
                 {
-                    pos.y = imagesToScroll[currentEndIndex].rect.y + (imagesToScroll[currentEndIndex].rect.height * 0.5f) - wrapOffset;
+                    pos.y = imagesToScroll[currentEndIndex].localPosition.y + imagesToScroll[currentEndIndex].rect.y + (imagesToScroll[currentEndIndex].rect.height * 0.5f) - wrapOffset;
                     pos.y += imagesToScroll[i].rect.height;
                 }
 
