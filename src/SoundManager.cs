@@ -47,6 +47,7 @@ public class SoundManager : MonoBehaviour
     private AudioSource[] musicSource;
     private AudioSource playingMusicSource;
     private AudioSource fadeOutMusicSource;
+    private Coroutine musicFadeRoutine;
     public int currentMusicIndex = 1;
 
     private bool musicIsPaused = false;
@@ -162,6 +163,8 @@ public class SoundManager : MonoBehaviour
             musicClip[i] = null;
             musicSource[i].clip = musicClip[i];
         }
+
+        playingMusicSource = musicSource[currentMusicIndex];
 
         // Each setting is read from PlayerPrefs if it exists. Otherwise the default is written
         // back, so the key exists from now on.
@@ -922,8 +925,10 @@ public class SoundManager : MonoBehaviour
             // Both fade coroutines are stopped before new fade fields are set. Both coroutines
             // read the shared musicFade* fields every frame, so a fade left running would fight
             // the new one.
-            StopCoroutine(CrossFadeMusicCoroutine());
-            StopCoroutine(FadeMusicCoroutine());
+            if (musicFadeRoutine != null)
+            {
+                StopCoroutine(musicFadeRoutine);
+            }
 
             CueMusicTrack(track);
 
@@ -970,7 +975,7 @@ public class SoundManager : MonoBehaviour
 
             currentTrackName = track;
 
-            StartCoroutine(CrossFadeMusicCoroutine());
+            musicFadeRoutine = StartCoroutine(CrossFadeMusicCoroutine());
         }
     }
 
@@ -991,8 +996,10 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        StopCoroutine(CrossFadeMusicCoroutine());
-        StopCoroutine(FadeMusicCoroutine());
+        if (musicFadeRoutine != null)
+        {
+            StopCoroutine(musicFadeRoutine);
+        }
 
         musicFadeTarget = 1.0f;
         musicFadeStart = playingMusicSource.volume;
@@ -1023,7 +1030,7 @@ public class SoundManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(FadeMusicCoroutine());
+        musicFadeRoutine = StartCoroutine(FadeMusicCoroutine());
     }
 
     public void FadeOutMusic(float time = 1.0f, bool stop = false)
@@ -1034,15 +1041,17 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        StopCoroutine(CrossFadeMusicCoroutine());
-        StopCoroutine(FadeMusicCoroutine());
+        if (musicFadeRoutine != null)
+        {
+            StopCoroutine(musicFadeRoutine);
+        }
 
         musicFadeTarget = 0.0f;
         musicFadeStart = playingMusicSource.volume;
         musicFadeTimer = Time.time;
         musicFadeDuration = time;
 
-        StartCoroutine(FadeMusicCoroutine(stop));
+        musicFadeRoutine = StartCoroutine(FadeMusicCoroutine(stop));
     }
 
     private IEnumerator CrossFadeMusicCoroutine()
