@@ -701,8 +701,7 @@ namespace Games.Synapse
 
                         }
 
-                        if (changed && !editor && loop < 100) continue;
-                        if (editor && loop < 100 && changed) continue;
+                        if (changed && loop < 100) continue;
                         break;
                     }
 
