@@ -102,11 +102,7 @@ namespace Games.Synapse
                 {
                     continue;
                 }
-                else if (grid.grid[(int)pos.x, (int)pos.y] == null)
-                {
-                    obj.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 0.05f);
-                }
-                else if (grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>() is Deflector)
+                else if (grid.getGridCell(pos) is Deflector)
                 {
                     if (((Deflector)grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>()).NeedToSkip())
                     {
@@ -117,7 +113,7 @@ namespace Games.Synapse
                         obj.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 0.05f);
                     }
                 }
-                else if (grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>() is RotatingDeflector)
+                else if (grid.getGridCell(pos) is RotatingDeflector)
                 {
                     if (((RotatingDeflector)grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>()).NeedToSkip())
                     {
@@ -129,7 +125,7 @@ namespace Games.Synapse
                         obj.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 0.05f);
                     }
                 }
-                else if (grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>() is Teleport)
+                else if (grid.getGridCell(pos) is Teleport)
                 {
                     int count = 0;
                     Teleport _t = (Teleport)grid.grid[(int)pos.x, (int)pos.y].GetComponent<Cell>();
