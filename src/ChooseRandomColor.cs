@@ -11,7 +11,7 @@ public class ChooseRandomColor : MonoBehaviour
     {
         // The int Random.Range excludes its upper bound, so every index is valid; an empty list
         // throws.
-        int count = Random.Range(0, colors.Count);
-        GetComponent<Image>().color = colors[count];        
+        int index = Random.Range(0, colors.Count);
+        GetComponent<Image>().color = colors[index];        
     }
 }

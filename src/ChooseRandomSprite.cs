@@ -11,7 +11,7 @@ public class ChooseRandomSprite : MonoBehaviour
     {
         // The int Random.Range excludes its upper bound, so every index is valid; an empty list
         // throws.
-        int count = Random.Range(0, sprites.Count);
-        GetComponent<Image>().sprite = sprites[count];        
+        int index = Random.Range(0, sprites.Count);
+        GetComponent<Image>().sprite = sprites[index];        
     }
 }

@@ -102,7 +102,7 @@ public class DesertGame : MonoBehaviour, IGame
         {
             // Pooled objects wait inactive, off-screen and at zero scale, so GetStageCubeFromPool
             // can treat any inactive one as free.
-            Transform clone = (Transform)Instantiate(levelCubePrefab);
+            Transform clone = Instantiate(levelCubePrefab);
             clone.SetParent(cubePoolTrans);
             clone.name = "StageCube-Unused";
             clone.localPosition = new Vector3(1000f, 0f, 0f);
@@ -114,7 +114,7 @@ public class DesertGame : MonoBehaviour, IGame
         //add bad cubes
         for (int i = 0; i < 50; i++)
         {
-            Transform clone = (Transform)Instantiate(badCubePrefab);
+            Transform clone = Instantiate(badCubePrefab);
             clone.SetParent(cubePoolTrans);
             clone.name = "BadCube-Unused";
             clone.localPosition = new Vector3(1000f, 0f, 0f);
@@ -126,7 +126,7 @@ public class DesertGame : MonoBehaviour, IGame
         //add pickups
         for (int i = 0; i < 5; i++)
         {
-            Transform clone = (Transform)Instantiate(pickupPrefab);
+            Transform clone = Instantiate(pickupPrefab);
             clone.SetParent(pickupPoolTrans);
             clone.name = "Pickup-Unused";
             clone.localPosition = new Vector3(1000f, 0f, 0f);

@@ -250,7 +250,7 @@ public class DesertGameDebugSystem : MonoBehaviour
 
     public void ChangeForceStageSelection()
     {
-        // Parses the caption text rather than the index, so option labels must keep the "WideN |
+        // Parses the caption text rather than the index, so option labels must keep the "N Wide |
         // M" shape, with M one-based.
         string selectedOption = this.forceStageDropdown.captionText.text;
 
@@ -270,7 +270,7 @@ public class DesertGameDebugSystem : MonoBehaviour
         }
         else
         {
-            // Example: "Wide 5 | 3" becomes "Wide5|3", giving collection ID 5 and stage index 2.
+            // Example: "4 Wide | 3" becomes "4Wide|3", giving collection ID 4 and stage index 2.
             string clearedSpace = selectedOption.Replace(" ", "");
             string[] selectedOptions = clearedSpace.Split('|');
             this.gameManager.SetForceStageCollectionID(int.Parse(selectedOptions[0].Replace("Wide", "")));

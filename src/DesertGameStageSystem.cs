@@ -106,9 +106,9 @@ public class DesertGameStageSystem : MonoBehaviour
             if (!gameManager.IsInReversalMode())
             {
                 // A new reversal may start only when none has happened yet, or after a gap of more
-                // than GetRandomReverseInRow stages (plus 5 unless reversal is forced) since the
+                // than GetRandomReverseInRow stages (plus REVERSE_STAGES_WAIT unless reversal is forced) since the
                 // last one.
-                if (previousReverseStage == -1 || ((numberOfStagesGenerated - previousReverseStage) > (gameManager.IsReversalModeForced() ? gameManager.GetRandomReverseInRow() : gameManager.GetRandomReverseInRow() + 5)))
+                if (previousReverseStage == -1 || ((numberOfStagesGenerated - previousReverseStage) > (gameManager.IsReversalModeForced() ? gameManager.GetRandomReverseInRow() : gameManager.GetRandomReverseInRow() + DesertGame.REVERSE_STAGES_WAIT)))
                 {
                     // Unless forced, there is a 50% chance per stage once the points are over 40.
                     if (SolriVioUtility.SimpleRandomChance(50f) || gameManager.IsReversalModeForced())
@@ -1053,7 +1053,7 @@ public class DesertGameStageSystem : MonoBehaviour
 
         transformStops.Add(GetBadBlockAtLocation(x, y));
 
-        int timer = 0;
+        int steps = 0;
 
         // Walk from the right lane (x 7) one cell above its highest stage cube, toward the cell
         // above lane 0's highest cube (or row 0 if that lane is empty). Each stop is looked up
@@ -1062,7 +1062,7 @@ public class DesertGameStageSystem : MonoBehaviour
         {
             // The walk gives up after 21 steps or once x or y goes negative, so a shape the rules
             // cannot cross still ends with a partial path instead of looping forever.
-            if (timer > 20 || x < 0 || y < 0)
+            if (steps > 20 || x < 0 || y < 0)
                 break;
 
             // Step rules in priority order: climb onto a block to the left when the cell above it
@@ -1097,7 +1097,7 @@ public class DesertGameStageSystem : MonoBehaviour
             transformStops.Add(GetBadBlockAtLocation(x, y));
 
             coordText += "(" + x.ToString() + ", " + y.ToString() + ")";
-            timer++;
+            steps++;
         }
 
         Debug.Log(coordText);

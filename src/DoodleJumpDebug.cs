@@ -162,8 +162,8 @@ public class DoodleJumpDebug : MonoBehaviour
     {
         try
         {
-            float sideMovement = float.Parse(accelerometerDeadzoneField.text);
-            gameManager.SetAccelerometerDeadZone(sideMovement);
+            float deadZone = float.Parse(accelerometerDeadzoneField.text);
+            gameManager.SetAccelerometerDeadZone(deadZone);
         }
         catch (Exception e)
         {
