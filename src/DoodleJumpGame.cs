@@ -537,22 +537,22 @@ public class DoodleJumpGame : MonoBehaviour, IGame
             //CHECK IF THERE IS NO PLATFORM ENOGUH
             if(!player.IsDead() && !deathTriggered && latestSegmentSpawned > 0 && numberOfPlatformsUsed > 0)
             {
-                bool aPlatformAboveHead = false;
+                bool aPlatformWithinReach = false;
                 foreach (Transform platform in platformPool)
                 {
                     if (platform.gameObject.activeInHierarchy)
                     {
-                        // Despite the variable name, this checks for any active platform within
+                        // This checks for any active platform within
                         // 900 units in any direction, above or below. If none is in reach, the
                         // player cannot recover, so death is triggered after 0.5 seconds.
                         if(Vector3.Distance(platform.localPosition, player.transform.localPosition) < 900)
                         {
-                            aPlatformAboveHead = true;
+                            aPlatformWithinReach = true;
                         }
                     }
                 }
 
-                if (!aPlatformAboveHead)
+                if (!aPlatformWithinReach)
                 {
                     DeathTriggered(0.5f);
                     // The player's collider is disabled so nothing can be landed on during the
@@ -1466,8 +1466,7 @@ public class DoodleJumpGame : MonoBehaviour, IGame
 
     public List<string> GetDifficultyLabels()
     {
-        List<string> labels = new List<string>();
-        return labels;
+        return new List<string>();
     }
 
     public int GetLevelNumber()

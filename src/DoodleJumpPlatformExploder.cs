@@ -25,10 +25,10 @@ public class DoodleJumpPlatformExploder : MonoBehaviour
             {
                 // Distance is measured in local space, so the platform and the player must share
                 // the same parent for 150 to mean the same thing.
-                if (Vector2.Distance(transform.localPosition, gameManager.player.transform.localPosition) < 150)
+                if (Vector2.Distance(transform.localPosition, gameManager.player.transform.localPosition) < DoodleJumpGame.EXPLODE_PLATFORM_DETONATE_DISTANCE)
                 {
                     state = 1; // explotion timer starting
-                    explodingTimer = 1.25f;
+                    explodingTimer = DoodleJumpGame.EXPLODE_PLATFORM_DELAY;
                 }
             }
 

@@ -619,15 +619,15 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
         Transform transformToBeReturned = null;
 
         bool transformIsValid = false;
-        bool loopCondition = false;
+        bool allPicked = false;
 
         // Picks at random until it finds an unpicked platform, and returns null once all have been
         // picked. An empty list returns null at once, since both counts are 0.
-        while(!transformIsValid && !loopCondition)
+        while(!transformIsValid && !allPicked)
         {
             if(alreadyPicked.Count == platformsSpawnedInThatSegment.Count)
             {
-                loopCondition = true;
+                allPicked = true;
                 continue;
             }
 
@@ -795,8 +795,8 @@ public class DoodleJumpPlatformSegmentSystem : MonoBehaviour
 		
 		if(enemyType == DoodleJumpEnemy.EnemyType.TROLL || enemyType == DoodleJumpEnemy.EnemyType.SPIDER || enemyType == DoodleJumpEnemy.EnemyType.WOLF)
 		{
-			// Only plain NORMAL platforms within 800 units above the player can take a static
-			// enemy; nothing happens if none is found.
+			// Only the nearest plain NORMAL platform above the player and more than 800 units from it
+			// can take a static enemy; nothing happens if none is found.
 			objectToTransformReferencePlatform = gameManager.GetPlatformNearAbovePlayerWithDistance(new PlatformType[] { PlatformType.NORMAL }, 800f);
 
 			if(objectToTransformReferencePlatform != null)

@@ -232,10 +232,10 @@ public class DoodleJumpPlayer : MonoBehaviour
 
             // Upward speed during flight is capped at 425, so the constant thrust gives a steady
             // climb.
-            if (transform.GetComponent<Rigidbody2D>().velocity.y > 425)
-                transform.GetComponent<Rigidbody2D>().velocity = new Vector2(transform.GetComponent<Rigidbody2D>().velocity.x, 425);
+            if (transform.GetComponent<Rigidbody2D>().velocity.y > DoodleJumpGame.MAX_SPEED_WITH_ROCKET)
+                transform.GetComponent<Rigidbody2D>().velocity = new Vector2(transform.GetComponent<Rigidbody2D>().velocity.x, DoodleJumpGame.MAX_SPEED_WITH_ROCKET);
 
-            Debug.Log((7 - rocketTimer) / 7);
+            Debug.Log((DoodleJumpGame.ROCKET_USAGE_TIME - rocketTimer) / DoodleJumpGame.ROCKET_USAGE_TIME);
         }
 
 
@@ -276,11 +276,11 @@ public class DoodleJumpPlayer : MonoBehaviour
 
         // Pull down when the rocket is about to run out
         if (rocketTimerTriggered && rocketTimer < 0.02f)
-            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * -5000f, ForceMode2D.Force);
+            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * -DoodleJumpGame.ROCKET_FINISH_FORCE, ForceMode2D.Force);
 
         // Add rocket force if in one
         if (rocketApplied && rocket != null)
-            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * 500f, ForceMode2D.Force);
+            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * DoodleJumpGame.ROCKET_FORCE, ForceMode2D.Force);
     }
 
     void DesktopMovementCheck()
@@ -455,7 +455,7 @@ public class DoodleJumpPlayer : MonoBehaviour
             // This mode sets velocity directly instead of adding force, clamped at ±0.4 tilt;
             // inside the dead zone the last sideways velocity is left as it is.
             float tilt = Input.acceleration.x;
-            if (tilt > 0.4f) tilt = 0.4f; else if (tilt < -0.4f) tilt = -0.4f;
+            if (tilt > DoodleJumpGame.CLAMPED_TILT_X_VALUE) tilt = DoodleJumpGame.CLAMPED_TILT_X_VALUE; else if (tilt < -DoodleJumpGame.CLAMPED_TILT_X_VALUE) tilt = -DoodleJumpGame.CLAMPED_TILT_X_VALUE;
 
 
 
@@ -694,7 +694,7 @@ public class DoodleJumpPlayer : MonoBehaviour
                         {
                             // Enemy dead!
 
-                            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * 150, ForceMode2D.Impulse);
+                            transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * DoodleJumpGame.JUMP_FORCE, ForceMode2D.Impulse);
 
                             gameManager.PlayEnemyJumpDeathSound();
 
@@ -727,13 +727,13 @@ public class DoodleJumpPlayer : MonoBehaviour
             if (collidedPlatform.name == "Spring")
             {
                 // A spring gives 2.2 times the normal 150 impulse, i.e. 330.
-                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * 150 * 2.2f, ForceMode2D.Impulse);
+                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * DoodleJumpGame.JUMP_FORCE * DoodleJumpGame.SPRING_MULTIPLIER, ForceMode2D.Impulse);
                 gameManager.PlaySpringSound();
             }
             // Normal platform, just jumping
             else if (collidedPlatform.parent.name.Contains("Platform") && !collidedPlatform.parent.name.Contains("Broken") && !collidedPlatform.parent.name.Contains("Disappear"))
             {
-                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * 150, ForceMode2D.Impulse);
+                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * DoodleJumpGame.JUMP_FORCE, ForceMode2D.Impulse);
                 gameManager.PlayPlatformJumpSound();
             }
             // if broken
@@ -780,7 +780,7 @@ public class DoodleJumpPlayer : MonoBehaviour
 
 
                 // Jumping normal
-                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * 150, ForceMode2D.Impulse);
+                transform.GetComponent<Rigidbody2D>().AddForce(Vector2.up * DoodleJumpGame.JUMP_FORCE, ForceMode2D.Impulse);
 
 
 
@@ -823,7 +823,7 @@ public class DoodleJumpPlayer : MonoBehaviour
                 transform.GetComponent<BoxCollider2D>().enabled = false;
                 rocket.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + 10, transform.localPosition.z);
                 rocket.SetSiblingIndex(transform.GetSiblingIndex() - 1); // Behind player to show flame properly
-                RocketUsageTrigger(7); // 7 seconds
+                RocketUsageTrigger(DoodleJumpGame.ROCKET_USAGE_TIME); // 7 seconds
             }
         }
 
@@ -842,7 +842,7 @@ public class DoodleJumpPlayer : MonoBehaviour
                 shield.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + 10, transform.localPosition.z);
                 shield.localScale = new Vector3(2, 2, 1);
                 shield.SetSiblingIndex(transform.GetSiblingIndex() + 1); // In front of player
-                ShieldUsageTrigger(10); // 10 seconds
+                ShieldUsageTrigger(DoodleJumpGame.SHIELD_USAGE_TIME); // 10 seconds
             }
         }
     }
@@ -915,7 +915,7 @@ public class DoodleJumpPlayer : MonoBehaviour
     /// </summary>
     public float GetRocketTimerProgressValue()
     {
-        return (7 - rocketTimer) / 7;
+        return (DoodleJumpGame.ROCKET_USAGE_TIME - rocketTimer) / DoodleJumpGame.ROCKET_USAGE_TIME;
     }
 
     public Rect GetPlayerSpriteRect()
