@@ -104,7 +104,7 @@ namespace Games.BlockPairs {
 			bubbleGenerationClock = 0f;
 			bubbleGenerationTimer = UnityEngine.Random.Range(5f, 10f);
 
-			GameObject bubbleGO = Instantiate(bubblePrefab) as GameObject;
+			GameObject bubbleGO = Instantiate(bubblePrefab);
 			Bubble bubble = bubbleGO.GetComponent<Bubble>();
 			bubbles.Add(bubble);
 
@@ -136,7 +136,7 @@ namespace Games.BlockPairs {
 				randombubblepos = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-0.5f, 0.25f), 0); //X,Y offset for pop; z stays the same
 				Vector3 pos = bubble.transform.position + randombubblepos;
 
-				GameObject newbubblego = Instantiate(bubblePrefab) as GameObject;
+				GameObject newbubblego = Instantiate(bubblePrefab);
 
 				// Pieces smaller than 0.5 lose their collider, so they cannot be clicked and split
 				// again.
@@ -240,9 +240,9 @@ namespace Games.BlockPairs {
 		}
 
 		//doesn not account for duplicates. returns the first found child with the target specified
-		public static GameObject getChildGameObject(GameObject fromGameObject, string withName) {
+		public static GameObject getChildGameObject(GameObject fromGameObject, string withTag) {
 			Transform[] ts = fromGameObject.transform.GetComponentsInChildren<Transform>();
-			foreach (Transform t in ts) if (t.gameObject.tag == withName) return t.gameObject;
+			foreach (Transform t in ts) if (t.gameObject.tag == withTag) return t.gameObject;
 			return null;
 		}
 
@@ -263,7 +263,7 @@ namespace Games.BlockPairs {
 				tmp_grid.UpdateGrid(tmp, i, grids_currently);
 
 				//Trying to scale scores to just under max possible score
-				min_time = Mathf.FloorToInt(tmp.width * tmp.height * 2.6f);
+				min_time = Mathf.FloorToInt(tmp.width * tmp.height * Constants.MIN_BLOCK_MATCH_TIME);
 				max_time = min_time * 5;
 			}
 
@@ -271,9 +271,9 @@ namespace Games.BlockPairs {
 			levels.timer.Reset();
 			levels.timer.Start();
 
-			foreach (GameGrid tge in grids) {
-				if (tge.gameObject.activeInHierarchy) {
-					tge.ResetAllFlipped();
+			foreach (GameGrid grid in grids) {
+				if (grid.gameObject.activeInHierarchy) {
+					grid.ResetAllFlipped();
 				}
 			}
 		}
@@ -282,7 +282,7 @@ namespace Games.BlockPairs {
 			GameObject t = new GameObject {
 				name = "gridComponent"
 			};
-			GameGrid boardc = t.AddComponent<GameGrid>() as GameGrid;
+			GameGrid boardc = t.AddComponent<GameGrid>();
 			boardc.myGM = this;
 			boardc.gridHolder = gameMasterParent; //Pass the MonoBehaviour that can/should run coroutines to build the board in an organized way.
 
@@ -302,9 +302,9 @@ namespace Games.BlockPairs {
 		}
 
 		public void HideAndDisableAll() {
-			foreach (GameGrid obj in grids) {
-				obj.HideAndDisable();
-				obj.Terminate();
+			foreach (GameGrid grid in grids) {
+				grid.HideAndDisable();
+				grid.Terminate();
 			}
 		}
 
@@ -511,9 +511,9 @@ namespace Games.BlockPairs {
 
 			levels.timer.Start();
 
-			foreach (GameGrid tge in grids) {
-				if (tge.gameObject.activeInHierarchy) {
-					tge.Resume();
+			foreach (GameGrid grid in grids) {
+				if (grid.gameObject.activeInHierarchy) {
+					grid.Resume();
 				}
 			}
 			gameState = GS.GamePlay;
@@ -524,9 +524,9 @@ namespace Games.BlockPairs {
 
 			levels.timer.Stop();
 
-			foreach (GameGrid tge in grids) {
-				if (tge.gameObject.activeInHierarchy) {
-					tge.Pause();
+			foreach (GameGrid grid in grids) {
+				if (grid.gameObject.activeInHierarchy) {
+					grid.Pause();
 				}
 			}
 
