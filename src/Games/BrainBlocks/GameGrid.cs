@@ -164,8 +164,8 @@ public class GameGrid : MonoBehaviour
 		int incorrect_index = 0;
 		// The grid is 0.82 per tile plus a 0.05 gap between tiles. For example, width 4 gives
 		// 0.82*4 + 0.05*3 = 3.43.
-		float grid_size_x = 0.82f * cLevel.width + (0.05f * (cLevel.width - 1));
-		float grid_size_y = 0.82f * cLevel.height + (0.05f * (cLevel.height - 1));
+		float grid_size_x = Constants.GRID_TILE_SIZE * cLevel.width + (Constants.GRID_TILE_OFFSET * (cLevel.width - 1));
+		float grid_size_y = Constants.GRID_TILE_SIZE * cLevel.height + (Constants.GRID_TILE_OFFSET * (cLevel.height - 1));
 
 		// This places board num_grid among total_grids side by side, spaced by grid size plus 1.
 		// For one board (0 of 1) with size 3.43: 0 - 4.43/2 + 1.715 + 0.82 = 0.32.
@@ -193,11 +193,11 @@ public class GameGrid : MonoBehaviour
 					incorrect_index++;
 				}
 
-				float modifier_width = (i * 0.82f) + (i * 0.05f);
+				float modifier_width = (i * Constants.GRID_TILE_SIZE) + (i * Constants.GRID_TILE_OFFSET);
 				// Column 0 lands at -grid_size_x/2 + 0.41, which is the centre of the first tile.
 				// The tiles are then centred on the holder.
 				float cube_width = modifier_width - (grid_size_x / 2) + 0.41f; // offset part of the width, starts at x cube 0
-				float modifier_height = (j * 0.82f) + (j * 0.05f);
+				float modifier_height = (j * Constants.GRID_TILE_SIZE) + (j * Constants.GRID_TILE_OFFSET);
 				float cube_height = modifier_height - (grid_size_y / 2) + 0.41f; // offset part of the height, starts at y cube 0
 
 				block.transform.localPosition = new Vector3(cube_width, cube_height, 0);
@@ -320,7 +320,7 @@ public class GameGrid : MonoBehaviour
 				// need to convert to seconds, speed is 180 degrees/second
 				// let's say we rotate -45 degrees
 				// 45/180 = 0.25 seconds to wait on top of the waited seconds
-				total_seconds += (Mathf.Abs(deg) / 180f);
+				total_seconds += (Mathf.Abs(deg) / Constants.DEGREE_TO_SECONDS);
 			}
 		}
 
@@ -359,7 +359,7 @@ public class GameGrid : MonoBehaviour
 		Debug.LogWarning("Opening Tile");
 		// Type 0 is the correct tile, as set in BlockFactoryCorrect. Any other type fails the
 		// board at once.
-		if(tileType == 0){
+		if(tileType == Constants.BLOCK_TYPE_CORRECT){
 			// correct
 			myGM.SoundSuccess(total_guessed);
 			total_guessed++;
@@ -513,8 +513,8 @@ public class GameGrid : MonoBehaviour
 	private void BlockFactoryCorrect(int to_create, GameObject CubeCorrect)
 	{
 		for( int i=0; i<to_create; i++){
-			GameBlock gblock = (Instantiate(CubeCorrect) as GameObject).AddComponent<GameBlock>();
-			gblock.blockType = 0; // correct tile
+			GameBlock gblock = Instantiate(CubeCorrect).AddComponent<GameBlock>();
+			gblock.blockType = Constants.BLOCK_TYPE_CORRECT; // correct tile
 			gblock.myGrid = this;
 			gblock.transform.parent = this.transform;
 			correct.Add( gblock );
@@ -524,8 +524,8 @@ public class GameGrid : MonoBehaviour
 	private void BlockFactoryIncorrect(int to_create, GameObject CubeIncorrect)
 	{
 		for( int i=0; i<to_create; i++){
-			GameBlock gblock = (Instantiate(CubeIncorrect) as GameObject).AddComponent<GameBlock>();
-			gblock.blockType = 1; // incorrect tile
+			GameBlock gblock = Instantiate(CubeIncorrect).AddComponent<GameBlock>();
+			gblock.blockType = Constants.BLOCK_TYPE_INCORRECT; // incorrect tile
 			gblock.myGrid = this;
 			gblock.transform.parent = this.transform;
 			incorrect.Add( gblock );
@@ -540,14 +540,14 @@ public class GameGrid : MonoBehaviour
 		float modification = 1.35f;
 		switch(cLevel.difficulty)
 		{
-			case 0: // easy
-				return (1.75f * modification);
+			case Constants.BRAIN_BLOCKS_DIFFICULTY_EASY: // easy
+				return (Constants.DIFFICULTY_EASY_OPEN_TIME * modification);
 	
-			case 1: // normal
-				return (1.6f * modification);
+			case Constants.BRAIN_BLOCKS_DIFFICULTY_MEDIUM: // normal
+				return (Constants.DIFFICULTY_MEDIUM_OPEN_TIME * modification);
 
-			case 2: // hard
-				return (1.5f * modification);
+			case Constants.BRAIN_BLOCKS_DIFFICULTY_HARD: // hard
+				return (Constants.DIFFICULTY_HARD_OPEN_TIME * modification);
 
 			default:
 				return (0);

@@ -60,7 +60,7 @@ namespace Games.BrainBlocks
 
 		private int current_level = 0;
 
-		public GS gameState = 0;
+		public GS gameState = GS.Menu;
 
 		int scores = 0;
 		int level_score = 0;
@@ -216,7 +216,7 @@ namespace Games.BrainBlocks
 			// check and issue bonus for rotation
 			if (thisBoard != null && thisBoard.rotation_steps != null && thisBoard.rotation_steps.Length > 0) {
 				for (int i = 0; i < thisBoard.rotation_steps.Length; ++i) {
-					level_multiplier+=3;
+					level_multiplier+=Constants.LEVEL_ROTATION_STEP_MULTIPLIER;
 				}
 			}
 
@@ -756,8 +756,8 @@ namespace Games.BrainBlocks
 
 		public void AddScore()
 		{
-			scores = scores + 10;
-			level_score += 10;
+			scores = scores + Constants.LEVEL_TILE_SCORE;
+			level_score += Constants.LEVEL_TILE_SCORE;
 		}
 
 		#region SOUNDS

@@ -33,7 +33,7 @@ namespace Games.BrainBlocks
 
 			string json = levelsJSON.text.ToString();
 
-			levels = (BrainBlocksGameLevelContainer)JsonMapper.ToObject<BrainBlocksGameLevelContainer>(json);
+			levels = JsonMapper.ToObject<BrainBlocksGameLevelContainer>(json);
 
 		}
 
