@@ -16,26 +16,22 @@ public class GOMDManager
 
 	public void AddGameObject(GameObject _goToAdd)
 	{
-		GameObjectMetaData tempGOMD = new GameObjectMetaData(_goToAdd);
-		managedData.Add(tempGOMD);
+		managedData.Add(new GameObjectMetaData(_goToAdd));
 	}
 
 	public void AddGameObject(GameObject _goToAdd, string _nameToAdd)
 	{
-		GameObjectMetaData tempGOMD = new GameObjectMetaData(_goToAdd, _nameToAdd);
-		managedData.Add(tempGOMD);
+		managedData.Add(new GameObjectMetaData(_goToAdd, _nameToAdd));
 	}
 
 	public void AddGameObject(GameObject _goToAdd, bool _boolToAdd)
 	{
-		GameObjectMetaData tempGOMD = new GameObjectMetaData(_goToAdd, _boolToAdd);
-		managedData.Add(tempGOMD);
+		managedData.Add(new GameObjectMetaData(_goToAdd, _boolToAdd));
 	}
 
 	public void AddGameObject(GameObject _goToAdd, bool _boolToAdd, string _nameToAdd)
 	{
-		GameObjectMetaData tempGOMD = new GameObjectMetaData(_goToAdd, _boolToAdd, _nameToAdd);
-		managedData.Add(tempGOMD);
+		managedData.Add(new GameObjectMetaData(_goToAdd, _boolToAdd, _nameToAdd));
 	}
 
 	/// <summary>
