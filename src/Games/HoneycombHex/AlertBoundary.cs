@@ -26,7 +26,7 @@ namespace Games.HoneycombHex {
                 Crystal crystal = collider.gameObject.GetComponent<Crystal>();
 
                 // alert only for normal boundaries
-                if (crystal.boundaryType == 0 && crystal.IsConnectedToTheGround())
+                if (crystal.boundaryType == Crystal.BoundaryType.free && crystal.IsConnectedToTheGround())
                 {
                     this.manager.PlayAlarmSound();
                     resetTimer = Time.time + 1.0f;

@@ -370,7 +370,7 @@ namespace Games.HoneycombHex
 				this.spriteRenderer.color = this.color;
 				this.spriteRenderer.sprite = this.manager.boundarySprite;
 			}
-			if (this.boundaryType != 2)
+			if (this.boundaryType != BoundaryType.top)
 			{
 				this.Settle();
 			}
@@ -514,7 +514,7 @@ namespace Games.HoneycombHex
 			{
 				base.GetComponent<Rigidbody2D>().velocity = new Vector2(base.GetComponent<Rigidbody2D>().velocity.x, 0f);
 			}
-			if (this.snapped && this.boundaryType == 0)
+			if (this.snapped && this.boundaryType == BoundaryType.free)
 			{
 				this.manager.numberOfUnsnapped++;
 			}
@@ -539,7 +539,7 @@ namespace Games.HoneycombHex
 					{
 						base.transform.position = new Vector2(gridPos.x * this.manager.longestHexagonRadius * 1.5f, gridPos.y * this.manager.shortestHexagonRadius);
 					}
-					if (!this.snapped && this.boundaryType == 0)
+					if (!this.snapped && this.boundaryType == BoundaryType.free)
 					{
 						this.manager.numberOfUnsnapped--;
 					}

@@ -1388,8 +1388,8 @@ namespace Games.HoneycombHex
 
 			// The crystal is created kinematic so that SetPosition and FixCollider run before
 			// physics moves it. It is released a few lines later.
-			GameObject smallBoundary = Instantiate(crystalPrefab);
-			smallBoundary.GetComponent<Rigidbody2D>().isKinematic = true;
+			GameObject newCrystalObject = Instantiate(crystalPrefab);
+			newCrystalObject.GetComponent<Rigidbody2D>().isKinematic = true;
 			
 
 			// The default spawn row is 22. If the chosen column is filled nearly that high, spawn
@@ -1403,41 +1403,41 @@ namespace Games.HoneycombHex
 			else if (largestFreeIndex%2 == 1 && startPos%2 == 0)
 				startPos = startPos + 1;
 
-			Crystal c2 = smallBoundary.GetComponent<Crystal>();
-			c2.SetPosition(largestFreeIndex, startPos);
-			c2.hexPosition = TransformToHexCoord(new Vector2(largestFreeIndex, startPos));				
-			c2.FixCollider();
-			c2.isActive = 1;
-			c2.color = selectedColorOptions[index];
-			c2.timeOfLastRockOn = 0;
-			c2.hexSpriteIndex = index;
-			c2.AddRockLevel(rockLvl);
+			Crystal newCrystal = newCrystalObject.GetComponent<Crystal>();
+			newCrystal.SetPosition(largestFreeIndex, startPos);
+			newCrystal.hexPosition = TransformToHexCoord(new Vector2(largestFreeIndex, startPos));				
+			newCrystal.FixCollider();
+			newCrystal.isActive = 1;
+			newCrystal.color = selectedColorOptions[index];
+			newCrystal.timeOfLastRockOn = 0;
+			newCrystal.hexSpriteIndex = index;
+			newCrystal.AddRockLevel(rockLvl);
 
-			smallBoundary.transform.Find("SpriteChild").GetComponent<SpriteRenderer>().color = Color.white;
-			if (c2.rockLevel > 0) {
+			newCrystalObject.transform.Find("SpriteChild").GetComponent<SpriteRenderer>().color = Color.white;
+			if (newCrystal.rockLevel > 0) {
 
-				c2.type = (Crystal.Type)DarkRuneOccurenceProbability();
+				newCrystal.type = (Crystal.Type)DarkRuneOccurenceProbability();
 			}
 			
-			c2.GetComponent<Rigidbody2D>().isKinematic = false;
-			c2.isActive = 0;
-			c2.fallingDown = true;
-			c2.snapped = false;
+			newCrystal.GetComponent<Rigidbody2D>().isKinematic = false;
+			newCrystal.isActive = 0;
+			newCrystal.fallingDown = true;
+			newCrystal.snapped = false;
 
-			smallBoundary.transform.localPosition += Vector3.up;
+			newCrystalObject.transform.localPosition += Vector3.up;
 
 			// Stops collisions with the object tagged "Finish", so the falling crystal is not
 			// blocked by it.
-			Physics2D.IgnoreCollision(GameObject.FindGameObjectWithTag("Finish").GetComponent<Collider2D>(), smallBoundary.GetComponent<Collider2D>());
+			Physics2D.IgnoreCollision(GameObject.FindGameObjectWithTag("Finish").GetComponent<Collider2D>(), newCrystalObject.GetComponent<Collider2D>());
 			// Each unsnapped crystal adds to this count, and SetAllSnapped only sets allSnapped
 			// when it is zero. Anything that snaps or destroys this crystal must lower the count
 			// again.
 			numberOfUnsnapped++;
 
-			c2.crushingFromBeginning = true;
+			newCrystal.crushingFromBeginning = true;
 
-			activeCrystals.Add(c2);
-			c2.isPartOfActiveCrystals = true;
+			activeCrystals.Add(newCrystal);
+			newCrystal.isPartOfActiveCrystals = true;
 
 			PlayFallSound();
 		}
@@ -1771,21 +1771,21 @@ namespace Games.HoneycombHex
 
 						toggleBoxStyle = new GUIStyle(GUI.skin.toggle);
 
-						string s2;
+						string puzzleModeLabel;
 						if (automaticBottomUpGenerationEnabled || fallFromTheTopEnabled || rocksEnabled) {
 
 							toggleBoxStyle.hover.textColor = Color.red;
 							toggleBoxStyle.active.textColor = Color.red;
-							s2 = "PuzzleMode (condit.-ed)";
+							puzzleModeLabel = "PuzzleMode (condit.-ed)";
 
 						} else {
-							s2 = "PuzzleMode";							
+							puzzleModeLabel = "PuzzleMode";							
 						}
 						
 						
 						// Puzzle mode can only be switched on when auto generation, falling
 						// crystals and rocks are all off. This matches the check in StartGame.
-						puzzleModeEnabled = GUI.Toggle(EditorRect(ref rightRow, 0, 160, buttonHeight, buttonHeight), puzzleModeEnabled && !(automaticBottomUpGenerationEnabled || fallFromTheTopEnabled || rocksEnabled), s2, toggleBoxStyle);
+						puzzleModeEnabled = GUI.Toggle(EditorRect(ref rightRow, 0, 160, buttonHeight, buttonHeight), puzzleModeEnabled && !(automaticBottomUpGenerationEnabled || fallFromTheTopEnabled || rocksEnabled), puzzleModeLabel, toggleBoxStyle);
 						
 					}
 				}

@@ -9,7 +9,7 @@ namespace Games.HoneycombHex
         public override void Start()
         {
             base.Start();
-            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[2];
+            GetComponent<SpriteRenderer>().sprite = manager.smartBombSprites[(int)HoneycombHexGameManager.SmartBombType.SloMo];
         }
 
         public override void ClickAction()
