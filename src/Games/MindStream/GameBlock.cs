@@ -79,7 +79,7 @@ namespace Games.MindStream
         }
 
         /// <summary>
-        /// Yellow, Black and other unlisted values fall back to black; the same colour is written
+        /// Black and other unlisted values fall back to black; the same colour is written
         /// to the main, specular and emission slots.
         /// </summary>
         private void SetMaterialColor(Material mat, PositionColor col)
