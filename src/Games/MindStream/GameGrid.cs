@@ -872,24 +872,24 @@ namespace Games.MindStream
 				{
 					Vector3 UV = FindMiddlePointVertical(start_path.transform.localPosition, end_path.transform.localPosition);
 					layoutSizeHorious = ((vertical_difference - 1) * (tile_size + 0) + end_toned_size);
-					float move_by_pixel_x = 0;
+					float move_by_pixel_y = 0;
 
 					if (start_path.IsColorSource() && IsTop(start_path, end_path))
 					{
-						move_by_pixel_x += tile_size/4;
+						move_by_pixel_y += tile_size/4;
 					}
 					if (start_path.IsColorSource() && !IsTop(start_path, end_path))
 					{
-						move_by_pixel_x -= tile_size/4;
+						move_by_pixel_y -= tile_size/4;
 					}
 
 					if (end_path.IsColorSource() && IsTop(end_path, start_path))
 					{
-						move_by_pixel_x += tile_size/4;
+						move_by_pixel_y += tile_size/4;
 					}
 					if (end_path.IsColorSource() && !IsTop(end_path, start_path))
 					{
-						move_by_pixel_x -= tile_size/4;
+						move_by_pixel_y -= tile_size/4;
 					}
 					
 					if (layoutSizeHorious > 0)
@@ -899,7 +899,7 @@ namespace Games.MindStream
 					// Vertical segments reuse the horizontal quad rotated 90 degrees, so their
 					// length still goes in the x scale.
 					render_path.transform.localScale = new Vector3(layoutSizeHorious, tile_size + 0);
-					render_path.transform.localPosition = new Vector3(UV.x, UV.y + move_by_pixel_x, -1f);
+					render_path.transform.localPosition = new Vector3(UV.x, UV.y + move_by_pixel_y, -1f);
 
 					render_path.transform.localEulerAngles = new Vector3(0, 0, 90);
 
@@ -919,7 +919,7 @@ namespace Games.MindStream
 		}
 
 		/// <summary>
-		/// True if Block_two is on left of the Block_one 
+		/// True if block_one is on the left of block_two
 		/// </summary>
 		/// <param name="block_one"></param>
 		/// <param name="block_two"></param>
@@ -1539,7 +1539,7 @@ namespace Games.MindStream
 		}
 		
 		/// <summary>
-		/// Max value is width
+		/// Max value is width - 1
 		/// </summary>
 		/// <returns></returns>
 		private int  MaxColors()
@@ -1585,11 +1585,11 @@ namespace Games.MindStream
 		private void PrintGrid()
 		{
 			
-			foreach (var VARIABLE in quads)
+			foreach (var quad in quads)
 			{
-				if (VARIABLE.gameObject.activeInHierarchy)
+				if (quad.gameObject.activeInHierarchy)
 				{
-					Debug.Log(VARIABLE.grid_x.ToString()+"x"+ VARIABLE.grid_y.ToString() + " =?" +VARIABLE.blockType.ToString() + " " + VARIABLE.flipped.ToString());
+					Debug.Log(quad.grid_x.ToString()+"x"+ quad.grid_y.ToString() + " =?" +quad.blockType.ToString() + " " + quad.flipped.ToString());
 				}
 			}
 		}
@@ -1608,18 +1608,18 @@ namespace Games.MindStream
 				quad.AddComponent<BoxCollider>();
 				quad.transform.SetParent(masterGameParent.transform);
 				GameBlock.masterGameParent = masterGameParent;
-				GameBlock qq = quad.AddComponent<GameBlock>();
+				GameBlock block = quad.AddComponent<GameBlock>();
 				
 				// LoadAsync(...).asset is read right away. If the request has not finished, this
 				// can be null.
-				qq.GetComponent<MeshRenderer>().material.mainTexture  = Resources.LoadAsync("Games/MindStream/006-cell").asset as Texture2D;
-				qq.GetComponent<MeshRenderer>().material.color = new Color(255,255,255,1);
+				block.GetComponent<MeshRenderer>().material.mainTexture  = Resources.LoadAsync("Games/MindStream/006-cell").asset as Texture2D;
+				block.GetComponent<MeshRenderer>().material.color = new Color(255,255,255,1);
 
-				qq.myGrid = this;
+				block.myGrid = this;
 				// Blocks start disabled. UpdateGrid activates only the ones the level uses.
-				qq.enabled = false;
+				block.enabled = false;
 				
-				quads.Add(qq);
+				quads.Add(block);
 			}
         }
     }

@@ -110,19 +110,19 @@ namespace Games.MindStream
         {
             // An empty grid gives 0 / 0, so the result is NaN.
             float total = map_width * map_height;
-            float touched = 0;
+            float blanks = 0;
 
             foreach (MapPosition m in map)
             {
                 if (m.Type == PositionType.Blank)
                 {
-                    touched++;
+                    blanks++;
                 }
             }
 
-            // touched counts blank cells, so this is the filled fraction. For example, on a 5x5
+            // blanks counts blank cells, so this is the filled fraction. For example, on a 5x5
             // grid with 5 blanks it gives 1 - 5/25 = 0.8.
-            return 1.0f - (touched / total);
+            return 1.0f - (blanks / total);
         }
 
         public void ClearFills()
@@ -161,21 +161,21 @@ namespace Games.MindStream
         /// </summary>
         public void ImportFromString(string gridExplained)
         {
-            char[] delimiterComma = { ';' };
+            char[] delimiterSemicolon = { ';' };
             char[] delimiterSpace = { ' ' };
-            char[] delimiterOne = { ',' };
+            char[] delimiterComma = { ',' };
             string[] voices = gridExplained.Split(delimiterSpace);
             List<List<Vector2>> vectorMap = new List<List<Vector2>>();
             foreach (string voice in voices)
             {
-                string[] drop_position = voice.Split(delimiterComma);
+                string[] drop_position = voice.Split(delimiterSemicolon);
                 string source_position = drop_position[0];
                 string dest_position = drop_position[1];
 
-                int sourcePointX = int.Parse(source_position.Split(delimiterOne)[0]);
-                int sourcePointY = int.Parse(source_position.Split(delimiterOne)[1]);
-                int destPointX = int.Parse(dest_position.Split(delimiterOne)[0]);
-                int destPointY = int.Parse(dest_position.Split(delimiterOne)[1]);
+                int sourcePointX = int.Parse(source_position.Split(delimiterComma)[0]);
+                int sourcePointY = int.Parse(source_position.Split(delimiterComma)[1]);
+                int destPointX = int.Parse(dest_position.Split(delimiterComma)[0]);
+                int destPointY = int.Parse(dest_position.Split(delimiterComma)[1]);
                 vectorMap.Add(new List<Vector2>() { new Vector2(sourcePointX, sourcePointY), new Vector2(destPointX, destPointY) });
             }
 
