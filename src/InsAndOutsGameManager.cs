@@ -224,7 +224,7 @@ public class InsAndOutsGameManager : MonoBehaviour, IGame
 
                     levelCompleteUI.SetActive(false);
 
-                    grid = (GameObject)Instantiate(gridPrefab);
+                    grid = Instantiate(gridPrefab);
                     gridScript = grid.GetComponent<InsAndOutsGrid>();
                     
                     Debug.LogWarning("Initializing a random " + width + "x" + height + " grid");
@@ -363,7 +363,7 @@ public class InsAndOutsGameManager : MonoBehaviour, IGame
                 gridScript = null;
             }
 
-            grid = (GameObject)Instantiate(gridPrefab);
+            grid = Instantiate(gridPrefab);
             gridScript = grid.GetComponent<InsAndOutsGrid>();
             // Name is set before and after Initialize, so it holds even if Initialize resets it.
             gridScript.SetName(level.name);

@@ -609,7 +609,7 @@ public class InsAndOutsGrid : MonoBehaviour
 	/// </summary>
 	public bool CheckGridComplete()
 	{
-		bool show = true;
+		bool allCorrect = true;
 		//traverse grid by row
 		for (int i = 0; i < height; i++)
 		{
@@ -642,13 +642,13 @@ public class InsAndOutsGrid : MonoBehaviour
 
 				if (!tiles[j, i].Evalulate())
 				{
-					show = false;
+					allCorrect = false;
 				}
 			}
 		}
 		// Every tile is evaluated and marked even after one fails, so the debug labels show the
 		// whole grid.
-		completed = show;
+		completed = allCorrect;
 		return completed;
 	}
 
@@ -657,9 +657,8 @@ public class InsAndOutsGrid : MonoBehaviour
 	private void PlayPathIncreaseSound() => SoundManager.Instance.PlaySFX(pathAddSound[UnityEngine.Random.Range(0,pathAddSound.Length)], UnityEngine.Random.Range(0.75f,1f), UnityEngine.Random.Range(0.98f,1.025f));
 	private void PlayPathBackSound() => SoundManager.Instance.PlaySFX(pathRemoveSound, UnityEngine.Random.Range(0.75f, 1f), UnityEngine.Random.Range(0.98f, 1.025f));
 	/// <summary>
-	/// Rerolls until r differs from the last failure sound. The first call always plays index 0,
-	/// because r starts equal to... no, lastFailedSound starts at -1, so the loop is skipped and
-	/// index 0 plays.
+	/// Rerolls until r differs from the last failure sound. lastFailedSound starts at -1, so the
+	/// first call skips the loop and plays index 0.
 	/// </summary>
 	private void PlayIncorrectSound()
     {
