@@ -113,8 +113,8 @@ namespace Games.Synapse
                     case controllerScript.CellType.StartPos:
                         // Only one start is allowed. The previous start cell is cleared unless it
                         // is at 0,0 or -1,-1, which count as unset.
-                        if ((Vector2)grid.startPosition != new Vector2(0, 0) &&
-                            (Vector2)grid.startPosition != new Vector2(-1, -1))
+                        if (grid.startPosition != new Vector2(0, 0) &&
+                            grid.startPosition != new Vector2(-1, -1))
                         {
                             Vector2 tempStart = grid.startPosition;
                             grid.grid[(int)tempStart.x, (int)tempStart.y].GetComponent<Cell>().Destroy();
@@ -134,8 +134,8 @@ namespace Games.Synapse
 
                     case controllerScript.CellType.EndPos:
                         // Only one end is allowed, with the same sentinel rule as StartPos.
-                        if ((Vector2)grid.endPosition != new Vector2(0, 0) &&
-                        (Vector2)grid.endPosition != new Vector2(-1, -1))
+                        if (grid.endPosition != new Vector2(0, 0) &&
+                        grid.endPosition != new Vector2(-1, -1))
                         {
                             Vector2 tempEnd = grid.endPosition;
                             grid.grid[(int)tempEnd.x, (int)tempEnd.y].GetComponent<Cell>().Destroy();

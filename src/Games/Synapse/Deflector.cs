@@ -79,7 +79,7 @@ namespace Games.Synapse
             Vector2 exitDirection = new Vector2();
             switch (direction)
             {
-                // ne is open to south and west: a piece moving down leaves to the right, a piece
+                // ne is open to north and east: a piece moving down leaves to the right, a piece
                 // moving left leaves upward.
                 case facingDirection.ne:
                     if (incomingDir == -Vector2.up)

@@ -124,12 +124,12 @@ namespace Games.Synapse
         {
             if (rotation == rotatingDirection.clockwise)
             {
-                // Adding 3 mod 4 steps back one value without a negative result, e.g. ne (0) goes
-                // to nw (3).
                 direction = (facingDirection)(((int)direction + 1) % 4);
             }
             else
             {
+                // Adding 3 mod 4 steps back one value without a negative result, e.g. ne (0) goes
+                // to nw (3).
                 direction = (facingDirection)(((int)direction + 3) % 4);
             }
 

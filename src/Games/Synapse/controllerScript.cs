@@ -907,8 +907,8 @@ namespace Games.Synapse
             currentLevel++;
             // Levels are indexed from zero. Going past the last one wraps to 0 and returns to the
             // menu instead of starting.
-            int totalLevels = grid.numberOfLevels-1;
-            if (currentLevel > totalLevels)
+            int lastLevelIndex = grid.numberOfLevels-1;
+            if (currentLevel > lastLevelIndex)
             {
                 currentLevel = 0;
                 GoToMenu();
