@@ -122,7 +122,7 @@ public class GamesScreen : MonoBehaviour
 			pip.localScale = Vector3.one;
 			pip.GetComponent<Image>().color = (i == pageIndex ? pipColours[0] : pipColours[1]);
 
-			if (availableGames.Count > 4)
+			if (availableGames.Count > NUMBER_OF_GAME_BUTTONS_ON_PAGE)
 			{
 				int requiredIndexForPageAction = i;
 				// Copied into a local so each lambda captures its own page number rather than the

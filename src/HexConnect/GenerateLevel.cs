@@ -33,11 +33,8 @@ namespace HexConnect
             // is about 99.6 by 87.1.
             float aspect = Mathf.Clamp(((float)Screen.width / (float)Screen.height), 0.0f, (16.0f / 9.0f));//Only use "ratio" in start. never check again no matter rotation or anything
 
-            float testWidth = 56.0f * aspect;
-            float testHeight = 49.0f * aspect;
-
-            startHexWidth = testWidth;
-            startHexHeight = testHeight;
+            startHexWidth = 56.0f * aspect;
+            startHexHeight = 49.0f * aspect;
             hexWidth = startHexWidth;
             hexHeight = startHexHeight;
             midRowWidthOffset = startHexWidth * 0.75f;
