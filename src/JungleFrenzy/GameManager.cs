@@ -202,16 +202,16 @@ namespace JungleFrenzy
 
         void PauseParticleEngines(bool pause)
         {
-            ParticleSystem[] parbjs = (ParticleSystem[])FindObjectsOfType(typeof(ParticleSystem));
-            foreach (ParticleSystem pointLight in parbjs)
+            ParticleSystem[] particleSystems = (ParticleSystem[])FindObjectsOfType(typeof(ParticleSystem));
+            foreach (ParticleSystem particles in particleSystems)
             {
                 if (pause)
                 {
-                    pointLight.Pause();
+                    particles.Pause();
                 }
                 else
                 {
-                    pointLight.Play();
+                    particles.Play();
                 }
             }
         }

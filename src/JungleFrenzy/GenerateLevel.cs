@@ -110,9 +110,9 @@ namespace JungleFrenzy
             for (int i = 0; i < amount; i++)
             {
                 float xValue = groundPlatformStartXPos + (groundPlatformWidth * i);
-                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType(-2, new Vector3(xValue, groundPlatformHeight * 0.75f, 0f)));
-                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType(-5, new Vector3(xValue, (groundPlatformHeight * 0) - groundPlayformYOffset, 0f)));
-                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType(-5, new Vector3(xValue, (groundPlatformHeight * -1) - groundPlayformYOffset, 0f)));
+                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType((int)ObjectTypes.GrassCenterTop, new Vector3(xValue, groundPlatformHeight * 0.75f, 0f)));
+                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType((int)ObjectTypes.GrassCenter, new Vector3(xValue, (groundPlatformHeight * 0) - groundPlayformYOffset, 0f)));
+                groundObjects.Add(ObjectPool.Instance.GetGameObjectFromType((int)ObjectTypes.GrassCenter, new Vector3(xValue, (groundPlatformHeight * -1) - groundPlayformYOffset, 0f)));
             }
         }
         void SpawnGround(bool removeOldPlatform = true)
@@ -507,15 +507,15 @@ namespace JungleFrenzy
             // shown, so 12345 reads "12 K".
             if(distVan >= (1000f * resetXDist * 100))
             {
-                distStr = ((float)distVan / (1000f * resetXDist * 100)).ToString("n0") + " B";
+                distStr = (distVan / (1000f * resetXDist * 100)).ToString("n0") + " B";
             }
             else if(distVan >= (1000f * resetXDist / 10))
             {
-                distStr = ((float)distVan / (1000f * resetXDist / 10)).ToString("n0") + " M";
+                distStr = (distVan / (1000f * resetXDist / 10)).ToString("n0") + " M";
             }
             else if(distVan >= resetXDist)
             {
-                distStr = ((float)distVan / 1000f).ToString("n0") + " K";
+                distStr = (distVan / 1000f).ToString("n0") + " K";
             }
             else
             {
@@ -597,7 +597,7 @@ namespace JungleFrenzy
                 // so the player cannot collect them again.
                 for(int i = 0; i < 10; i++)
                 {
-                    var coin = ObjectPool.Instance.GetGameObjectFromType(12, chestSpriteAnim.transform.position + new Vector3(-25f,50f,0f));
+                    var coin = ObjectPool.Instance.GetGameObjectFromType((int)ObjectTypes.GemCollectable, chestSpriteAnim.transform.position + new Vector3(-25f,50f,0f));
                     // The coin is parented to the chest first so it can be placed in the chest's
                     // local space. It is then moved under the platform parent so it scrolls and
                     // gets wrapped.

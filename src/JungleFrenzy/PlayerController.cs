@@ -564,18 +564,18 @@ namespace JungleFrenzy
         {
             for (int i = 0; i < genLevel.obstacleObjects.Count; i++)
             {
-                BobUIElement _col = genLevel.obstacleObjects[i].GetComponent<BobUIElement>();
+                BobUIElement bob = genLevel.obstacleObjects[i].GetComponent<BobUIElement>();
 
-                if (_col != null)
+                if (bob != null)
                 {
-                    _col.enabled = false;
+                    bob.enabled = false;
                 }
 
-                MoveObject _col2 = genLevel.obstacleObjects[i].GetComponent<MoveObject>();
+                MoveObject mover = genLevel.obstacleObjects[i].GetComponent<MoveObject>();
 
-                if (_col2 != null)
+                if (mover != null)
                 {
-                    _col2.enabled = false;
+                    mover.enabled = false;
                 }
             }
         }
