@@ -39,7 +39,7 @@ namespace Jezzball
 
 
 		[HideInInspector]										
-		public bool 			debugIsInvincible;				// Boolean - The player starts every round with one less life than the current max (so they can lose it), the only way to avoid this is to enable thie flag when resizing areas! 
+		public bool 			debugIsInvincible;				// Boolean - Debug only: while set, RemoveLife takes no lives. 
 		public List<Sprite> 	numberSprites;					// List of sprites used for numbering
 
 		public bool				paused;							// Boolean -  Is the game currently paused?
@@ -631,7 +631,7 @@ namespace Jezzball
 			float currentX = -200;
 
 			// Rows with fewer than 6 balls are centred horizontally.
-			if (noOfBalls < 6) 
+			if (noOfBalls < maxBallsPerRow) 
 			{
 				currentX += XSPACING * (maxBallsPerRow - noOfBalls) * 0.5f;
 			}
@@ -721,7 +721,7 @@ namespace Jezzball
 
         public void PlayCheerSound(float percent)
         {
-            // Chance to play a sound is based on the target percent, 1% of the target gives a full 7 sounds (and gets deeper with the higher the value)
+            // The cheer level is the percent as a share of the target, scaled to 0..7; reaching the target gives level 7
             int soundOffset = (int)((percent / winPercent)*7.0f);
             soundOffset = Mathf.Clamp(soundOffset, 0, 7);
             
