@@ -7,10 +7,10 @@ public class PositionOffset
 	public		EBuildID		_BuildID;
 	public Vector3	        _VectorPos;
 
-    public PositionOffset(EBuildID eBuildID, Vector3 v3ColorType)
+    public PositionOffset(EBuildID eBuildID, Vector3 vectorPos)
 	{
 		_BuildID		= eBuildID;
-		_VectorPos 		= v3ColorType;
+		_VectorPos 		= vectorPos;
     }
 }
 

@@ -277,8 +277,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 
 	public void CheckIfLoginButtonIsActive()
 	{
-		bool flag = !string.IsNullOrEmpty(usernameInputObj.text) && !string.IsNullOrEmpty(passwordInputObj.text);
-		loginButton.interactable = flag;
+		loginButton.interactable = !string.IsNullOrEmpty(usernameInputObj.text) && !string.IsNullOrEmpty(passwordInputObj.text);
 	}
 
 	private void GetLoginDetails()
@@ -769,8 +768,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		{
 			installerDownloadStarted = true;
 		}
-		float _dpc = Mathf.Clamp(Convert.ToSingle(e.ProgressPercentage) / 100, 0f, 1f);
-		progress = _dpc;
+		progress = Mathf.Clamp(Convert.ToSingle(e.ProgressPercentage) / 100, 0f, 1f);
 		
 		if(BuildID.IsDesktopBuild())
 		{
@@ -811,8 +809,7 @@ public class Login_Screen : MonoBehaviour, ISceneTransitionTrigger
 		{
 			installerDownloadStarted = true;
 		}
-		float _dpc = Mathf.Clamp(Convert.ToSingle(e.ProgressPercentage) / 100, 0f, 1f);
-		progress = _dpc;
+		progress = Mathf.Clamp(Convert.ToSingle(e.ProgressPercentage) / 100, 0f, 1f);
 		
 		if(BuildID.IsDesktopBuild())
 		{
