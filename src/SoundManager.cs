@@ -922,9 +922,9 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            // Both fade coroutines are stopped before new fade fields are set. Both coroutines
-            // read the shared musicFade* fields every frame, so a fade left running would fight
-            // the new one.
+            // A running fade, cross-fade or plain, is stopped before new fade fields are set. Both
+            // kinds read the shared musicFade* fields every frame, so a fade left running would
+            // fight the new one.
             if (musicFadeRoutine != null)
             {
                 StopCoroutine(musicFadeRoutine);
@@ -1160,9 +1160,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     private float DecibelToLinear(float dB)
     {
-        float linear = Mathf.Pow(10.0f, dB / 20.0f);
-
-        return linear;
+        return Mathf.Pow(10.0f, dB / 20.0f);
     }
 
     public void SetMusicVolume(float volume)
