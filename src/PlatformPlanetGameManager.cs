@@ -229,7 +229,7 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
                 // one SLAB_HEIGHT, so no overhang is left after a good drop.
                 slabs[slabs.Count - 1].transform.localScale = slabs[slabs.Count - 2].transform.localScale;
                 slabs[slabs.Count - 1].transform.position =
-                    slabs[slabs.Count - 2].transform.position + new Vector3(0, 0.2f, 0);
+                    slabs[slabs.Count - 2].transform.position + new Vector3(0, Constants.SLAB_HEIGHT, 0);
                 snapped = true;
             }
             accuracyCounter++;
@@ -250,17 +250,17 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
                 if (scale.x < scale.z)
                 {
                     scale.x += (2 * accuracyBonusScale);
-                    if (scale.x >= 2f)
+                    if (scale.x >= Constants.SLAB_WIDTH)
                     {
-                        scale.x = 2f;
+                        scale.x = Constants.SLAB_WIDTH;
                     }
                 }
                 else
                 {
                     scale.z += (2 * accuracyBonusScale);
-                    if (scale.z >= 2f)
+                    if (scale.z >= Constants.SLAB_DEPTH)
                     {
-                        scale.z = 2f;
+                        scale.z = Constants.SLAB_DEPTH;
                     }
                 }
 
@@ -627,7 +627,7 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
     public void CreateNewSlab()
     {
         // Each new slab is placed one SLAB_HEIGHT (0.2) above the previous one.
-        Vector3 targetLocation = new Vector3(0, 0.2f, 0);
+        Vector3 targetLocation = new Vector3(0, Constants.SLAB_HEIGHT, 0);
         if (slabs.Count > 0)
         {
             nextTargetPosition = slabs[slabs.Count - 1].transform.position;
@@ -732,8 +732,7 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
     {
         rend.enabled = renderEnabled;
         float waitNeededTimer = 0f;
-        float waitNeededDuration = waitNeeded;
-        while (waitNeededTimer < waitNeededDuration)
+        while (waitNeededTimer < waitNeeded)
         {
             if (!paused)
             {
@@ -770,8 +769,7 @@ public class PlatformPlanetGameManager : MonoBehaviour, IGame
     public void PlayAccuracySound()
     {
        // The streak count sets the pitch step, so consecutive good drops climb the scale.
-       int octave = accuracyCounter;
-        SoundManager.Instance.PlaySFXScale(accuracySound, octave,  SoundManager.ScaleMode.Minor,1);
+        SoundManager.Instance.PlaySFXScale(accuracySound, accuracyCounter,  SoundManager.ScaleMode.Minor,1);
     }
 
     public void PlayAccuracyBonusSound()

@@ -60,7 +60,7 @@ public class Slab : MonoBehaviour
 
     public void DoParticles()
     {
-        GameObject particles = (GameObject)Instantiate(particlePrefab);
+        GameObject particles = Instantiate(particlePrefab);
         particles.transform.position = transform.position;
         particles.transform.localScale = transform.localScale;
     }
@@ -69,7 +69,7 @@ public class Slab : MonoBehaviour
     {
         isMoving = false;
         bool missed = false;
-        bool pickedUp = false;
+        bool snapped = false;
 
         if (slabBelow)
         {
@@ -95,7 +95,7 @@ public class Slab : MonoBehaviour
                 accuracy = 0;
             }
 
-            pickedUp = manager.UpdateAccuracy(accuracy);
+            snapped = manager.UpdateAccuracy(accuracy);
 
             // The miss test compares against the slab below, not this one, so a narrowed slab
             // below makes a miss easier.
@@ -114,7 +114,7 @@ public class Slab : MonoBehaviour
 
             // When UpdateAccuracy returns true, the slab keeps its full size and nothing breaks
             // off.
-            if (manager.piecesBreak && !pickedUp)
+            if (manager.piecesBreak && !snapped)
             {
                 BreakOffNew();
             }
