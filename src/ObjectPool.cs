@@ -25,128 +25,128 @@ public class ObjectPool : MonoBehaviour
     /// Each pool is an array, a cursor and a size constant; the array length and the constant must
     /// match or the wrap in IncrementList skips slots or indexes past the end.
     /// </summary>
-    GameObject[] smallCoinObjs = new GameObject[50];
+    GameObject[] smallCoinObjs = new GameObject[smallCoinPoolSize];
     int currentSmallCoinIndex = 0;
     const int smallCoinPoolSize = 50;
     GameObject coinPrefab;
 
-    GameObject[] largeCoinObjs = new GameObject[20];
+    GameObject[] largeCoinObjs = new GameObject[largeCoinPoolSize];
     int currentLargeCoinIndex = 0;
     const int largeCoinPoolSize = 20;
     GameObject largeCoinPrefab;
 
 
 
-    GameObject[] birdObjs = new GameObject[10];
+    GameObject[] birdObjs = new GameObject[birdPoolSize];
     int currentBirdIndex = 0;
     const int birdPoolSize = 10;
     GameObject birdPrefab;
 
-    GameObject[] boulderObjs = new GameObject[2];
+    GameObject[] boulderObjs = new GameObject[boulderPoolSize];
     int currentBoulderIndex = 0;
     const int boulderPoolSize = 2;
     GameObject boulderPrefab;
 
-    GameObject[] beeObjs = new GameObject[2];
+    GameObject[] beeObjs = new GameObject[beePoolSize];
     int currentBeeIndex = 0;
     const int beePoolSize = 2;
     GameObject beePrefab;
 
-    GameObject[] fireObjs = new GameObject[10];
+    GameObject[] fireObjs = new GameObject[firePoolSize];
     int currentFireIndex = 0;
     const int firePoolSize = 10;
     GameObject firePrefab;
 
-    GameObject[] floorSpikeObjs = new GameObject[3];
+    GameObject[] floorSpikeObjs = new GameObject[floorSpikePoolSize];
     int currentFloorSpikeIndex = 0;
     const int floorSpikePoolSize = 3;
     GameObject floorSpikePrefab;
 
-    GameObject[] flyTrapObjs = new GameObject[10];
+    GameObject[] flyTrapObjs = new GameObject[flyTrapPoolSize];
     int currentFlyTrapIndex = 0;
     const int flyTrapPoolSize = 10;
     GameObject flyTrapPrefab;
 
-    GameObject[] snakeObjs = new GameObject[5];
+    GameObject[] snakeObjs = new GameObject[snakePoolSize];
     int currentSnakeIndex = 0;
     const int snakePoolSize = 5;
     GameObject snakePrefab;
 
-    GameObject[] waspObjs = new GameObject[10];
+    GameObject[] waspObjs = new GameObject[waspPoolSize];
     int currentWaspIndex = 0;
     const int waspPoolSize = 10;
     GameObject waspPrefab;
 
-    GameObject[] waterfallSoundObjs = new GameObject[10];
+    GameObject[] waterfallSoundObjs = new GameObject[waterfallSoundPoolSize];
     int currentWaterfallSoundIndex = 0;
     const int waterfallSoundPoolSize = 10;
     GameObject waterfallSoundPrefab;
 
 
 
-    GameObject[] lPlatformObjs = new GameObject[50];
+    GameObject[] lPlatformObjs = new GameObject[leftPlatformPoolSize];
     int currentLPlatformIndex = 0;
     const int leftPlatformPoolSize = 50;
     GameObject platformLPrefab;
-    GameObject[] mPlatformObjs = new GameObject[200];
+    GameObject[] mPlatformObjs = new GameObject[midPlatformPoolSize];
     int currentMPlatformIndex = 0;
     const int midPlatformPoolSize = 200;
     GameObject platformMidPrefab;
-    GameObject[] rPlatformObjs = new GameObject[50];
+    GameObject[] rPlatformObjs = new GameObject[rightPlatformPoolSize];
     int currentRPlatformIndex = 0;
     const int rightPlatformPoolSize = 50;
     GameObject platformRPrefab;
 
 
 
-    GameObject[] lGroundObjs = new GameObject[30];
+    GameObject[] lGroundObjs = new GameObject[leftGroundPoolSize];
     int currentLGroundIndex = 0;
     const int leftGroundPoolSize = 30;
     GameObject groundLeftGrassPrefab;
-    GameObject[] mGroundObjs = new GameObject[150];
+    GameObject[] mGroundObjs = new GameObject[midGroundPoolSize];
     int currentMGroundIndex = 0;
     const int midGroundPoolSize = 150;
     GameObject groundCenterGrassPrefab;
-    GameObject[] rGroundObjs = new GameObject[30];
+    GameObject[] rGroundObjs = new GameObject[rightGroundPoolSize];
     int currentRGroundIndex = 0;
     const int rightGroundPoolSize = 30;
     GameObject groundRightGrassPrefab;
 
-    GameObject[] lUndergroundObjs = new GameObject[30];
+    GameObject[] lUndergroundObjs = new GameObject[leftUndergroundPoolSize];
     int currentLUGroundIndex = 0;
     const int leftUndergroundPoolSize = 30;
     GameObject groundLeftUnderGrassPrefab;
-    GameObject[] mUndergroundObjs = new GameObject[150];
+    GameObject[] mUndergroundObjs = new GameObject[midUndergroundPoolSize];
     int currentMUGroundIndex = 0;
     const int midUndergroundPoolSize = 150;
     GameObject groundCenterUnderGrassPrefab;
-    GameObject[] rUndergroundObjs = new GameObject[30];
+    GameObject[] rUndergroundObjs = new GameObject[rightUndergroundPoolSize];
     int currentRUGroundIndex = 0;
     const int rightUndergroundPoolSize = 30;
     GameObject groundRightUnderGrassPrefab;
 
-    GameObject[] lWaterObjs = new GameObject[20];
+    GameObject[] lWaterObjs = new GameObject[leftWaterPoolSize];
     int currentLWaterIndex = 0;
     const int leftWaterPoolSize = 20;
     GameObject groundLeftWaterPrefab;
-    GameObject[] mWaterObjs = new GameObject[100];
+    GameObject[] mWaterObjs = new GameObject[midWaterPoolSize];
     int currentMWaterIndex = 0;
     const int midWaterPoolSize = 100;
     GameObject groundCenterWaterPrefab;
-    GameObject[] rWaterObjs = new GameObject[20];
+    GameObject[] rWaterObjs = new GameObject[rightWaterPoolSize];
     int currentRWaterIndex = 0;
     const int rightWaterPoolSize = 20;
     GameObject groundRightWaterPrefab;
 
-    GameObject[] lUnderwaterObjs = new GameObject[20];
+    GameObject[] lUnderwaterObjs = new GameObject[leftUnderwaterPoolSize];
     int currentLUWaterIndex = 0;
     const int leftUnderwaterPoolSize = 20;
     GameObject groundLeftUnderWaterPrefab;
-    GameObject[] mUnderwaterObjs = new GameObject[100];
+    GameObject[] mUnderwaterObjs = new GameObject[midUnderwaterPoolSize];
     int currentMUWaterIndex = 0;
     const int midUnderwaterPoolSize = 100;
     GameObject groundCenterUnderWaterPrefab;
-    GameObject[] rUnderwaterObjs = new GameObject[20];
+    GameObject[] rUnderwaterObjs = new GameObject[rightUnderwaterPoolSize];
     int currentRUWaterIndex = 0;
     const int rightUnderwaterPoolSize = 20;
     GameObject groundRightUnderWaterPrefab;
