@@ -58,9 +58,9 @@ public class ProcessHex : MonoBehaviour {
         }
 
         // LoadAsync(...).asset is read at once, which blocks until the load finishes; a missing
-        // texture leaves text null and the next line throws.
-        Texture2D text = (Texture2D)Resources.LoadAsync(GetTexturePath(hexType)).asset;
-        transform.GetChild(0).GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0.0f, 0.0f, text.width, text.height), new Vector2(0.5f, 0.5f));
+        // texture leaves it null and the next line throws.
+        Texture2D texture = (Texture2D)Resources.LoadAsync(GetTexturePath(hexType)).asset;
+        transform.GetChild(0).GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
         // set correct rotation 
         float rotation = float.Parse(_rotation);

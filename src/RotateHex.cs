@@ -80,13 +80,13 @@ public class RotateHex : MonoBehaviour {
             yield break;
         }
 
-        // scale up while turning
+        // shrink while turning
         isRotating = true;
         // The edges change when the turn starts, not after the animation, so connection state is
         // already final while the tile is still spinning.
         GetComponent<ProcessHex>().OnRotate(dir);
         GameManager.numberOfMoves++;
-        // scale up
+        // scale down
         Vector3 startScale = this.transform.localScale;
         Vector3 endScale = this.transform.localScale * 0.75f;
 
@@ -96,8 +96,7 @@ public class RotateHex : MonoBehaviour {
         while (scaleTimer < scaleInterval && !gameManager.paused) {
             scaleTimer += Time.deltaTime;
             float percent2 = scaleTimer / scaleInterval;
-            Vector3 lt2 = Vector3.Lerp(startScale, endScale, percent2);
-            transform.localScale = lt2;
+            transform.localScale = Vector3.Lerp(startScale, endScale, percent2);
             yield return null;
         }
         // When the game is paused the scale-up stops early, but the timer is set to the full
@@ -136,12 +135,11 @@ public class RotateHex : MonoBehaviour {
 
         rectTransform.localEulerAngles = new Vector3(rectTransform.localEulerAngles.x, rectTransform.localEulerAngles.y, currentRot);
 
-        // scale down                                       
+        // scale back up
         while (scaleTimer > 0f) {
             scaleTimer -= Time.deltaTime;
             float percent2 = scaleTimer / scaleInterval;
-            Vector3 lt2 = Vector3.Lerp(startScale, endScale, percent2);
-            transform.localScale = lt2;
+            transform.localScale = Vector3.Lerp(startScale, endScale, percent2);
             yield return null;
         }
         SoundManager.Instance.StopSound(rotate);

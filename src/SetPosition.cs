@@ -15,10 +15,10 @@ public class SetPosition : MonoBehaviour {
 	
 	void Update () {
         if (!Application.isPlaying) {
-            float a = Mathf.Sqrt(3);
+            float sqrt3 = Mathf.Sqrt(3);
             // Column spacing is 1.5·R and row spacing is R·√3/2, e.g. R=1 puts x=2 at 3 and y=1 at
             // 0.866.
-            transform.position = new Vector2(x * (longestHexagonRadius*0.5f * a) * a, y * (longestHexagonRadius*0.5f * a));
+            transform.position = new Vector2(x * (longestHexagonRadius*0.5f * sqrt3) * sqrt3, y * (longestHexagonRadius*0.5f * sqrt3));
         }
 	}
 }

@@ -86,7 +86,7 @@ public class SideGizmo : MonoBehaviour
     public void OnLogoutButtonPress() {
 		SoundManager.Instance.PlaySFX(SoundManager.buttonClick, 1f, 1f, 0f, false, false);
         MoveSideGizmo();
-        GameObject newLogoutPopup = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/GUI Elements/LogoutPopup"));
+        GameObject newLogoutPopup = Object.Instantiate(Resources.Load<GameObject>("Prefabs/GUI Elements/LogoutPopup"));
         RectTransform popupTransform = newLogoutPopup.GetComponent<RectTransform>();
 
         // Resets scale, rotation and offsets so the popup fills its parent rect no matter where

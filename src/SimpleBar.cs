@@ -99,9 +99,9 @@ public class SimpleBar : MonoBehaviour
             
             // maxvalue 0 is replaced by 1 here only; the height and percentage lines still divide
             // by it.
-            Color color0 = Color.Lerp(lowColor, highColor, (value / (maxvalue == 0 ? 1 : maxvalue)) * elapsedPercentage);
-            text.color = color0;
-            foreground.color = color0;
+            Color barColor = Color.Lerp(lowColor, highColor, (value / (maxvalue == 0 ? 1 : maxvalue)) * elapsedPercentage);
+            text.color = barColor;
+            foreground.color = barColor;
             // Lets only show text if we are showing it
             if (showText)
             {
