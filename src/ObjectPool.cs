@@ -14,8 +14,6 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     public static ObjectPool Instance;
 
-    bool poolsFilled;
-
     public Transform groundParent;
     public Transform platformParent;
     public Transform collectableParent;
@@ -157,17 +155,15 @@ public class ObjectPool : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        Start();
+        FillPools();
     }
 
     /// <summary>
     /// Loads every prefab and fills every pool up front, so the first spawn during play never waits
     /// on Instantiate for a preloaded slot.
     /// </summary>
-    private void Start()
+    private void FillPools()
     {
-        if (poolsFilled) { return; }
-        poolsFilled = true;
         string assetsPath = "Games/JungleFrenzy/Prefabs/";
         // Reads .asset straight after starting the request, which forces the load to finish
         // synchronously on the same frame.
