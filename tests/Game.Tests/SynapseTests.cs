@@ -1,6 +1,8 @@
 // Temple of Gems (Games/Synapse) in the GameBase shell: the sphere sent sliding by arrows or a click until it
 // is stopped, the deflector that turns it, the teleport that moves it, the key that opens the exit, the level
 // completed at the open exit, the next level, pause; and the rule that a slide only takes a reversal.
+using System.Collections.Generic;
+using System.IO;
 using Games.Synapse;
 using Player;
 using UnityEngine;
@@ -164,6 +166,20 @@ namespace Game.Tests
             Assert.Equal(Vector2.left, Ctl().neuronMovement);
             Assert.True(D.Until(() => Ctl().neuronMovement == Vector2.zero));
             Assert.Equal(Vector2.zero, At());
+            NoErrors();
+        }
+
+        [Fact]
+        public void ASavedLevelListIsTheOneCountedAndPlayed()
+        {
+            var levels = LitJson.JsonMapper.ToObject<List<gridScript.JSONLevel>>(Resources.Load<TextAsset>("Games/Synapse/levels").text);
+            string saved = Path.Combine(Application.persistentDataPath, "Resources/Games/Synapse/levels");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            File.WriteAllText(saved, LitJson.JsonMapper.ToJson(levels.GetRange(1, 1)));
+            Load("GameBase", 5);
+            Assert.Equal(1, Ctl().GetNumberOfLevels());
+            PlayLevel(1);
+            Assert.NotNull(D.Find("Deflector"));
             NoErrors();
         }
     }

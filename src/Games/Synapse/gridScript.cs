@@ -73,7 +73,7 @@ namespace Games.Synapse
             controller = Camera.main.GetComponent<controllerScript>();
             grid = new GameObject[width, height];
 
-            var jsonString = levelsFile.ToString();
+            var jsonString = LevelsJson();
             backgroundCells = new List<GameObject>();
             List<JSONLevel> levels = new List<JSONLevel>();
             levels = JsonMapper.ToObject<List<JSONLevel>>(jsonString);
@@ -160,9 +160,25 @@ namespace Games.Synapse
             return grid[(int)v.x, (int)v.y].GetComponent<Cell>();
         }
 
+        /// <summary>
+        /// The level list every reader uses: the saved file on desktop builds once one is written,
+        /// else the bundled levelsFile.
+        /// </summary>
+        private string LevelsJson()
+        {
+            if (BuildID.IsMobileBuild() || !File.Exists(filePath))
+            {
+                return levelsFile.ToString();
+            }
+            StreamReader reader = new StreamReader(filePath);
+            string jsonString = reader.ReadToEnd();
+            reader.Close();
+            return jsonString;
+        }
+
         public int[] ReadTimesFromJson()
         {
-            var jsonString = levelsFile.ToString();
+            var jsonString = LevelsJson();
             List<JSONLevel> levels = new List<JSONLevel>();
             levels = JsonMapper.ToObject<List<JSONLevel>>(jsonString);
             int[] times = new int[levels.Count];
@@ -177,17 +193,7 @@ namespace Games.Synapse
 
         public void ReadFromJson(int levelNB)
         {
-            string jsonString;
-            if (BuildID.IsMobileBuild() || !File.Exists(filePath))
-            {
-                jsonString = levelsFile.ToString();
-            }
-            else
-            {
-                StreamReader reader = new StreamReader(filePath);
-                jsonString = reader.ReadToEnd();
-                reader.Close();
-            }
+            var jsonString = LevelsJson();
             
             JSONLevel level = new JSONLevel();
             List<JSONLevel> levels = new List<JSONLevel>();
