@@ -95,7 +95,9 @@ public class Crypto_JAS
 		finally
 		{
 			ms.Close();
-			cs.Close();
+			// After a failed decryption the final block was never flushed, and closing the crypto
+			// stream would try it again and throw out of finally instead of returning empty output.
+			if (cs.HasFlushedFinalBlock) cs.Close();
 		}
 
 		return output;

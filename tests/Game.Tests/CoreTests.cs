@@ -144,6 +144,7 @@ namespace Game.Tests
             Assert.Equal("same", Crypto.Decrypt(b));
             Assert.Equal("", Crypto.Decrypt("bm90IGl0cyBvdXRwdXQ="));
             Assert.NotEqual(Crypto_JAS.ENCRYPT("same"), Crypto_JAS.ENCRYPT("same"));
+            Assert.Equal("", Crypto_JAS.DECRYPT("MDEyMzQ1Njc4OWFiY2RlZjo6YWJjZGVmZ2hpamtsbW5vcA=="));
         }
 
         [Fact]
