@@ -1,6 +1,7 @@
 // Temple of Gems (Games/Synapse) in the GameBase shell: the sphere sent sliding by arrows or a click until it
 // is stopped, the deflector that turns it, the teleport that moves it, the key that opens the exit, the level
-// completed at the open exit, the next level, pause; and the rule that a slide only takes a reversal.
+// completed at the open exit, the next level, pause, the editor placing cells; and the rule that a slide only
+// takes a reversal.
 using System.Collections.Generic;
 using System.IO;
 using Games.Synapse;
@@ -166,6 +167,26 @@ namespace Game.Tests
             Assert.Equal(Vector2.left, Ctl().neuronMovement);
             Assert.True(D.Until(() => Ctl().neuronMovement == Vector2.zero));
             Assert.Equal(Vector2.zero, At());
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheEditorPlacesTheSelectedCellOnAnEmptySlotOrInPlaceOfAnother()
+        {
+            Ctl().editor = true;
+            D.Press("InstructionCanvas/PlayButton");
+            D.Frames(5);
+            void Place(controllerScript.CellType type, Vector2 at)
+            {
+                Ctl().selectedCell = type;
+                D.Click(D.ScreenPoint(System.Array.Find(Object.FindObjectsOfType<ClickAble>(), c => c.position == at).gameObject));
+            }
+            Place(controllerScript.CellType.Blocker, new Vector2(2, 2));
+            Assert.IsType<Blocker>(Grid().getGridCell(new Vector2(2, 2)));
+            Place(controllerScript.CellType.Key, new Vector2(2, 2));
+            Assert.IsType<Key>(Grid().getGridCell(new Vector2(2, 2)));
+            Place(controllerScript.CellType.Deflector, new Vector2(3, 1));
+            Assert.IsType<Deflector>(Grid().getGridCell(new Vector2(3, 1)));
             NoErrors();
         }
 

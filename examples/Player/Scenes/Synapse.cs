@@ -32,8 +32,9 @@ namespace Player.Scenes
             var canvas = Canvas("BoardCanvas", null, RenderMode.ScreenSpaceOverlay, -10);
             grid.backgroundPanel = Image("BackgroundPanel", canvas.transform, 0, 0, 420, 420).gameObject;
 
-            // GameBase owns the audio listener, so the game's camera has none.
-            var cam = MainCamera(position: Vector3.zero, listener: false);
+            // GameBase owns the audio listener, so the game's camera has none. It stands at z -10, so the editor's
+            // click overlays at z -2 lie between it and the board.
+            var cam = MainCamera(listener: false);
             var ctl = cam.gameObject.Add<Games.Synapse.controllerScript>();
             ctl.gameMasterParent = Go("GameMaster");
             ctl.speed = 8f;

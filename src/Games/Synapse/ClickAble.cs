@@ -29,12 +29,13 @@ namespace Games.Synapse
                         break;
 
                     case controllerScript.CellType.Blocker:
-                        // Removes whatever the slot holds before adding the new component, so only
-                        // one Cell stays active per slot.
+                        // Removes whatever the slot holds and adds the new component to a fresh quad,
+                        // so only one Cell stays per slot.
                         if (grid.grid[(int)position.x, (int)position.y] != null)
                         {
                             grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                         }
+                        grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                         grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<Blocker>().Init(position, grid, controller);
                         break;
 
@@ -43,13 +44,14 @@ namespace Games.Synapse
                         {
                             grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                         }
+                        grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                         grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<Key>().Init(position, grid, controller);
                         break;
 
                     // Clicking an existing deflector rotates it instead of replacing it.
                     case controllerScript.CellType.Deflector:
                         //deflector needs to be shown in all possible rotations
-                        if (grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>() is Deflector)
+                        if (grid.getGridCell(position) is Deflector)
                         {
                             Deflector defl = (Deflector)grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>();
                             defl.Rotate();
@@ -60,6 +62,7 @@ namespace Games.Synapse
                             {
                                 grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                             }
+                            grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                             grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<Deflector>().Init(position, Deflector.facingDirection.ne, grid, controller);
                         }
                         controller.GridCheck();
@@ -67,7 +70,7 @@ namespace Games.Synapse
 
                     case controllerScript.CellType.RotatingDeflector:
                         RotatingDeflector rDefl = null;
-                        if (grid.grid[(int)position.x, (int)position.y].GetComponent<RotatingDeflector>() != null)
+                        if (grid.getGridCell(position) is RotatingDeflector)
                         {
                             rDefl = grid.grid[(int)position.x, (int)position.y].GetComponent<RotatingDeflector>();
                             rDefl.Rotate();
@@ -78,6 +81,7 @@ namespace Games.Synapse
                             {
                                 grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                             }
+                            grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                             grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<RotatingDeflector>().Init(position, RotatingDeflector.facingDirection.ne, RotatingDeflector.rotatingDirection.clockwise, grid, controller);
                             rDefl = grid.grid[(int)position.x, (int)position.y].GetComponent<RotatingDeflector>();
                         }
@@ -93,7 +97,7 @@ namespace Games.Synapse
                         break;
 
                     case controllerScript.CellType.Teleport:
-                        if (grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>() is Teleport)
+                        if (grid.getGridCell(position) is Teleport)
                         {
                             Teleport temp = (Teleport)grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>();
                             // Cycles the teleport through its four colours.
@@ -105,6 +109,7 @@ namespace Games.Synapse
                             {
                                 grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                             }
+                            grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                             grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<Teleport>().Init(position, position, Teleport.Colour.green, grid, controller);
                         }
                         controller.GridCheck();
@@ -125,6 +130,7 @@ namespace Games.Synapse
                         {
                             grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                         }
+                        grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                         grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<StartPos>().Init(position, grid, controller);
 
                         grid.startPosition = position;
@@ -146,6 +152,7 @@ namespace Games.Synapse
                         {
                             grid.grid[(int)position.x, (int)position.y].GetComponent<Cell>().Destroy();
                         }
+                        grid.grid[(int)position.x, (int)position.y] = Instantiate(controller.quad);
                         grid.grid[(int)position.x, (int)position.y].gameObject.AddComponent<EndPos>().Init(position, true, grid, controller);
 
                         grid.endPosition = position;
