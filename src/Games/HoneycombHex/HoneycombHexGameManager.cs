@@ -1076,8 +1076,8 @@ namespace Games.HoneycombHex
 			freezeON = false;
 			slowMotionON = false;
 
-			// Game over in puzzle mode raised the top boundary by four radii. This lowers it
-			// again. The lift only happens in puzzle mode but is undone after every game over.
+			// Every game over raised the top boundary by four radii: TopBoundary when a crystal
+			// reached it, GameOver itself in puzzle mode. This lowers it again.
 			if (gameOver)
 				GameObject.Find("TopBoundary").transform.localPosition = GameObject.Find("TopBoundary").transform.localPosition - new Vector3(0, shortestHexagonRadius*4);
 
